@@ -1,0 +1,390 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Windows.Forms;
+using P_Common;
+using MSDATASRC;
+using Microsoft.Office.Interop.Owc11;
+using AxMicrosoft.Office.Interop.Owc11;
+using System.IO;
+using System.Reflection;
+namespace Report.YearCensorReport
+{
+    /// <summary>
+    /// Yearly inspection summary. It fills a spreadsheet template from tbl_CreditCollect and writes
+    /// the sheet back either locally or to the central server.
+    /// </summary>
+    public class CreditCollect : FrmReport
+    {
+        /// <summary>
+        /// Set by CreditCollect_Query or ImportReport and read by SaveData.
+        /// </summary>
+        private int year;
+        private DataSetCreditCollect dataSource = new DataSetCreditCollect();
+        private string entCode = "";
+        private string entName = "";
+
+        public CreditCollect()
+        {
+            this.DefineReport += new FrmReport.OnDefineReportEventHandler(this.CreditCollect_DefineReport);
+            // Deployment "01" loads a stored yearly sheet instead of querying the database, and it
+            // also gets an import button.
+            if (P_Common.GM_P_Configuration.gclsEnterprise.Code == "01")
+                this.Query += new FrmReport.OnQueryEventHandler(this.CreditCollect_QueryTemp);
+            else
+                this.Query += new FrmReport.OnQueryEventHandler(this.CreditCollect_Query);
+            this.Save += new FrmReport.OnSaveEventHandler(this.CreditCollect_Save);
+            this.Commit += new FrmReport.OnCommitEventHandler(this.CreditCollect_Commit);
+
+            if (P_Common.GM_P_Configuration.gclsEnterprise.Code == "01")
+            {
+                ToolBarButton ToolBarImport = new ToolBarButton("导入");
+                ToolBarImport.ImageIndex = 1;
+                this.toolBar.Buttons.Add(ToolBarImport);
+                this.toolBar.ButtonClick += new ToolBarButtonClickEventHandler(toolBar_ButtonClick);
+            }
+
+        }
+
+        private void toolBar_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
+        {
+            // The button is matched by its caption, so this text must stay equal to the one given
+            // when the button is made.
+            if (e.Button.Text == "导入")
+                this.ImportReport();
+        }
+
+
+        // Methods
+        private void CreditCollect_DefineReport(AxSpreadsheet sheet)
+        {
+            this.ShowCommit = true;
+            ExcelHelper.FillGridFromFile(sheet, Application.StartupPath + "\\年度核查情况汇总表.xml");
+            sheet.DisplayGridlines = false;
+            sheet.DisplayOfficeLogo = false;
+            sheet.DisplayToolbar = false;
+            sheet.DisplayColumnHeadings = true;
+            sheet.DisplayRowHeadings = true;
+            // Both buttons stay hidden until CreditCollect_Query decides from the chosen unit
+            // whether to offer them.
+            this.btnSave.Visible = false;
+            this.btnCommit.Visible = false;
+        }
+
+        private void CreditCollect_QueryTemp(AxSpreadsheet sheet)
+        {
+            YearSelector selector = new YearSelector();
+            selector.StartPosition = FormStartPosition.CenterScreen;
+            selector.ShowDialog();
+            // A null EntData means the selector was closed without a choice.
+            if (selector.EntData == null)
+                return;
+            string strYear = selector.Year.ToString();
+
+            // For 2015 this is Reports\2015年审表格\年度核查情况汇总表2015.xml under the start-up folder. If
+            // the file does not exist, the sheet is left as it was. This path does not set the
+            // year or unit fields.
+            string fileName = Application.StartupPath + "\\Reports\\" + strYear + "年审表格\\年度核查情况汇总表" + strYear + ".xml";
+
+            if (File.Exists(fileName))
+            {
+                sheet.XMLURL = fileName;
+            }
+        }
+
+
+        private void CreditCollect_Query(AxSpreadsheet sheet)
+        {
+            YearSelector selector = new YearSelector();
+            selector.StartPosition = FormStartPosition.CenterScreen;
+            selector.ShowDialog();
+            if (selector.EntData == null)
+                return;
+            // SaveData writes under these fields, so a save always targets the year and unit
+            // picked last, here or in ImportReport.
+            this.year = selector.Year;
+            this.entCode = selector.EntData["sCode"].ToString();
+            this.entName = selector.EntData["sUnit"].ToString();
+            // Save and commit are offered only when the chosen unit is this deployment's own unit.
+            this.ShowSave = selector.EntData["sCode"].ToString() == P_Common.GM_P_Configuration.gclsEnterprise.Code;
+            this.ShowCommit = selector.EntData["sCode"].ToString() == P_Common.GM_P_Configuration.gclsEnterprise.Code;
+            // The year is an integer and quotes in the unit code are doubled, so the code stays
+            // inside its SQL string literal.
+            string strSql = "select * from tbl_CreditCollect where nYear=" + selector.Year.ToString() + " and sCode='" + selector.EntData["sCode"].ToString().Replace("'", "''") + "' order by nIndex";
+            P_DataAccess.DA_P_DataAccess p = new P_DataAccess.DA_P_DataAccess();
+            try
+            {
+                // Clearing first stops rows from an earlier query from being merged with this one.
+                this.dataSource.Clear();
+                p.ExecuteQuery(P_Common.GM_P_Configuration.gstrConnectionString, this.dataSource, this.dataSource.Tables[0].TableName, strSql);
+                ((Microsoft.Office.Interop.Owc11._Range)sheet.get_Range((object)"A1", (object)"K1")).Value2 = (object)("( " + selector.Year.ToString() + " )年年度核查情况汇总表");
+                ((Microsoft.Office.Interop.Owc11._Range)sheet.get_Range((object)"A2", (object)"K2")).Value2 = (object)("填报单位：" + selector.EntData["sUnit"].ToString());
+                // The data cells are blanked before filling, so a year or unit with no stored rows
+                // shows empty cells instead of the last query's figures.
+                for (int List_Map = 5; List_Map <= 12; List_Map++)
+                {
+                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                }
+                for (int List_Map = 16; List_Map <= 27; List_Map++)
+                {
+                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)5] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)7] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)9] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                }
+                foreach (DataRow row in this.dataSource.Tables[0].Rows)
+                {
+                    // nIndex is the sheet row itself. Rows up to 12 hold only nItem1, 3, 5 and 7,
+                    // in columns D, F, H and J. Later rows hold nItem1 to nItem8 in columns D to
+                    // K. For example, nIndex 7 puts nItem3 in row 7, column F.
+                    if (Convert.ToInt32(row["nIndex"]) <= 12)
+                    {
+                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem1"].ToString();
+                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem3"].ToString();
+                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem5"].ToString();
+                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem7"].ToString();
+                    }
+                    else
+                    {
+                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem1"].ToString();
+                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)5] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem2"].ToString();
+                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem3"].ToString();
+                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)7] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem4"].ToString();
+                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem5"].ToString();
+                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)9] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem6"].ToString();
+                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem7"].ToString();
+                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem8"].ToString();
+                    }
+                }
+            }
+            finally
+            {
+                if (p != null)
+                    ((IDisposable)p).Dispose();
+            }
+        }
+
+        private void CreditCollect_Save(AxSpreadsheet sheet)
+        {
+            // Save writes to the local database through the same SaveData that commit uses.
+            if (this.SaveData(P_Common.GM_P_Configuration.gstrConnectionString, sheet))
+                MessageBox.Show("保存成功！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            else
+                MessageBox.Show("保存失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        }
+
+        private void CreditCollect_Commit(AxSpreadsheet sheet)
+        {
+            string strConn = "";
+            using (P_BusinessFacade.BF_P_Basic basicSvr = new P_BusinessFacade.BF_P_Basic())
+            {
+                // The target connection is built from the server record returned by GetServer(1),
+                // so a commit writes the same 20 records as a local save, but to that server.
+                DataSet dsServer = basicSvr.GetServer(1);
+                strConn = basicSvr.SetRemoteConnectionString(dsServer, 0);
+            }
+            if (this.SaveData(strConn, sheet))
+                MessageBox.Show("上报成功！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            else
+                MessageBox.Show("上报失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        }
+
+        /// <summary>
+        /// Reads rows 5 to 12 and 16 to 27 of the sheet and replaces the records for this year and
+        /// unit at conn. Returns false if the delete, a conversion or the insert fails.
+        /// </summary>
+        private bool SaveData(string conn, AxSpreadsheet sheet)
+        {
+            ((Microsoft.Office.Interop.Owc11._Range)sheet.get_Range((object)"A1", (object)"K1")).Select();
+            // All rows for this year and unit are removed first, so saving again replaces the
+            // figures instead of adding to them. If the delete fails, nothing is inserted and
+            // false is returned.
+            string strSQL = "delete from tbl_CreditCollect where nyear=" + this.year.ToString() + " and scode='" + this.entCode.Replace("'", "''") + "'";
+            P_DataAccess.DA_P_DataAccess p = new P_DataAccess.DA_P_DataAccess();
+            try
+            {
+                if (!p.ExecuteCommand(conn, strSQL))
+                    return false;
+                DataSetCreditCollect dataSource = new DataSetCreditCollect();
+                try
+                {
+                    // These row ranges and columns must match the ones CreditCollect_Query fills,
+                    // or saved figures will not show again. Rows 5 to 12 give 8 records and rows
+                    // 16 to 27 give 12, so each save writes 20 records for the year and unit.
+                    for (int List_Map = 5; List_Map <= 12; List_Map++)
+                    {
+                        DataRow r = dataSource.Tables[0].NewRow();
+                        r["nYear"] = (object)this.year;
+                        r["sCode"] = (object)this.entCode;
+                        r["sUnit"] = (object)this.entName;
+                        r["nIndex"] = (object)List_Map;
+                        // An empty cell reads as null and is stored as 0. Convert.ToInt32 rounds a
+                        // fraction to the nearest even whole number, so 2.5 is stored as 2 and 3.5
+                        // as 4. Text that is not a number throws, and the catch below shows it and
+                        // returns false.
+                        r["nItem1"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        r["nItem2"] = (object)0;
+                        r["nItem3"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        r["nItem4"] = (object)0;
+                        r["nItem5"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        r["nItem6"] = (object)0;
+                        r["nItem7"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        r["nItem8"] = (object)0;
+                        dataSource.Tables[0].Rows.Add(r);
+                    }
+                    for (int List_Map = 16; List_Map <= 27; List_Map++)
+                    {
+                        DataRow r = dataSource.Tables[0].NewRow();
+                        r["nYear"] = (object)this.year;
+                        r["sCode"] = (object)this.entCode;
+                        r["sUnit"] = (object)this.entName;
+                        r["nIndex"] = (object)List_Map;
+                        r["nItem1"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        r["nItem2"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)5] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)5] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        r["nItem3"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        r["nItem4"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)7] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)7] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        r["nItem5"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        r["nItem6"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)9] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)9] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        r["nItem7"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        r["nItem8"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        dataSource.Tables[0].Rows.Add(r);
+                    }
+                    return p.ExecuteCommand(conn, (DataSet)dataSource, new string[1]
+          {
+          dataSource.Tables[0].TableName
+          });
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                    return false;
+                }
+                finally
+                {
+                    if (dataSource != null)
+                        ((IDisposable)dataSource).Dispose();
+                }
+            }
+            finally
+            {
+                if (p != null)
+                    ((IDisposable)p).Dispose();
+            }
+        }
+
+        /// <summary>
+        /// The year and unit are chosen before the file, and a cancelled selector ends the import
+        /// without opening the file dialog.
+        /// </summary>
+        private void ImportReport()
+        {
+            YearSelector selector = new YearSelector();
+            selector.StartPosition = FormStartPosition.CenterScreen;
+            selector.ShowDialog();
+            if (selector.EntData == null)
+                return;
+            // SaveData uses these fields, so imported figures are filed under the year and unit
+            // chosen here, not under anything in the file.
+            this.year = selector.Year;
+            this.entCode = selector.EntData["sCode"].ToString();
+            this.entName = selector.EntData["sUnit"].ToString();
+
+
+            OpenFileDialog openFile = new OpenFileDialog();
+            openFile.Multiselect = true;
+            openFile.Filter = "Excel|*.xls|XML|*.xml";
+            if (openFile.ShowDialog() == DialogResult.OK)
+            {
+                // Only the last three characters are compared, so a name ending in .xlsx matches
+                // neither branch and nothing is imported.
+                if (openFile.FileName.Substring(openFile.FileName.Length - 3, 3).ToLower() == "xls")
+                {
+                    this.LoadExcel(openFile.FileName);
+                }
+                else if (openFile.FileName.Substring(openFile.FileName.Length - 3, 3).ToLower() == "xml")
+                {
+                    this.LoadXml(openFile.FileName);
+                }
+
+
+            }
+        }
+
+        private bool LoadExcel(String file)
+        {
+            string fileXML = "";
+            try
+            {
+                Excel.Application excelApp = new Excel.ApplicationClass();
+
+                // Workbooks.Add opens a new workbook based on the file, and the new Excel instance
+                // holds it as Workbooks[1] for the SaveAs below.
+                Excel.Workbook _Book = excelApp.Workbooks.Add(file);
+                excelApp.Visible = false;       //是否看到整个创建过程 
+                // The converted copy sits beside the source with the same name, so C:\data\a.xls
+                // becomes C:\data\a.xml.
+                fileXML = file.Remove(file.Length - 3, 3)+"xml";
+
+                object missing = System.Reflection.Missing.Value;
+                excelApp.Workbooks[1].SaveAs(fileXML, Excel.XlFileFormat.xlXMLSpreadsheet, missing, missing, missing, missing,
+                        Excel.XlSaveAsAccessMode.xlNoChange, missing, missing, missing, missing, missing);
+                excelApp.Quit();
+
+                if (excelApp != null)
+                {
+                    // Dropping the reference and collecting lets the COM wrapper be released so
+                    // the Excel process can exit.
+                    int generation = GC.GetGeneration(excelApp);
+                    excelApp = null;
+                    GC.Collect(generation);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                return false;
+            }
+
+            return LoadXml(fileXML);
+        }
+
+        private bool LoadXml(String file)
+        {
+            // A spreadsheet control that is never placed on the form reads the file. Its cells
+            // must follow the same row and column layout that SaveData reads.
+            AxSpreadsheet sheet = new AxSpreadsheet();
+            bool result = false;
+            try
+            {
+                sheet.XMLURL = file;
+                // Imports always go to the local database. Errors from SaveData that are not
+                // caught there are shown here with the file name.
+                result = SaveData(P_Common.GM_P_Configuration.gstrConnectionString, sheet);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(file + "导入失败！" + "\r\n\r\n" + ex.Message);
+            }
+            finally
+            {
+                sheet.Dispose();
+            }
+            return result;
+        }
+
+    }
+
+
+
+
+
+
+
+}
