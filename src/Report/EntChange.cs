@@ -123,7 +123,7 @@ namespace Report
             string strNewSql = "";
             // Builds one insert per sheet row from row 5 on. Each placeholder takes a cell from
             // columns B to J as a quoted string literal.
-            for (int loop = 5; loop <= this.RowCount; loop++)
+            for (int loop = 5; loop < this.RowCount; loop++)
             {
                 strNewSql = strSql.Replace("parameter1", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(2)]).Value2.ToString()) + "'");
                 strNewSql = strNewSql.Replace("parameter2", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(3)]).Value2.ToString()) + "'");

@@ -105,7 +105,7 @@ namespace Report
             // of adding duplicates.
             local1.ExecuteCommand(gstrConnectionString, "delete tbl_rp_EntShipChange where scode='" + P_Common.GM_P_Configuration.gclsEnterprise.Code + "' and nyear=" + this.ReportDate.Year.ToString() + " and nmonth=" + this.ReportDate.Month.ToString());
             string strSql = "insert into tbl_rp_EntShipChange (scode,nyear,nmonth,nbegincount,nbeginweight,nthiscount,nthisweight,nreducecount,nreduceweight,nincreasecount,nincreaseweight) values ('" + P_Common.GM_P_Configuration.gclsEnterprise.Code + "'," + this.ReportDate.Year.ToString() + "," + this.ReportDate.Month.ToString() + ",parameter1,parameter2,parameter3,parameter4,parameter5,parameter6,parameter7,parameter8,parameter9)";
-            for (int i = 5; i <= this.RowCount; i++)
+            for (int i = 5; i < this.RowCount; i++)
             {
                 // parameter1 is replaced before the loop, and no other placeholder starts with
                 // "parameter1". Adding a parameter10 or higher would break this, because this

@@ -291,18 +291,26 @@ namespace Report
 		#region InitReport
 		private void InitReport()
 		{
-			skProgressBar.Visible = true;
-			axSpreadsheet1.DisplayGridlines = false;
-			axSpreadsheet1.DisplayOfficeLogo = false;
-			axSpreadsheet1.DisplayToolbar = false;
-			// The order matters: DefineReport lays out the sheet, Query fills it, and
-			// DefineReportFooter runs last so the footer is written after the filled rows.
-			if (DefineReport != null)
-				DefineReport(axSpreadsheet1);
-			if (Query != null)
-				Query(axSpreadsheet1);
-			if (DefineReportFooter != null)
-				DefineReportFooter(axSpreadsheet1);
+			try
+			{
+				skProgressBar.Visible = true;
+				axSpreadsheet1.DisplayGridlines = false;
+				axSpreadsheet1.DisplayOfficeLogo = false;
+				axSpreadsheet1.DisplayToolbar = false;
+				// The order matters: DefineReport lays out the sheet, Query fills it, and
+				// DefineReportFooter runs last so the footer is written after the filled rows.
+				if (DefineReport != null)
+					DefineReport(axSpreadsheet1);
+				if (Query != null)
+					Query(axSpreadsheet1);
+				if (DefineReportFooter != null)
+					DefineReportFooter(axSpreadsheet1);
+			}
+			catch (System.Exception ex)
+			{
+				// A failed query (no database server, say) is told; the form and the program stay.
+				MessageBox.Show(ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 			skProgressBar.Visible = false;
 			axSpreadsheet1.StartEdit += new AxMicrosoft.Office.Interop.Owc11.ISpreadsheetEventSink_StartEditEventHandler(axSpreadsheet1_StartEdit);
 		}
@@ -328,7 +336,14 @@ namespace Report
 						// Disabling the toolbar stops another click from starting a second query
 						// while this one runs.
 						toolBar.Enabled = false;
-						Query(axSpreadsheet1);
+						try
+						{
+							Query(axSpreadsheet1);
+						}
+						catch (System.Exception ex)
+						{
+							MessageBox.Show(ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
+						}
 						toolBar.Enabled = true;
 						skProgressBar.Visible = false;
 					}

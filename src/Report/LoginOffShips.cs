@@ -71,7 +71,7 @@ namespace Report
             ExsitsReport(da, P_Common.GM_P_Configuration.gclsEnterprise.Code, monthSelector.Year, monthSelector.Month);
             da.Connection_DB.Open();
             string strSql = GetDataReaderSql();
-            System.Data.OleDb.OleDbDataReader reader = da.ExecuteReader(strSql);
+            System.Data.IDataReader reader = da.ExecuteReader(strSql);
             this.skProgressBar.Value = 50;
             Range range = null;
             // Data starts at row 6. After the loop, RowCount is the first row below the data. For
@@ -139,7 +139,7 @@ namespace Report
             string strSql = @"insert into tbl_rp_newlicence (scode,nyear,nmonth,sShipName,sOperatorLicence,sShipLicence,sCreditNo,sShipNo,sShipOwner,sOperator,dIssueDate,sShipClass,dBuildDate,nParameter11,nParameter15,nOperatorVoyage,sMemo) values ('" + SqlText(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "'," + this.ReportDate.Year + "," + this.ReportDate.Month + ",parameter01,parameter02,parameter03,parameter04,parameter05,parameter06,parameter07,parameter08,parameter09,parameter10,parameter11,parameter12,parameter13,parameter14)";
             string strSql2 = "";
 
-            for (int i = 6; i <= RowCount; i++)
+            for (int i = 6; i < RowCount; i++)
             {
                 strSql2 = strSql.Replace("parameter01", "'" + SqlText((sheet.Cells[i, 2] as Range).Value2.ToString()) + "'");
                 strSql2 = strSql2.Replace("parameter02", "'" + SqlText((sheet.Cells[i, 3] as Range).Value2.ToString()) + "'");

@@ -226,7 +226,7 @@ namespace Report
             string sSql = GetDataReaderSql();
 
             da.Connection_DB.Open();
-            OleDbDataReader dr = da.ExecuteReader(sSql);
+            System.Data.IDataReader dr = da.ExecuteReader(sSql);
             //进度条
             skProgressBar.Value = 50;
           

@@ -144,7 +144,7 @@ namespace Report
             // between computing fresh totals and reloading saved rows.
             ExsitsReport(dal, P_Common.GM_P_Configuration.gclsEnterprise.Code, this.ReportDate.Year, this.ReportDate.Month);
             dal.Connection_DB.Open();
-            OleDbDataReader dr = dal.ExecuteReader(GetDataReaderSql());
+            System.Data.IDataReader dr = dal.ExecuteReader(GetDataReaderSql());
             skProgressBar.Value = 50;
 
             Range range = null;

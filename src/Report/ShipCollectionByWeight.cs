@@ -7,7 +7,6 @@ using P_Common;
 using P_DataAccess;
 using T_BusinessFacade;
 using T_Common;
-using T_Public;
 using AxMicrosoft.Office.Interop.Owc11;
 using Microsoft.Office.Interop.Owc11;
 
