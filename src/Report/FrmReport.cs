@@ -327,52 +327,55 @@ namespace Report
 		{
 			// Buttons are matched by their Text, so changing a caption in InitializeComponent
 			// means changing the matching case label too, or the click does nothing.
-			switch (e.Button.Text)
+			try
 			{
-				case "查询":
-					if (Query != null)
-					{
-						skProgressBar.Visible = true;
-						// Disabling the toolbar stops another click from starting a second query
-						// while this one runs.
-						toolBar.Enabled = false;
-						try
+				switch (e.Button.Text)
+				{
+					case "查询":
+						if (Query != null)
 						{
+							skProgressBar.Visible = true;
+							// Disabling the toolbar stops another click from starting a second query
+							// while this one runs.
+							toolBar.Enabled = false;
 							Query(axSpreadsheet1);
+							toolBar.Enabled = true;
+							skProgressBar.Visible = false;
 						}
-						catch (System.Exception ex)
+						break;
+					case "保存":
+						if (Save != null)
+							Save(axSpreadsheet1);
+						break;
+					case "上报":
+						if (Commit != null)
+							Commit(axSpreadsheet1);
+						break;
+					case "导出":
+						if (Export != null)
+							Export();
+						else
 						{
-							MessageBox.Show(ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
+							SaveFileDialog fileDialog = new SaveFileDialog();
+							if (fileDialog.ShowDialog() == DialogResult.OK)
+								axSpreadsheet1.Export(fileDialog.FileName, Microsoft.Office.Interop.Owc11.SheetExportActionEnum.ssExportActionOpenInExcel, Microsoft.Office.Interop.Owc11.SheetExportFormat.ssExportAsAppropriate);
 						}
-						toolBar.Enabled = true;
-						skProgressBar.Visible = false;
-					}
-					break;
-				case "保存":
-					if (Save != null)
-						Save(axSpreadsheet1);
-					break;
-				case "上报":
-					if (Commit != null)
-						Commit(axSpreadsheet1);
-					break;
-				case "导出":
-					if (Export != null)
-						Export();
-					else
-					{
-						SaveFileDialog fileDialog = new SaveFileDialog();
-						if (fileDialog.ShowDialog() == DialogResult.OK)
-							axSpreadsheet1.Export(fileDialog.FileName, Microsoft.Office.Interop.Owc11.SheetExportActionEnum.ssExportActionOpenInExcel, Microsoft.Office.Interop.Owc11.SheetExportFormat.ssExportAsAppropriate);
-					}
-					break;
-				case "打印":
-					if (Print != null)
-						Print();
-					break;
-				case "退出":
-					this.Close();
-					break;
+						break;
+					case "打印":
+						if (Print != null)
+							Print();
+						break;
+					case "退出":
+						this.Close();
+						break;
+				}
+			}
+			catch (System.Exception ex)
+			{
+				// A failed query or save (no database server, say) is told; the form stays usable.
+				toolBar.Enabled = true;
+				skProgressBar.Visible = false;
+				MessageBox.Show(ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 		#endregion

@@ -21,18 +21,21 @@ namespace Report
 			Form host = new Form();
 			host.IsMdiContainer = true;
 			host.Text = "报表";
+			host.Size = new System.Drawing.Size(1024, 720);
 			host.WindowState = FormWindowState.Maximized;
 			host.Shown += delegate { OpenReport(args.Length > 0 ? args[0] : "AllShips", host); };
 			Application.Run(host);
 		}
 
 		/// <summary>
-		/// Creates the report form of that class name and shows it in the host.
+		/// Creates the report form of that class name (a ship report, or an annual census screen of
+		/// Report.YearCensorReport) and shows it in the host through its EntryPoint.
 		/// </summary>
-		public static FrmReport OpenReport(string name, Form host)
+		public static Form OpenReport(string name, Form host)
 		{
-			FrmReport report = (FrmReport)Activator.CreateInstance(typeof(Program).Assembly.GetType("Report." + name, true));
-			report.EntryPoint(true, true, host);
+			Type type = typeof(Program).Assembly.GetType("Report." + name) ?? typeof(Program).Assembly.GetType("Report.YearCensorReport." + name, true);
+			Form report = (Form)Activator.CreateInstance(type);
+			type.GetMethod("EntryPoint").Invoke(report, new object[] { true, true, host });
 			return report;
 		}
 	}

@@ -9,7 +9,6 @@ using System.Resources;
 using System.IO;
 
 using Teltavik.Slp.Resource;
-using Teltavik.Slp.SlpClient;
 using Teltavik.Slp.UI.WinControls;
 
 namespace Teltavik.Slp.SlpClientTools

@@ -424,7 +424,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 flagIsInToday = false;
             }
             myCommand.SelectCommand.CommandText = myCommandText;
-            this.ExecuteSQL(myCommand, testReport, "TB_TEST_INFO");
+            ExecuteSQL(myCommand, testReport, "TB_TEST_INFO");
 
             if (testReport.Tables["TB_TEST_INFO"].Rows.Count <= 0)
             {

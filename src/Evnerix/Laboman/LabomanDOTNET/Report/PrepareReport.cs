@@ -15,7 +15,6 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 		private const string ReportPath = ".\\ReportSource\\";		//报告路径
 		private const int TableCount = 28;				//数据集的table个数
 		private string TerminalCode;
-		public static string HospitalName;
 
 		/// <summary>
 		/// This is read by FillBioReport and FillMicroSumData. "1" adds a filter requiring a

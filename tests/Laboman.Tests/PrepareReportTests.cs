@@ -1,0 +1,165 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Windows.Forms;
+using Evnerix.Laboman.LabomanDOTNET.Report;
+using Xunit;
+
+namespace Laboman.Tests
+{
+    /// <summary>
+    /// The jobs that need no database, run as the example runs them: PrepareReport built without a
+    /// query, templates under .\ReportSource\ of the current folder (MONO_IOMAP=all), the modal
+    /// preview read and closed by a timer. The print path needs a printer queue.
+    /// </summary>
+    public class PrepareReportTests
+    {
+        private readonly PrepareReport prepare = new PrepareReport(null, "示例医院");
+
+        public PrepareReportTests()
+        {
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+        }
+
+        /// <summary>Runs the job and returns what its preview showed ("" when none opened).</summary>
+        private static string Preview(Func<string> job, out string result)
+        {
+            string shown = "";
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    Form preview = null;
+                    foreach (Form form in Application.OpenForms)
+                        if (form is Report) preview = form;
+                    if (preview == null) return;
+                    timer.Stop();
+                    shown = preview.Controls[0].Text;
+                    preview.Close();
+                };
+                timer.Start();
+                result = job();
+            }
+            return shown;
+        }
+
+        private static DataTable Table(string name, string columns, params string[] rows)
+        {
+            DataTable table = new DataTable(name);
+            foreach (string column in columns.Split(','))
+                table.Columns.Add(column);
+            foreach (string row in rows)
+                table.Rows.Add(row.Split(','));
+            return table;
+        }
+
+        private static readonly string[] QCHead = { "2024-03-01", "BS-800", "QC01", "09:30", "L2024", "生化", "1" };
+
+        private static DataTable QC(params string[] rows)
+        {
+            return Table("QC", "ItemName,CURRENT_RESULT,ItemTarget,ItemLimit,ItemSD,ItemUnit,ITEM_CODE,ItemRange,LIMIT_FLG", rows);
+        }
+
+        private string BioSta(string searchType)
+        {
+            string result;
+            string shown = Preview(() => prepare.PrintBioSta(Table("BIO_STAT", "BACT_NAME,SAMPLE_COUNT", "大肠埃希菌,12"),
+                new[] { "2024-01-01", "2024-01-31", "全部", "血液", searchType }, 0), out result);
+            Assert.Equal("0", result);
+            return shown;
+        }
+
+        [Fact]
+        public void TodayQC_PreviewsItemsAndHead()
+        {
+            string result;
+            string shown = Preview(() => prepare.PrintTodayQCReport(QC("葡萄糖,5.6,5.5,±2SD,0.2,mmol/L,GLU,5.1-5.9,0"), QCHead), out result);
+            Assert.Equal("0", result);
+            Assert.StartsWith("Report_TodayQC.rpt", shown);
+            Assert.Contains("[TodayQC]\r\nItemName | Current_Result | ItemTarget | ItemLimit | ItemSD | ItemUnit | Item_Code | ItemRange | ItemSDFlag\r\n"
+                + "葡萄糖 | 5.6 | 5.5 | ±2SD | 0.2 | mmol/L | GLU | 5.1-5.9 | 0", shown);
+            Assert.Contains("[TodayQCHead]\r\nTestDate | Instrument | SAMPLE_ID | TEST_TIME | LOT_NO | TEST_TYPE | VALID_FLG\r\n"
+                + "2024-03-01 | BS-800 | QC01 | 09:30 | L2024 | 生化 | 1", shown);
+        }
+
+        [Fact]
+        public void TodayQC_NonPositiveValuesShowZero_TextResultIsKeptWithoutLimit()
+        {
+            string result;
+            string shown = Preview(() => prepare.PrintTodayQCReport(QC("尿素,-0.3,0,±2SD,-1,mmol/L,UREA,5.4-6.6,1",
+                "肌酐,溶血,80,±2SD,4,umol/L,CREA,72-88,0"), QCHead), out result);
+            Assert.Equal("0", result);
+            Assert.Contains("尿素 | 0 | 0 | ±2SD | 0 | mmol/L | UREA | 5.4-6.6 | 1", shown);
+            Assert.Contains("肌酐 | 溶血 | 80 |  | 4 | umol/L | CREA | 72-88 | 0", shown);
+        }
+
+        [Fact]
+        public void BioSta_PreviewsCopyAndStatInfo_BacteriaTitle()
+        {
+            string shown = BioSta("0");
+            Assert.StartsWith("Bio_StatReport1.rpt", shown);
+            Assert.Contains("[BIO_STAT]\r\nBACT_NAME | SAMPLE_COUNT\r\n大肠埃希菌 | 12", shown);
+            Assert.Contains("[STAT_INFO]\r\nHOSPITAL_NAME | START_DATE | END_DATE | RESULT_TYPE | SAMPLE_TYPE | SEARCH_TYPE | REPORT_NAME\r\n"
+                + "示例医院 | 2024-01-01 | 2024-01-31 | 全部 | 血液 | 0 | 细菌结果统计", shown);
+        }
+
+        [Fact]
+        public void BioSta_SearchTypeTwo_PositiveNegativeTitle()
+        {
+            Assert.Contains("| 2 | 阴阳性统计", BioSta("2"));
+        }
+
+        [Fact]
+        public void BioSta2_TitleComesFromSixthCondition()
+        {
+            string result;
+            string shown = Preview(() => prepare.PrintBioSta2(Table("ANTI_STAT", "ANTI_NAME,R", "阿莫西林,3"),
+                new[] { "2024-01-01", "2024-01-31", "全部", "尿液", "0", "药敏结果统计" }, 0), out result);
+            Assert.Equal("0", result);
+            Assert.StartsWith("Bio_StatReport2.rpt", shown);
+            Assert.Contains("[ANTI_STAT]\r\nANTI_NAME | R\r\n阿莫西林 | 3", shown);
+            Assert.Contains("示例医院 | 2024-01-01 | 2024-01-31 | 全部 | 尿液 | 0 | 药敏结果统计", shown);
+        }
+
+        [Fact]
+        public void HZWorkList_PreviewsGivenDataSet()
+        {
+            DataSet data = new DataSet();
+            data.Tables.Add(Table("TB_SAMPLE_LIST", "SAMPLE_ID,NAME,ITEM_NAME", "1,张三,肝功能"));
+            string result;
+            string shown = Preview(() => prepare.PrintHZWorkList(data), out result);
+            Assert.Equal("0", result);
+            Assert.Equal("Report_WorkList_List.rpt\r\n\r\n[TB_SAMPLE_LIST]\r\nSAMPLE_ID | NAME | ITEM_NAME\r\n1 | 张三 | 肝功能", shown);
+        }
+
+        [Fact]
+        public void Report_PrintsWithoutPreview_MissingTemplateGives81001()
+        {
+            DataSet data = new DataSet();
+            data.Tables.Add(Table("TB_SAMPLE_LIST", "SAMPLE_ID", "1"));
+            string result;
+            string shown = Preview(() => new Report().previewReport(@".\ReportSource\Report_WorkList_List.rpt", data, "", "A4", "", "", "H", 1), out result);
+            Assert.Equal("0", result);
+            Assert.Equal("", shown);
+            Assert.Equal("81001", new Report().previewReport(@".\ReportSource\Missing.rpt", data, "", "", "", "", "", 0));
+        }
+
+        [Fact]
+        public void IsNumeric_AcceptsSignedDecimals_RejectsOtherText()
+        {
+            Assert.True(PrepareReport.isNumeric("-3.5"));
+            Assert.True(PrepareReport.isNumeric("12"));
+            Assert.False(PrepareReport.isNumeric("1.2.3"));
+            Assert.False(PrepareReport.isNumeric("3-4"));
+            Assert.False(PrepareReport.isNumeric("1e5"));
+            Assert.False(PrepareReport.isNumeric(""));
+        }
+
+        [Fact]
+        public void ExecuteSQL_FillFailureReturnsFalse()
+        {
+            Assert.False(PrepareReport.ExecuteSQL(new SqlDataAdapter(new SqlCommand("SELECT 1")), new DataSet(), "TB_TEST_INFO"));
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using Xunit;
+
+namespace Report.Tests
+{
+	/// <summary>
+	/// The reports that query the ship database. No SQL Server can be had here, so the connection
+	/// string points at a port on this machine that drops every connection: each report must lay
+	/// out its sheet, ask its month, hand its SQL to the database layer (seen as a connection),
+	/// tell the user of the failure and stay open; Save must reach the database again.
+	/// </summary>
+	public class ShipQueryTests
+	{
+		[Theory]
+		[InlineData("EntChange", "A1", "水运企业货运运力动态表 (  {M}  月份)", "B2", "企业名称")]
+		[InlineData("EntShipChange", "A1", "水运企业货运运力动态表 (  {M}  月份)", "B2", "企业名称")]
+		[InlineData("LoginOffShips", "A2", "{Y}年{M}月", "B4", "船名")]
+		[InlineData("NewLicence", "A2", "{Y}年{M}月", "A3", "填报单位：市港航管理处")]
+		[InlineData("ShipChangeMonthly", "F3", "{Y}年{M}月", "B11", "艘")]
+		[InlineData("ShipCollectionByAge", "A2", "{Y}年{M}月", "A3", "填报单位：市港航管理处")]
+		[InlineData("ShipCollectionByArea", "A2", "{Y}年{M}月", "A3", "填报单位：市港航管理处")]
+		[InlineData("ShipCollectionByWeight", "A2", "{Y}年{M}月", "A3", "填报单位：市港航管理处")]
+		public void ReportAsksItsMonthAndHandsItsQueryToTheDatabase(string name, string monthCell, string month, string layoutCell, string layout)
+		{
+			using (DeadServer server = new DeadServer())
+			using (Ui ui = new Ui())
+			{
+				Ui.Login("02", server.Port);
+				FrmReport report = ui.Open(name);
+				AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet = Ui.Sheet(report);
+				Assert.Equal(month.Replace("{Y}", DateTime.Today.Year.ToString()).Replace("{M}", DateTime.Today.Month.ToString()), Ui.Cell(sheet, monthCell));
+				Assert.Equal(layout, Ui.Cell(sheet, layoutCell));
+				Assert.True(server.Connections > 0);
+				Assert.NotEmpty(ui.Messages);
+				Assert.False(report.IsDisposed);
+
+				int before = server.Connections;
+				ui.Click(report, "保存");
+				if (name != "ShipChangeMonthly")
+					Assert.True(server.Connections > before);
+			}
+		}
+	}
+}

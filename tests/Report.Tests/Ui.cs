@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using AxMicrosoft.Office.Interop.Owc11;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Report.Tests
+{
+	/// <summary>
+	/// Opens report forms as Program.Main does and answers the dialogs they raise: the month
+	/// selector with its default month, message boxes with OK (their texts are kept).
+	/// </summary>
+	public class Ui : IDisposable
+	{
+		public readonly Form Host = new Form();
+		public readonly List<string> Messages = new List<string>();
+		private readonly System.Windows.Forms.Timer answerer = new System.Windows.Forms.Timer();
+
+		public Ui()
+		{
+			Host.IsMdiContainer = true;
+			Host.Show();
+			answerer.Interval = 100;
+			answerer.Tick += delegate { Answer(); };
+			answerer.Start();
+		}
+
+		/// <summary>
+		/// Sets the enterprise and a connection string aimed at a listener on this machine.
+		/// </summary>
+		public static void Login(string code, int port)
+		{
+			P_Common.GM_P_Configuration.gclsEnterprise.ID = 1;
+			P_Common.GM_P_Configuration.gclsEnterprise.Code = code;
+			P_Common.GM_P_Configuration.gclsEnterprise.Unit = "市港航管理处";
+			P_Common.GM_P_Configuration.gstrConnectionString = "Data Source=localhost," + port + ";Initial Catalog=Ship;User ID=report;Password=report;Connect Timeout=3;Pooling=false";
+		}
+
+		/// <summary>
+		/// Opens the report by class name, as the start does, and waits until its worker thread is done.
+		/// </summary>
+		public FrmReport Open(string name)
+		{
+			FrmReport report = (FrmReport)Program.OpenReport(name, Host);
+			WaitFor(() => ProgressBar(report) != null && !ProgressBar(report).Visible);
+			return report;
+		}
+
+		public static Control ProgressBar(FrmReport report)
+		{
+			return (Control)typeof(FrmReport).GetField("skProgressBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(report);
+		}
+
+		public static AxSpreadsheet Sheet(Form report)
+		{
+			return (AxSpreadsheet)report.GetType().BaseType.GetField("axSpreadsheet1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(report);
+		}
+
+		public static string Cell(AxSpreadsheet sheet, string address)
+		{
+			return Convert.ToString(sheet.get_Range(address, address).Value2);
+		}
+
+		/// <summary>
+		/// Clicks the toolbar button with that caption, as a user does.
+		/// </summary>
+		public void Click(FrmReport report, string caption)
+		{
+			ToolBar toolBar = (ToolBar)typeof(FrmReport).GetField("toolBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(report);
+			ToolBarButton button = toolBar.Buttons.Cast<ToolBarButton>().First(b => b.Text == caption);
+			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(button) });
+		}
+
+		public void WaitFor(Func<bool> condition)
+		{
+			DateTime end = DateTime.Now.AddSeconds(30);
+			while (!condition())
+			{
+				if (DateTime.Now > end)
+					throw new TimeoutException();
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
+		}
+
+		private void Answer()
+		{
+			foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+			{
+				if (form is MonthSelector)
+					form.DialogResult = DialogResult.OK;
+				else if (form.GetType().Name == "MessageBoxForm")
+				{
+					lock (Messages)
+						Messages.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
+					form.DialogResult = DialogResult.OK;
+				}
+			}
+		}
+
+		public void Dispose()
+		{
+			answerer.Dispose();
+			Host.Close();
+			Host.Dispose();
+		}
+	}
+
+	/// <summary>
+	/// A port on this machine that takes connections and drops them: it counts the database
+	/// calls that reach the network, where no SQL Server answers.
+	/// </summary>
+	public class DeadServer : IDisposable
+	{
+		private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		private int connections;
+
+		public DeadServer()
+		{
+			listener.Start();
+			Accept();
+		}
+
+		public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
+		public int Connections { get { return connections; } }
+
+		private void Accept()
+		{
+			listener.BeginAcceptTcpClient(result =>
+			{
+				try
+				{
+					listener.EndAcceptTcpClient(result).Close();
+					Interlocked.Increment(ref connections);
+					Accept();
+				}
+				catch (ObjectDisposedException)
+				{
+				}
+			}, null);
+		}
+
+		public void Dispose()
+		{
+			listener.Stop();
+		}
+	}
+}
