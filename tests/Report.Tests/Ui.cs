@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -21,6 +22,27 @@ namespace Report.Tests
 		public readonly Form Host = new Form();
 		public readonly List<string> Messages = new List<string>();
 		private readonly System.Windows.Forms.Timer answerer = new System.Windows.Forms.Timer();
+
+		static Ui()
+		{
+			// Under the test host, Application.StartupPath is the host's folder: the program's data
+			// go there as they go beside Report.exe.
+			string from = AppDomain.CurrentDomain.BaseDirectory, to = Application.StartupPath;
+			foreach (string file in Directory.GetFiles(from, "*.xml", SearchOption.AllDirectories))
+			{
+				string target = Path.Combine(to, file.Substring(from.Length).TrimStart('/'));
+				Directory.CreateDirectory(Path.GetDirectoryName(target));
+				File.Copy(file, target, true);
+			}
+			// The program ships the templates of 2026 and opens on the current year.
+			string reports = Path.Combine(to, "Reports"), year = DateTime.Now.Year.ToString();
+			if (!Directory.Exists(Path.Combine(reports, year + "年审表格")))
+			{
+				Directory.CreateDirectory(Path.Combine(reports, year + "年审表格"));
+				foreach (string file in Directory.GetFiles(Path.Combine(reports, "2026年审表格")))
+					File.Copy(file, Path.Combine(reports, year + "年审表格", Path.GetFileName(file).Replace("2026", year)));
+			}
+		}
 
 		public Ui()
 		{
@@ -77,7 +99,7 @@ namespace Report.Tests
 			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(button) });
 		}
 
-		public void WaitFor(Func<bool> condition)
+		public static void WaitFor(Func<bool> condition)
 		{
 			DateTime end = DateTime.Now.AddSeconds(30);
 			while (!condition())

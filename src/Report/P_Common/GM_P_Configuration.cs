@@ -33,5 +33,6 @@ namespace P_Common
 		public int ID;
 		public string Code = "";
 		public string Unit = "";
+		public string Name { get { return Unit; } }
 	}
 }

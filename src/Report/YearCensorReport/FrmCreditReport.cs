@@ -12,7 +12,7 @@ using P_Common;
 using P_BusinessFacade;
 using P_Public;
 
-namespace Report.YearCensorReport
+namespace Report
 {
 	/// <summary>
 	/// Base window for annual report views. Subclasses assign Business and override ExistsReport,

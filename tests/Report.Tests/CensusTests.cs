@@ -1,0 +1,248 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using AxMicrosoft.Office.Interop.Owc11;
+using Xunit;
+
+namespace Report.Tests
+{
+	/// <summary>
+	/// The annual census screens (Report.YearCensorReport), opened as the start opens them. Their
+	/// modal dialogs (YearSelector, MessageBox, file dialogs) are answered from another thread.
+	/// </summary>
+	public class CensusTests : IDisposable
+	{
+		private readonly Form host = new Form();
+		private readonly DeadServer server = new DeadServer();
+		private readonly string dir = Path.Combine(Path.GetTempPath(), "census-" + Guid.NewGuid().ToString("N"));
+
+		public CensusTests()
+		{
+			Ui.Login("02", server.Port);
+			Directory.CreateDirectory(dir);
+			host.IsMdiContainer = true;
+			host.Show();
+		}
+
+		public void Dispose()
+		{
+			host.Close();
+			server.Dispose();
+			Directory.Delete(dir, true);
+		}
+
+		[Theory]
+		[InlineData("FrmCJ", "长江水系企业主要管理人员名单")]
+		[InlineData("FrmKS", "跨省企业管理人员名单")]
+		[InlineData("FrmEntTransReport", "营运船舶汇总表")]
+		[InlineData("FrmEntTransScaleReport", "运力汇总表")]
+		[InlineData("FrmOperationReport", "企业年审表")]
+		public void RefreshLoadsTheTemplate(string name, string title)
+		{
+			Form report = Open(name);
+			Assert.True(report.IsMdiChild);
+			Assert.Null(Cell(report, "A1"));
+			Click(report, "刷新");
+			Assert.Contains(title, (string)Cell(report, "A1"));
+			Assert.Equal("序号", Cell(report, name.StartsWith("FrmEnt") || name == "FrmOperationReport" ? "A4" : "A3"));
+		}
+
+		[Fact]
+		public void ExportWritesTheSheet()
+		{
+			Form report = Open("FrmEntTransReport");
+			Click(report, "刷新");
+			string file = Path.Combine(dir, "export.xml");
+			Task<string> dialog = Answer("DialogForm", FileName(file));
+			Click(report, "导出Excel");
+			dialog.Wait();
+			AxSpreadsheet copy = new AxSpreadsheet();
+			copy.XMLURL = file;
+			Assert.Equal(Cell(report, "A1"), copy.get_Range("A1", "A1").Value2);
+			Assert.Equal(32.0, copy.get_Range("AI6", "AI6").Value2);
+		}
+
+		[Fact]
+		public void CreditCollectAsksYearAndUnitAndReportsTheDatabase()
+		{
+			Task<string> selector = Answer("YearSelector", Ok);
+			Task<string> failure = Answer("MessageBoxForm", Close);
+			Form report = Open("CreditCollect");
+			selector.Wait();
+			Assert.False(string.IsNullOrEmpty(failure.Result));
+			Assert.Equal(1, server.Connections);
+			WaitLoaded(report);
+			Assert.Equal("年度核查情况汇总表", Cell(report, "A1"));
+			Assert.True(Button(report, "保存").Visible);
+			Task<string> saved = Answer("MessageBoxForm", Close);
+			Click(report, "保存");
+			Assert.Equal("保存失败！", saved.Result);
+			saved = Answer("MessageBoxForm", Close);
+			Click(report, "上报");
+			Assert.Equal("上报失败！", saved.Result);
+		}
+
+		[Fact]
+		public void CreditCollectWithoutAChoiceQueriesNothing()
+		{
+			Task<string> selector = Answer("YearSelector", Close);
+			Form report = Open("CreditCollect");
+			selector.Wait();
+			WaitLoaded(report);
+			Assert.Equal("年度核查情况汇总表", Cell(report, "A1"));
+			Assert.False(Button(report, "保存").Visible);
+			Assert.Equal(0, server.Connections);
+		}
+
+		[Fact]
+		public void Deployment01LoadsTheYearSheetAndImports()
+		{
+			Form report = Open01(2026);
+			Assert.Equal("( 2026 )年年度核查情况汇总表", Cell(report, "A1"));
+			string xml = Path.Combine(dir, "a.xml"), xls = Path.Combine(dir, "b.xls");
+			File.WriteAllText(xml, "<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\" xmlns:ss=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet ss:Name=\"S\"><Table>"
+				+ "<Row ss:Index=\"5\"><Cell ss:Index=\"4\"><Data ss:Type=\"Number\">42</Data></Cell></Row></Table></Worksheet></Workbook>");
+			WriteXls(xls, 4, 3, 42.0);
+			Import(report, xml);
+			Assert.Equal(1, server.Connections);
+			Import(report, xls);
+			Assert.Equal(2, server.Connections);
+			// The .xls was saved as XML Spreadsheet beside it and imported as the .xml is.
+			AxSpreadsheet converted = new AxSpreadsheet();
+			converted.XMLURL = Path.Combine(dir, "b.xml");
+			Assert.Equal(42.0, converted.get_Range("D5", "D5").Value2);
+		}
+
+		[Fact]
+		public void Deployment01WithoutAYearSheetKeepsTheTemplate()
+		{
+			Form report = Open01(1999);
+			Assert.Equal("年度核查情况汇总表", Cell(report, "A1"));
+		}
+
+		[Fact]
+		public void ImportOfABrokenFileIsReported()
+		{
+			Form report = Open01(2026);
+			string xml = Path.Combine(dir, "broken.xml");
+			File.WriteAllText(xml, "not a sheet");
+			Task<string> failure = Answer("MessageBoxForm", Close);
+			Import(report, xml);
+			Assert.StartsWith(xml + "导入失败！", failure.Result);
+		}
+
+		private Form Open(string name)
+		{
+			Form report = (Form)Program.OpenReport(name, host);
+			Ui.WaitFor(() => report.Visible);
+			return report;
+		}
+
+		private Form Open01(int year)
+		{
+			Ui.Login("01", server.Port);
+			Task<string> selector = Answer("YearSelector", Year(year));
+			Form report = Open("CreditCollect");
+			selector.Wait();
+			WaitLoaded(report);
+			return report;
+		}
+
+		private void Import(Form report, string file)
+		{
+			Task<string> selector = Answer("YearSelector", Year(2026));
+			Task<string> dialog = Answer("DialogForm", FileName(file));
+			Click(report, "导入");
+			Task.WaitAll(selector, dialog);
+		}
+
+		private static object Cell(Form report, string a1)
+		{
+			return report.Controls.OfType<AxSpreadsheet>().Single().get_Range(a1, a1).Value2;
+		}
+
+		private static ToolBarButton Button(Form report, string text)
+		{
+			return report.Controls.OfType<ToolBar>().Single().Buttons.Cast<ToolBarButton>().First(b => b.Text == text);
+		}
+
+		private static void Click(Form report, string text)
+		{
+			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.Instance | BindingFlags.NonPublic)
+				.Invoke(report.Controls.OfType<ToolBar>().Single(), new object[] { new ToolBarButtonClickEventArgs(Button(report, text)) });
+		}
+
+		private static void WaitLoaded(Form report)
+		{
+			Ui.WaitFor(() => report.Controls.OfType<SKControls.SKProgressBar>().Any(p => !p.Visible));
+		}
+
+		/// <summary>
+		/// Waits for the next shown dialog of that class, runs answer on its thread and gives its message.
+		/// </summary>
+		private static Task<string> Answer(string kind, Action<Form> answer)
+		{
+			return Task.Run(() =>
+			{
+				for (DateTime end = DateTime.Now.AddSeconds(60); DateTime.Now < end; Thread.Sleep(50))
+				{
+					Form dialog = null;
+					try
+					{
+						dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == kind && f.Visible);
+					}
+					catch (InvalidOperationException)
+					{
+					}
+					if (dialog == null)
+						continue;
+					FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+					dialog.Invoke(answer, dialog);
+					return message == null ? dialog.Text : (string)message.GetValue(dialog);
+				}
+				throw new TimeoutException(kind);
+			});
+		}
+
+		private static void Ok(Form dialog)
+		{
+			((Button)dialog.AcceptButton).PerformClick();
+		}
+
+		private static void Close(Form dialog)
+		{
+			dialog.Close();
+		}
+
+		private static Action<Form> Year(int year)
+		{
+			return dialog => { dialog.Controls.OfType<NumericUpDown>().Single().Value = year; Ok(dialog); };
+		}
+
+		private static Action<Form> FileName(string file)
+		{
+			return dialog => { dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file; Ok(dialog); };
+		}
+
+		/// <summary>
+		/// An Excel 2.1 worksheet (.xls, BIFF2 records) holding one number at a 0-based row and column.
+		/// </summary>
+		private static void WriteXls(string file, int row, int col, double value)
+		{
+			using (BinaryWriter w = new BinaryWriter(File.Create(file)))
+			{
+				w.Write(new byte[] { 0x09, 0, 4, 0, 2, 0, 0x10, 0 });
+				w.Write(new byte[] { 3, 0, 15, 0 });
+				w.Write((ushort)row);
+				w.Write((ushort)col);
+				w.Write(new byte[3]);
+				w.Write(value);
+				w.Write(new byte[] { 0x0A, 0, 0, 0 });
+			}
+		}
+	}
+}
