@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 
 namespace msdatasrc
 {
@@ -121,19 +122,19 @@ namespace Microsoft.Office.Interop.Owc11
         }
 
         /// <summary>
-        /// Applies a format change to every cell, given with its row and column. Whole columns
-        /// (or rows) change their existing cells and the format that cells made later start from;
-        /// that format is passed with row (or column) 0.
+        /// Applies a format change to every cell, given with its row and column. Whole rows or
+        /// columns change their existing cells; whole columns also change the format that cells
+        /// made later start from, which is passed with row 0.
         /// </summary>
         internal void Format(Action<Cell, int, int> change)
         {
-            bool wholeCols = R1 == 1 && R2 == Sheet.MaxRow, wholeRows = C1 == 1 && C2 == Sheet.MaxCol;
+            bool wholeCols = R1 == 1 && R2 == Sheet.MaxRow;
             lock (Sheet.Sync)
             {
-                if (wholeCols || wholeRows)
+                if (wholeCols || (C1 == 1 && C2 == Sheet.MaxCol))
                 {
-                    for (int i = wholeCols ? C1 : R1; i <= (wholeCols ? C2 : R2); i++)
-                        change(Sheet.Template(wholeCols ? Sheet.ColFormat : Sheet.RowFormat, i), wholeCols ? 0 : i, wholeCols ? i : 0);
+                    for (int c = C1; c <= C2 && wholeCols; c++)
+                        change(Sheet.ColFormat.ContainsKey(c) ? Sheet.ColFormat[c] : Sheet.ColFormat[c] = new Cell(), 0, c);
                     foreach (KeyValuePair<long, Cell> kv in new List<KeyValuePair<long, Cell>>(Sheet.Cells))
                         if (Area.Contains(Sheet.ColOf(kv.Key), Sheet.RowOf(kv.Key)))
                             change(kv.Value, Sheet.RowOf(kv.Key), Sheet.ColOf(kv.Key));
@@ -190,13 +191,13 @@ namespace Microsoft.Office.Interop.Owc11
         public double? Size;
         public XlHAlign? HAlign;
         public XlVAlign? VAlign;
-        public XlLineStyle?[] Edges = new XlLineStyle?[4];
+        public XlLineStyle?[] Edges = new XlLineStyle?[4];     // top, bottom, left, right
 
         public Cell CopyFormat()
         {
             Cell copy = (Cell)MemberwiseClone();
-            copy.Value = null;
             copy.Edges = (XlLineStyle?[])Edges.Clone();
+            copy.Value = null;
             return copy;
         }
 
@@ -210,7 +211,7 @@ namespace Microsoft.Office.Interop.Owc11
         public const double DefaultWidth = 54, DefaultHeight = 14.25;
         public readonly object Sync = new object();
         public readonly Dictionary<long, Cell> Cells = new Dictionary<long, Cell>();
-        public readonly Dictionary<int, Cell> ColFormat = new Dictionary<int, Cell>(), RowFormat = new Dictionary<int, Cell>();
+        public readonly Dictionary<int, Cell> ColFormat = new Dictionary<int, Cell>();
         /// <summary>Merged areas: X is the first column, Y the first row.</summary>
         public readonly List<Rectangle> Merges = new List<Rectangle>();
         public readonly Dictionary<int, double> Widths = new Dictionary<int, double>(), Heights = new Dictionary<int, double>();
@@ -224,20 +225,12 @@ namespace Microsoft.Office.Interop.Owc11
 
         public Cell Find(int r, int c) { Cell cell; Cells.TryGetValue(Key(r, c), out cell); return cell; }
 
-        /// <summary>Finds or creates a cell; a new one starts from its column's or row's format.</summary>
+        /// <summary>Finds or creates a cell; a new one starts from its column's format.</summary>
         public Cell Get(int r, int c)
         {
             Cell cell = Find(r, c), start;
             if (cell == null)
-                Cells[Key(r, c)] = cell = ColFormat.TryGetValue(c, out start) || RowFormat.TryGetValue(r, out start) ? start.CopyFormat() : new Cell();
-            return cell;
-        }
-
-        public Cell Template(Dictionary<int, Cell> formats, int index)
-        {
-            Cell cell;
-            if (!formats.TryGetValue(index, out cell))
-                formats[index] = cell = new Cell();
+                Cells[Key(r, c)] = cell = ColFormat.TryGetValue(c, out start) ? start.CopyFormat() : new Cell();
             return cell;
         }
 
@@ -251,30 +244,18 @@ namespace Microsoft.Office.Interop.Owc11
                 Get(r, c).Edges[edge ^ 1] = style;
         }
 
-        public Rectangle? MergeAt(int r, int c)
-        {
-            int i = Merges.FindIndex(m => m.Contains(c, r));
-            return i < 0 ? (Rectangle?)null : Merges[i];
-        }
+        public Rectangle? MergeAt(int r, int c) { return Merges.Cast<Rectangle?>().FirstOrDefault(m => m.Value.Contains(c, r)); }
 
         /// <summary>True for a cell under a merge other than its top-left one.</summary>
-        public bool Hidden(int r, int c)
-        {
-            Rectangle? m = MergeAt(r, c);
-            return m != null && (m.Value.X != c || m.Value.Y != r);
-        }
+        public bool Hidden(int r, int c) { return MergeAt(r, c) != null && MergeAt(r, c).Value.Location != new Point(c, r); }
 
         public double Width(int c) { double w; return Widths.TryGetValue(c, out w) ? w : DefaultWidth; }
         public double Height(int r) { double h; return Heights.TryGetValue(r, out h) || fitted.TryGetValue(r, out h) ? h : DefaultHeight; }
 
         /// <summary>A row without a height of its own grows to fit a larger font.</summary>
-        public void Fit(int r, double fontSize)
-        {
-            if (r > 0 && fontSize * 1.4 > Height(r))
-                fitted[r] = fontSize * 1.4;
-        }
+        public void Fit(int r, double fontSize) { if (r > 0 && fontSize * 1.4 > Height(r)) fitted[r] = fontSize * 1.4; }
 
-        public void Clear() { Cells.Clear(); ColFormat.Clear(); RowFormat.Clear(); Merges.Clear(); Widths.Clear(); Heights.Clear(); fitted.Clear(); }
+        public void Clear() { Cells.Clear(); ColFormat.Clear(); Merges.Clear(); Widths.Clear(); Heights.Clear(); fitted.Clear(); }
 
         public void Touch() { Changed?.Invoke(); }
 
@@ -314,14 +295,6 @@ namespace Microsoft.Office.Interop.Owc11
                 c1 = Math.Min(c1, col == 0 ? 1 : col); c2 = Math.Max(c2, col == 0 ? MaxCol : col);
             }
             return new Range(this, r1, c1, r2, c2);
-        }
-
-        public static string ColumnName(int c)
-        {
-            string name = "";
-            for (; c > 0; c = (c - 1) / 26)
-                name = (char)('A' + (c - 1) % 26) + name;
-            return name;
         }
     }
 }
