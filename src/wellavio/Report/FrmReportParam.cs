@@ -262,7 +262,7 @@ namespace wellavio.Report
 			{
 				FrmReport rpt=new FrmReport();
 				rpt.InitReport(doc, new wellavio.Xml.xmlrst(rst2,"Table"), new wellavio.Xml.xmlrst(rst1,"Table"),false);
-				rpt.Show();
+				if(!rpt.IsDisposed)rpt.Show();
 			}
 		}
 		private void KeyTab_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)

@@ -408,6 +408,7 @@ namespace wellavio.Report{
                     if(RptData==null){
                         // With no data source the report is one page: begin sections, the data
                         // head, end sections, then the page end, with no events raised.
+                        pa.Begin();
                         pa.AddSection(PageBeginString1+ReportName+PageBeginString2+GridLineType+PageBeginString3,0,false);
                         int High;
                         String tmpStock = ImportSectionXml("ReportBegin",out High);
@@ -852,7 +853,7 @@ namespace wellavio.Report{
                             PrintChart(arg);    //激发事件
 
                             String[][] tmpData = wellavio.Xml.XmlToPivotTable.ChgPivot(arg.Data,arg.Line,arg.ValueField,arg.GroupYField,arg.GroupXField);
-                            if(arg.ChartType == ZalbetoChartType.Pie3D)new ZalbetoChartPie3D(bm,tmpData,arg.ShowType,arg.ShowCaption);
+                            if(arg.ChartType == ZalbetoChartType.Pie)new ZalbetoChartPie3D(bm,tmpData,arg.ShowType,arg.ShowCaption);
                             if(arg.ChartType == ZalbetoChartType.Line)new ZalbetoChartLine(bm,tmpData,arg.ShowType,arg.ShowCaption);
                             String GroupXField = arg.GroupXField;
                             if(GroupXField==null)GroupXField="";
