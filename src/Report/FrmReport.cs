@@ -279,8 +279,9 @@ namespace Report
 				skProgressBar.Dock = DockStyle.Fill;
 				skProgressBar.Maximum = 100;
 				skProgressBar.Minimum = 0;
-				Thread initThread = new Thread(new ThreadStart(InitReport));
-				initThread.Start();
+				// InitReport runs on this form's thread once the form is shown: under Mono, windows that
+				// two threads open and paint at once (its month dialog, the sheet) crash the runtime.
+				this.BeginInvoke(new MethodInvoker(InitReport));
 			}
 			catch (System.Exception)
 			{

@@ -72,7 +72,7 @@ namespace Report.Tests
 			Task<string> selector = Answer("YearSelector", Ok);
 			Task<string> failure = Answer("MessageBoxForm", Close);
 			Form report = Open("CreditCollect");
-			selector.Wait();
+			Ui.WaitFor(() => failure.IsCompleted);
 			Assert.False(string.IsNullOrEmpty(failure.Result));
 			Assert.Equal(1, server.Connections);
 			WaitLoaded(report);
@@ -91,7 +91,7 @@ namespace Report.Tests
 		{
 			Task<string> selector = Answer("YearSelector", Close);
 			Form report = Open("CreditCollect");
-			selector.Wait();
+			Ui.WaitFor(() => selector.IsCompleted);
 			WaitLoaded(report);
 			Assert.Equal("年度核查情况汇总表", Cell(report, "A1"));
 			Assert.False(Button(report, "保存").Visible);
@@ -147,7 +147,7 @@ namespace Report.Tests
 			Ui.Login("01", server.Port);
 			Task<string> selector = Answer("YearSelector", Year(year));
 			Form report = Open("CreditCollect");
-			selector.Wait();
+			Ui.WaitFor(() => selector.IsCompleted);
 			WaitLoaded(report);
 			return report;
 		}
