@@ -6,7 +6,6 @@ namespace SKControls
 {
 	/// <summary>
 	/// 进度条: covers the sheet while a report loads and shows a bar with a caption.
-	/// The report code sets Value and Caption from its worker thread, so the setters only repaint.
 	/// </summary>
 	public class SKProgressBar : Control
 	{
