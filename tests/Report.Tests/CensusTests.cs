@@ -46,7 +46,7 @@ namespace Report.Tests
 			Form report = Open(name);
 			Assert.True(report.IsMdiChild);
 			Assert.Null(Cell(report, "A1"));
-			Click(report, "刷新");
+			Ui.Click(report, "刷新");
 			Assert.Contains(title, (string)Cell(report, "A1"));
 			Assert.Equal("序号", Cell(report, name.StartsWith("FrmEnt") || name == "FrmOperationReport" ? "A4" : "A3"));
 		}
@@ -55,10 +55,10 @@ namespace Report.Tests
 		public void ExportWritesTheSheet()
 		{
 			Form report = Open("FrmEntTransReport");
-			Click(report, "刷新");
+			Ui.Click(report, "刷新");
 			string file = Path.Combine(dir, "export.xml");
 			Task<string> dialog = Answer("DialogForm", FileName(file));
-			Click(report, "导出Excel");
+			Ui.Click(report, "导出Excel");
 			dialog.Wait();
 			AxSpreadsheet copy = new AxSpreadsheet();
 			copy.XMLURL = file;
@@ -77,12 +77,12 @@ namespace Report.Tests
 			Assert.Equal(1, server.Connections);
 			WaitLoaded(report);
 			Assert.Equal("年度核查情况汇总表", Cell(report, "A1"));
-			Assert.True(Button(report, "保存").Visible);
+			Assert.True(Ui.Button(report, "保存").Visible);
 			Task<string> saved = Answer("MessageBoxForm", Close);
-			Click(report, "保存");
+			Ui.Click(report, "保存");
 			Assert.Equal("保存失败！", saved.Result);
 			saved = Answer("MessageBoxForm", Close);
-			Click(report, "上报");
+			Ui.Click(report, "上报");
 			Assert.Equal("上报失败！", saved.Result);
 		}
 
@@ -94,7 +94,7 @@ namespace Report.Tests
 			Ui.WaitFor(() => selector.IsCompleted);
 			WaitLoaded(report);
 			Assert.Equal("年度核查情况汇总表", Cell(report, "A1"));
-			Assert.False(Button(report, "保存").Visible);
+			Assert.False(Ui.Button(report, "保存").Visible);
 			Assert.Equal(0, server.Connections);
 		}
 
@@ -156,24 +156,13 @@ namespace Report.Tests
 		{
 			Task<string> selector = Answer("YearSelector", Year(2026));
 			Task<string> dialog = Answer("DialogForm", FileName(file));
-			Click(report, "导入");
+			Ui.Click(report, "导入");
 			Task.WaitAll(selector, dialog);
 		}
 
 		private static object Cell(Form report, string a1)
 		{
 			return report.Controls.OfType<AxSpreadsheet>().Single().get_Range(a1, a1).Value2;
-		}
-
-		private static ToolBarButton Button(Form report, string text)
-		{
-			return report.Controls.OfType<ToolBar>().Single().Buttons.Cast<ToolBarButton>().First(b => b.Text == text);
-		}
-
-		private static void Click(Form report, string text)
-		{
-			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.Instance | BindingFlags.NonPublic)
-				.Invoke(report.Controls.OfType<ToolBar>().Single(), new object[] { new ToolBarButtonClickEventArgs(Button(report, text)) });
 		}
 
 		private static void WaitLoaded(Form report)

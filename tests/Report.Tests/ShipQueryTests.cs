@@ -35,7 +35,7 @@ namespace Report.Tests
 				Assert.False(report.IsDisposed);
 
 				int before = server.Connections;
-				ui.Click(report, "保存");
+				Ui.Click(report, "保存");
 				if (name != "ShipChangeMonthly")
 					Assert.True(server.Connections > before);
 			}

@@ -89,14 +89,18 @@ namespace Report.Tests
 			return Convert.ToString(sheet.get_Range(address, address).Value2);
 		}
 
+		public static ToolBarButton Button(Form report, string caption)
+		{
+			return report.Controls.OfType<ToolBar>().Single().Buttons.Cast<ToolBarButton>().First(b => b.Text == caption);
+		}
+
 		/// <summary>
 		/// Clicks the toolbar button with that caption, as a user does.
 		/// </summary>
-		public void Click(FrmReport report, string caption)
+		public static void Click(Form report, string caption)
 		{
-			ToolBar toolBar = (ToolBar)typeof(FrmReport).GetField("toolBar", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(report);
-			ToolBarButton button = toolBar.Buttons.Cast<ToolBarButton>().First(b => b.Text == caption);
-			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(button) });
+			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(report.Controls.OfType<ToolBar>().Single(), new object[] { new ToolBarButtonClickEventArgs(Button(report, caption)) });
 		}
 
 		public static void WaitFor(Func<bool> condition)
