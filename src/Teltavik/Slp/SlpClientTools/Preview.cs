@@ -380,6 +380,7 @@ namespace Teltavik.Slp.SlpClientTools
 			printDocument.DefaultPageSettings = pageSetupDialog.PageSettings;
 			printDocument.PrintPage  += new PrintPageEventHandler(this.PdPreviewPage);
 			printPreviewControl.Document = printDocument;
+			printPreviewControl.InvalidatePreview();
 		}
 
 		private void buttonNext_Click(object sender, System.EventArgs e)
@@ -391,6 +392,7 @@ namespace Teltavik.Slp.SlpClientTools
 			printDocument.DefaultPageSettings = pageSetupDialog.PageSettings;
 			printDocument.PrintPage  += new PrintPageEventHandler(this.PdPreviewPage);
 			printPreviewControl.Document = printDocument;
+			printPreviewControl.InvalidatePreview();
 		}
 
 		private void CountPages(int page)

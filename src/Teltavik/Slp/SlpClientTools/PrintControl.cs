@@ -110,13 +110,17 @@ namespace Teltavik.Slp.SlpClientTools
                 
                 try
                 {
+                    // The preview renders through its own controller only while the document has
+                    // none wrapped in a status dialog (Mono keeps such a controller).
+                    printDocument.PrintController = null;
+                    printPreviewDialog.ShowDialog();
                     PrinterSettings settings = new PrinterSettings();
-                    // With two or fewer paper sources on the default printer, the standard preview
+                    // With two or fewer paper sources on the default printer, the standard print
                     // controller is used. Either controller is wrapped so a status dialog is
                     // shown.
                     if (settings.PaperSources.Count <= 2)
                     {
-                        PreviewPrintController cp = new PreviewPrintController();
+                        StandardPrintController cp = new StandardPrintController();
                         printDocument.PrintController = new PrintControllerWithStatusDialog(cp);
                     }
                     else
@@ -124,8 +128,6 @@ namespace Teltavik.Slp.SlpClientTools
                         MyPrintController cp = new MyPrintController();
                         printDocument.PrintController = new PrintControllerWithStatusDialog(cp);
                     }
-                    
-                    printPreviewDialog.ShowDialog();
                 }
                 catch
                 {
@@ -278,6 +280,9 @@ namespace Teltavik.Slp.SlpClientTools
 					// horizontal extent as width.
 					pe = Parser.CreateElement(newsNode,new PaperSize("",printHeight,printWidth),xmlFormat);
 					pe.imageData = imageData;
+					// The table's row counter is shared with every other preview, so the first page starts at row 0.
+					if(pageCounter == 1 && newsNode.Name == "table")
+						((Table)pe).MyCount = 0;
 					// Only the last element's Draw result decides whether another page follows.
 					nextPage = pe.Draw(g);
 				}
@@ -343,6 +348,8 @@ namespace Teltavik.Slp.SlpClientTools
             }
             printPreviewDialog.Controls.Add(but);
             but.BringToFront();
+            // The dialog is shown again by each Preview; it keeps this button.
+            printPreviewDialog.Load -= new EventHandler(printPreviewDialog_Load);
 
             // Export is not offered for reports that carry image data.
             if (imageData != null)
