@@ -1,5 +1,4 @@
 using System.Drawing;
-using System.Drawing.Printing;
 using System.Windows.Forms;
 using System.Xml;
 using Teltavik.Slp.SlpClientTools;
@@ -13,8 +12,6 @@ namespace Teltavik.Tests
 	/// </summary>
 	public class PrintElementTests
 	{
-		private static readonly PaperSize A4 = new PaperSize("", 827, 1169);
-
 		private static XmlNode Node(string xml)
 		{
 			XmlDocument doc = new XmlDocument();
@@ -22,30 +19,23 @@ namespace Teltavik.Tests
 			return doc.DocumentElement;
 		}
 
-		public static XmlNode TableNode(int rows)
-		{
-			XmlDocument doc = new XmlDocument();
-			doc.Load(Sample.Data(rows));
-			return doc["root"]["table"];
-		}
-
 		[Fact]
 		public void Parser_MakesTheElementOfEachNodeWithItsStyle()
 		{
 			string format = Sample.Format();
 
-			PrintElement title = Parser.CreateElement(Node("<title><text x=\"1\" y=\"1\">T</text></title>"), A4, format);
+			PrintElement title = Parser.CreateElement(Node("<title><text x=\"1\" y=\"1\">T</text></title>"), Sample.A4, format);
 			Assert.IsType<Title>(title);
 			Assert.Equal(new Font("DejaVu Sans", 16).Name, title.PrintFont.Name);
 			Assert.Equal(16, title.PrintFont.Size);
 			Assert.Equal(FontStyle.Bold, title.PrintFont.Style);
 			Assert.Equal(Color.Navy, title.ForeColor);
 
-			PrintElement count = Parser.CreateElement(Node("<count><text x=\"1\" y=\"1\">3</text></count>"), A4, format);
+			PrintElement count = Parser.CreateElement(Node("<count><text x=\"1\" y=\"1\">3</text></count>"), Sample.A4, format);
 			Assert.IsType<Title>(count);
 			Assert.Equal(FontStyle.Italic, count.PrintFont.Style);
 
-			Table table = (Table)Parser.CreateElement(TableNode(3), A4, format);
+			Table table = (Table)Parser.CreateElement(Sample.TableNode(3), Sample.A4, format);
 			Assert.Equal(FontStyle.Bold, table.HeadFont.Style);
 			Assert.Equal(StringAlignment.Center, table.HeadAlign);
 			Assert.Equal(StringAlignment.Far, table.BodyAlign);
@@ -54,7 +44,7 @@ namespace Teltavik.Tests
 			Assert.Equal(SystemInformation.MenuFont.Name, table.PrintFont.Name);
 			Assert.Equal(12, table.PrintFont.Size);
 
-			Assert.Null(Parser.CreateElement(Node("<note/>"), A4, format));
+			Assert.Null(Parser.CreateElement(Node("<note/>"), Sample.A4, format));
 		}
 
 		[Theory]
@@ -63,7 +53,7 @@ namespace Teltavik.Tests
 		public void Table_CountsPagesFromTheBodyHeight(int rows, int pages)
 		{
 			// 279 mm of A4 less 45 mm of header and footer: 234 mm, 33 rows of 7 mm.
-			Assert.Equal(pages, ((Table)Parser.CreateElement(TableNode(rows), A4, Sample.Format())).totalPage);
+			Assert.Equal(pages, ((Table)Parser.CreateElement(Sample.TableNode(rows), Sample.A4, Sample.Format())).totalPage);
 		}
 
 		[Fact]
@@ -73,7 +63,7 @@ namespace Teltavik.Tests
 			using (Graphics g = Graphics.FromImage(page))
 			{
 				g.PageUnit = GraphicsUnit.Millimeter;
-				Table table = (Table)Parser.CreateElement(TableNode(60), A4, Sample.Format());
+				Table table = (Table)Parser.CreateElement(Sample.TableNode(60), Sample.A4, Sample.Format());
 				table.MyCount = 0;
 
 				Assert.True(table.Draw(g));
@@ -81,7 +71,7 @@ namespace Teltavik.Tests
 				Assert.False(table.Draw(g));
 				Assert.Equal(0, table.MyCount);
 
-				Table one = (Table)Parser.CreateElement(TableNode(32), A4, Sample.Format());
+				Table one = (Table)Parser.CreateElement(Sample.TableNode(32), Sample.A4, Sample.Format());
 				Assert.False(one.Draw(g));
 			}
 		}

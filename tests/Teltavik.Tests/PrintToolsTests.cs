@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
@@ -127,7 +126,7 @@ namespace Teltavik.Tests
 				bar.XmlFormat = Sample.Format();
 				bar.XmlData = Sample.Data(60);
 				// A preview form closed on its first page leaves the shared table counter mid-table.
-				((Table)Parser.CreateElement(PrintElementTests.TableNode(60), new PaperSize("", 827, 1169), bar.XmlFormat)).MyCount = 32;
+				((Table)Parser.CreateElement(Sample.TableNode(60), Sample.A4, bar.XmlFormat)).MyCount = 32;
 
 				for (int shown = 0; shown < 2; shown++)
 				{

@@ -1,12 +1,14 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
+using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -33,7 +35,9 @@ namespace Teltavik.Tests
 			return path;
 		}
 
-		public static string Data(int rows)
+		public static readonly PaperSize A4 = new PaperSize("", 827, 1169);
+
+		private static string DataXml(int rows)
 		{
 			StringBuilder xml = new StringBuilder("<root><title><text x=\"70\" y=\"10\">Sample Report</text></title>");
 			xml.Append("<count><text x=\"140\" y=\"22\">Records: " + rows + "</text></count>");
@@ -41,10 +45,23 @@ namespace Teltavik.Tests
 			for (int i = 1; i <= rows; i++)
 				xml.Append("<tr height=\"7\"><td width=\"20\" align=\"center\">" + i + "</td><td width=\"70\">Item " + i + "</td></tr>");
 			xml.Append("</tablebody></table></root>");
+			return xml.ToString();
+		}
+
+		public static string Data(int rows)
+		{
 			Directory.CreateDirectory(Folder);
 			string path = Path.Combine(Folder, "data.xml");
-			File.WriteAllText(path, xml.ToString());
+			File.WriteAllText(path, DataXml(rows));
 			return path;
+		}
+
+		/// <summary>The table node of the data of n records.</summary>
+		public static XmlNode TableNode(int rows)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml(DataXml(rows));
+			return doc["root"]["table"];
 		}
 
 		public static ArrayList FieldNames()
@@ -95,13 +112,7 @@ namespace Teltavik.Tests
 				timer.Start();
 				job();
 			}
-			Assert(answered, "no form was answered");
-		}
-
-		private static void Assert(bool condition, string message)
-		{
-			if (!condition)
-				throw new Xunit.Sdk.XunitException(message);
+			Xunit.Assert.True(answered, "no form was answered");
 		}
 
 		/// <summary>The highest job number the printer queue has taken (lpstat).</summary>
