@@ -47,7 +47,8 @@ namespace AxSHDocVw
 			BackColor = Color.White;
 			AutoScroll = true;
 			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint, true);
-			doc.PrintPage += (s, e) => Draw(e.Graphics, e.MarginBounds.Left, e.MarginBounds.Top);
+			// libgdiplus draws text wrongly in the printer's unit (Display): print in points, scaled from hundredths of an inch.
+			doc.PrintPage += (s, e) => { e.Graphics.PageUnit = GraphicsUnit.Point; e.Graphics.ScaleTransform(0.72f, 0.72f); Draw(e.Graphics, e.MarginBounds.Left, e.MarginBounds.Top); };
 		}
 		void ISupportInitialize.BeginInit() { }
 		void ISupportInitialize.EndInit() { }

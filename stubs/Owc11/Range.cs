@@ -60,15 +60,14 @@ namespace Microsoft.Office.Interop.Owc11
         /// <summary>Reads the top-left cell; a write fills every cell that a merge does not hide.</summary>
         public object Value2
         {
-            get { lock (Sheet.Sync) return Sheet.Find(R1, C1) == null ? null : Sheet.Find(R1, C1).Value; }
+            get { return Sheet.Find(R1, C1) == null ? null : Sheet.Find(R1, C1).Value; }
             set
             {
                 object v = Sheet.Coerce(value);
-                lock (Sheet.Sync)
-                    for (int r = R1; r <= R2; r++)
-                        for (int c = C1; c <= C2; c++)
-                            if (!Sheet.Hidden(r, c) && (v != null || Sheet.Find(r, c) != null))
-                                Sheet.Get(r, c).Value = v;
+                for (int r = R1; r <= R2; r++)
+                    for (int c = C1; c <= C2; c++)
+                        if (!Sheet.Hidden(r, c) && (v != null || Sheet.Find(r, c) != null))
+                            Sheet.Get(r, c).Value = v;
                 Sheet.Touch();
             }
         }
@@ -76,20 +75,17 @@ namespace Microsoft.Office.Interop.Owc11
         /// <summary>Merging keeps the top-left value only, as the cells under a merge are not shown.</summary>
         public bool MergeCells
         {
-            get { lock (Sheet.Sync) return Sheet.MergeAt(R1, C1) != null; }
+            get { return Sheet.MergeAt(R1, C1) != null; }
             set
             {
-                lock (Sheet.Sync)
+                Sheet.Merges.RemoveAll(m => m.IntersectsWith(Area));
+                if (value && (R2 > R1 || C2 > C1))
                 {
-                    Sheet.Merges.RemoveAll(m => m.IntersectsWith(Area));
-                    if (value && (R2 > R1 || C2 > C1))
-                    {
-                        Sheet.Get(R1, C1);
-                        Sheet.Merges.Add(Area);
-                        foreach (KeyValuePair<long, Cell> kv in Sheet.Cells)
-                            if (Sheet.Hidden(Sheet.RowOf(kv.Key), Sheet.ColOf(kv.Key)))
-                                kv.Value.Value = null;
-                    }
+                    Sheet.Get(R1, C1);
+                    Sheet.Merges.Add(Area);
+                    foreach (KeyValuePair<long, Cell> kv in Sheet.Cells)
+                        if (Sheet.Hidden(Sheet.RowOf(kv.Key), Sheet.ColOf(kv.Key)))
+                            kv.Value.Value = null;
                 }
                 Sheet.Touch();
             }
@@ -108,9 +104,8 @@ namespace Microsoft.Office.Interop.Owc11
 
         void Resize(Dictionary<int, double> sizes, int from, int to, double size)
         {
-            lock (Sheet.Sync)
-                for (int i = from; i <= to; i++)
-                    sizes[i] = size;
+            for (int i = from; i <= to; i++)
+                sizes[i] = size;
             Sheet.Touch();
         }
 
@@ -129,21 +124,18 @@ namespace Microsoft.Office.Interop.Owc11
         internal void Format(Action<Cell, int, int> change)
         {
             bool wholeCols = R1 == 1 && R2 == Sheet.MaxRow;
-            lock (Sheet.Sync)
+            if (wholeCols || (C1 == 1 && C2 == Sheet.MaxCol))
             {
-                if (wholeCols || (C1 == 1 && C2 == Sheet.MaxCol))
-                {
-                    for (int c = C1; c <= C2 && wholeCols; c++)
-                        change(Sheet.ColFormat.ContainsKey(c) ? Sheet.ColFormat[c] : Sheet.ColFormat[c] = new Cell(), 0, c);
-                    foreach (KeyValuePair<long, Cell> kv in new List<KeyValuePair<long, Cell>>(Sheet.Cells))
-                        if (Area.Contains(Sheet.ColOf(kv.Key), Sheet.RowOf(kv.Key)))
-                            change(kv.Value, Sheet.RowOf(kv.Key), Sheet.ColOf(kv.Key));
-                }
-                else
-                    for (int r = R1; r <= R2; r++)
-                        for (int c = C1; c <= C2; c++)
-                            change(Sheet.Get(r, c), r, c);
+                for (int c = C1; c <= C2 && wholeCols; c++)
+                    change(Sheet.ColFormat.ContainsKey(c) ? Sheet.ColFormat[c] : Sheet.ColFormat[c] = new Cell(), 0, c);
+                foreach (KeyValuePair<long, Cell> kv in new List<KeyValuePair<long, Cell>>(Sheet.Cells))
+                    if (Area.Contains(Sheet.ColOf(kv.Key), Sheet.RowOf(kv.Key)))
+                        change(kv.Value, Sheet.RowOf(kv.Key), Sheet.ColOf(kv.Key));
             }
+            else
+                for (int r = R1; r <= R2; r++)
+                    for (int c = C1; c <= C2; c++)
+                        change(Sheet.Get(r, c), r, c);
             Sheet.Touch();
         }
     }
@@ -204,12 +196,11 @@ namespace Microsoft.Office.Interop.Owc11
         public bool HasFormat { get { return Bold != null || Size != null || HAlign != null || VAlign != null || Array.Exists(Edges, e => e != null); } }
     }
 
-    /// <summary>The cell store of one spreadsheet. Every access locks Sync: report code writes from a worker thread.</summary>
+    /// <summary>The cell store of one spreadsheet.</summary>
     internal sealed class Sheet
     {
         public const int MaxRow = 65536, MaxCol = 256;
         public const double DefaultWidth = 54, DefaultHeight = 14.25;
-        public readonly object Sync = new object();
         public readonly Dictionary<long, Cell> Cells = new Dictionary<long, Cell>();
         public readonly Dictionary<int, Cell> ColFormat = new Dictionary<int, Cell>();
         /// <summary>Merged areas: X is the first column, Y the first row.</summary>
@@ -260,12 +251,12 @@ namespace Microsoft.Office.Interop.Owc11
         public void Touch() { Changed?.Invoke(); }
 
         /// <summary>
-        /// Numbers, and text that reads as a number, are kept as double; DBNull leaves the cell
-        /// empty; any other value is kept as its text.
+        /// Numbers, and text that reads as a number, are kept as double; DBNull and "" leave the
+        /// cell empty; any other value is kept as its text.
         /// </summary>
         public static object Coerce(object value)
         {
-            if (value == null || value is DBNull)
+            if (value == null || value is DBNull || "".Equals(value))
                 return null;
             TypeCode code = Type.GetTypeCode(value.GetType());
             if (code >= TypeCode.SByte && code <= TypeCode.Decimal)

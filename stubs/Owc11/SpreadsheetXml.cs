@@ -30,45 +30,42 @@ namespace Microsoft.Office.Interop.Owc11
             Dictionary<string, Cell> styles = book.Elements(ss + "Styles").Elements(ss + "Style")
                 .GroupBy(s => Attr(s, "ID") ?? "").ToDictionary(g => g.Key, g => ReadStyle(g.Last()));
             XElement table = book.Elements(ss + "Worksheet").Elements(ss + "Table").FirstOrDefault();
-            lock (sheet.Sync)
+            sheet.Clear();
+            int col = 0, row = 0;
+            foreach (XElement column in table == null ? Enumerable.Empty<XElement>() : table.Elements(ss + "Column"))
             {
-                sheet.Clear();
-                int col = 0, row = 0;
-                foreach (XElement column in table == null ? Enumerable.Empty<XElement>() : table.Elements(ss + "Column"))
+                col = Int(column, "Index", col + 1);
+                for (int i = 0; i <= Int(column, "Span", 0) && Attr(column, "Width") != null; i++)
+                    sheet.Widths[col + i] = Number(Attr(column, "Width"));
+                col += Int(column, "Span", 0);
+            }
+            foreach (XElement line in table == null ? Enumerable.Empty<XElement>() : table.Elements(ss + "Row"))
+            {
+                row = Int(line, "Index", row + 1);
+                if (Attr(line, "Height") != null)
+                    sheet.Heights[row] = Number(Attr(line, "Height"));
+                col = 0;
+                foreach (XElement cell in line.Elements(ss + "Cell"))
                 {
-                    col = Int(column, "Index", col + 1);
-                    for (int i = 0; i <= Int(column, "Span", 0) && Attr(column, "Width") != null; i++)
-                        sheet.Widths[col + i] = Number(Attr(column, "Width"));
-                    col += Int(column, "Span", 0);
-                }
-                foreach (XElement line in table == null ? Enumerable.Empty<XElement>() : table.Elements(ss + "Row"))
-                {
-                    row = Int(line, "Index", row + 1);
-                    if (Attr(line, "Height") != null)
-                        sheet.Heights[row] = Number(Attr(line, "Height"));
-                    col = 0;
-                    foreach (XElement cell in line.Elements(ss + "Cell"))
+                    col = Int(cell, "Index", col + 1);
+                    int across = Int(cell, "MergeAcross", 0), down = Int(cell, "MergeDown", 0);
+                    Cell style;
+                    if (styles.TryGetValue(Attr(cell, "StyleID") ?? "", out style))
+                        for (int r = row; r <= row + down; r++)     // a merged cell's style covers its whole area
+                            for (int c = col; c <= col + across; c++)
+                            {
+                                sheet.Cells[Sheet.Key(r, c)] = style.CopyFormat();
+                                sheet.Fit(r, style.Size ?? 0);
+                            }
+                    XElement data = cell.Element(ss + "Data");
+                    if (data != null)
+                        sheet.Get(row, col).Value = Attr(data, "Type") == "Number" ? (object)Number(data.Value) : data.Value;
+                    if (across > 0 || down > 0)
                     {
-                        col = Int(cell, "Index", col + 1);
-                        int across = Int(cell, "MergeAcross", 0), down = Int(cell, "MergeDown", 0);
-                        Cell style;
-                        if (styles.TryGetValue(Attr(cell, "StyleID") ?? "", out style))
-                            for (int r = row; r <= row + down; r++)     // a merged cell's style covers its whole area
-                                for (int c = col; c <= col + across; c++)
-                                {
-                                    sheet.Cells[Sheet.Key(r, c)] = style.CopyFormat();
-                                    sheet.Fit(r, style.Size ?? 0);
-                                }
-                        XElement data = cell.Element(ss + "Data");
-                        if (data != null)
-                            sheet.Get(row, col).Value = Attr(data, "Type") == "Number" ? (object)Number(data.Value) : data.Value;
-                        if (across > 0 || down > 0)
-                        {
-                            sheet.Get(row, col);
-                            sheet.Merges.Add(new Rectangle(col, row, across + 1, down + 1));
-                        }
-                        col += across;
+                        sheet.Get(row, col);
+                        sheet.Merges.Add(new Rectangle(col, row, across + 1, down + 1));
                     }
+                    col += across;
                 }
             }
             sheet.Touch();
@@ -109,40 +106,37 @@ namespace Microsoft.Office.Interop.Owc11
         {
             XElement styles = new XElement(ss + "Styles"), table = new XElement(ss + "Table");
             Dictionary<string, string> ids = new Dictionary<string, string>();
-            lock (sheet.Sync)
+            foreach (KeyValuePair<int, double> width in sheet.Widths.OrderBy(w => w.Key))
+                table.Add(new XElement(ss + "Column", new XAttribute(ss + "Index", width.Key), new XAttribute(ss + "Width", Text(width.Value))));
+            foreach (IGrouping<int, long> line in sheet.Cells.Keys.Concat(sheet.Heights.Keys.Select(r => Sheet.Key(r, 0)))
+                .OrderBy(k => k).GroupBy(Sheet.RowOf))
             {
-                foreach (KeyValuePair<int, double> width in sheet.Widths.OrderBy(w => w.Key))
-                    table.Add(new XElement(ss + "Column", new XAttribute(ss + "Index", width.Key), new XAttribute(ss + "Width", Text(width.Value))));
-                foreach (IGrouping<int, long> line in sheet.Cells.Keys.Concat(sheet.Heights.Keys.Select(r => Sheet.Key(r, 0)))
-                    .OrderBy(k => k).GroupBy(Sheet.RowOf))
+                XElement row = new XElement(ss + "Row", new XAttribute(ss + "Index", line.Key),
+                    sheet.Heights.ContainsKey(line.Key) ? new XAttribute(ss + "Height", Text(sheet.Heights[line.Key])) : null);
+                foreach (long key in line.Where(k => sheet.Cells.ContainsKey(k)))
                 {
-                    XElement row = new XElement(ss + "Row", new XAttribute(ss + "Index", line.Key),
-                        sheet.Heights.ContainsKey(line.Key) ? new XAttribute(ss + "Height", Text(sheet.Heights[line.Key])) : null);
-                    foreach (long key in line.Where(k => sheet.Cells.ContainsKey(k)))
+                    int r = line.Key, c = Sheet.ColOf(key);
+                    Cell cell = sheet.Cells[key];
+                    Rectangle? merge = sheet.MergeAt(r, c);
+                    if (sheet.Hidden(r, c) || (cell.Value == null && !cell.HasFormat && merge == null))
+                        continue;
+                    XElement x = new XElement(ss + "Cell", new XAttribute(ss + "Index", c));
+                    if (merge != null && merge.Value.Width > 1) x.Add(new XAttribute(ss + "MergeAcross", merge.Value.Width - 1));
+                    if (merge != null && merge.Value.Height > 1) x.Add(new XAttribute(ss + "MergeDown", merge.Value.Height - 1));
+                    if (cell.HasFormat)
                     {
-                        int r = line.Key, c = Sheet.ColOf(key);
-                        Cell cell = sheet.Cells[key];
-                        Rectangle? merge = sheet.MergeAt(r, c);
-                        if (sheet.Hidden(r, c) || (cell.Value == null && !cell.HasFormat && merge == null))
-                            continue;
-                        XElement x = new XElement(ss + "Cell", new XAttribute(ss + "Index", c));
-                        if (merge != null && merge.Value.Width > 1) x.Add(new XAttribute(ss + "MergeAcross", merge.Value.Width - 1));
-                        if (merge != null && merge.Value.Height > 1) x.Add(new XAttribute(ss + "MergeDown", merge.Value.Height - 1));
-                        if (cell.HasFormat)
-                        {
-                            XElement[] content = WriteStyle(cell);
-                            string sign = string.Concat(content.Select(e => e.ToString()));
-                            if (!ids.ContainsKey(sign))
-                                styles.Add(new XElement(ss + "Style", new XAttribute(ss + "ID", ids[sign] = "s" + (ids.Count + 1)), content));
-                            x.Add(new XAttribute(ss + "StyleID", ids[sign]));
-                        }
-                        if (cell.Value != null)
-                            x.Add(new XElement(ss + "Data", new XAttribute(ss + "Type", cell.Value is double ? "Number" : "String"),
-                                cell.Value is double ? Text((double)cell.Value) : cell.Value));
-                        row.Add(x);
+                        XElement[] content = WriteStyle(cell);
+                        string sign = string.Concat(content.Select(e => e.ToString()));
+                        if (!ids.ContainsKey(sign))
+                            styles.Add(new XElement(ss + "Style", new XAttribute(ss + "ID", ids[sign] = "s" + (ids.Count + 1)), content));
+                        x.Add(new XAttribute(ss + "StyleID", ids[sign]));
                     }
-                    table.Add(row);
+                    if (cell.Value != null)
+                        x.Add(new XElement(ss + "Data", new XAttribute(ss + "Type", cell.Value is double ? "Number" : "String"),
+                            cell.Value is double ? Text((double)cell.Value) : cell.Value));
+                    row.Add(x);
                 }
+                table.Add(row);
             }
             XDocument doc = new XDocument(new XDeclaration("1.0", "utf-8", null),
                 new XProcessingInstruction("mso-application", "progid=\"Excel.Sheet\""),

@@ -87,6 +87,26 @@ namespace Report.Tests
 		}
 
 		[Fact]
+		public void CreditCollectSavesAnEmptyCellAsZero()
+		{
+			using (TdsServer database = new TdsServer(new YearCensorReport.DataSetCreditCollect().Tables[0]))
+			using (Ui messages = new Ui())
+			{
+				Ui.Login("02", database.Port);
+				Task<string> selector = Answer("YearSelector", Ok);
+				Form report = Open("CreditCollect");
+				Ui.WaitFor(() => selector.IsCompleted);
+				WaitLoaded(report);
+				report.Controls.OfType<AxSpreadsheet>().Single().get_Range("D6", "D6").Value2 = "7";
+				Ui.Click(report, "保存");
+				Assert.Equal(new[] { "保存成功！" }, messages.Messages);
+				Assert.Equal(20, database.Inserted.Count);
+				Assert.Equal("0", database.Inserted.Single(row => row["nIndex"] == "5")["nItem1"]);
+				Assert.Equal("7", database.Inserted.Single(row => row["nIndex"] == "6")["nItem1"]);
+			}
+		}
+
+		[Fact]
 		public void CreditCollectWithoutAChoiceQueriesNothing()
 		{
 			Task<string> selector = Answer("YearSelector", Close);

@@ -65,7 +65,7 @@ namespace Report.Tests
 		}
 
 		/// <summary>
-		/// Opens the report by class name, as the start does, and waits until its worker thread is done.
+		/// Opens the report by class name, as the start does, and waits until its InitReport is done.
 		/// </summary>
 		public FrmReport Open(string name)
 		{

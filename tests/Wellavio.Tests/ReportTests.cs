@@ -171,6 +171,12 @@ namespace Wellavio.Tests
 			int last = LastPrintJob();
 			Assert.Empty(Dialogs(() => { Click(r, "打印当前页"); Click(r, "打印全部"); }));
 			Assert.True(LastPrintJob() - last >= 3);   // the current page, then both pages
+			// The current (last) page printed to a file: its table cell D01 is text in the PostScript (kerning between glyphs taken out).
+			var ps = Field<System.Drawing.Printing.PrintDocument>(Field<Control>(r, "ieReport"), "doc").PrinterSettings;
+			ps.PrintToFile = true;
+			ps.PrintFileName = Path.Combine(Dir, "Output", "page.ps");
+			Click(r, "打印当前页");
+			Assert.Contains("(D01)", Regex.Replace(File.ReadAllText(ps.PrintFileName), @"\)-?\d+\(", ""));
 		});
 
 		[Fact]
