@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using AxMicrosoft.Office.Interop.Owc11;
@@ -57,7 +55,7 @@ namespace Report.Tests
 			Form report = Open("FrmEntTransReport");
 			Ui.Click(report, "刷新");
 			string file = Path.Combine(dir, "export.xml");
-			Task<string> dialog = Answer("DialogForm", FileName(file));
+			Task<string> dialog = Ui.Answer("DialogForm", Ui.FileName(file));
 			Ui.Click(report, "导出Excel");
 			dialog.Wait();
 			AxSpreadsheet copy = new AxSpreadsheet();
@@ -69,8 +67,8 @@ namespace Report.Tests
 		[Fact]
 		public void CreditCollectAsksYearAndUnitAndReportsTheDatabase()
 		{
-			Task<string> selector = Answer("YearSelector", Ok);
-			Task<string> failure = Answer("MessageBoxForm", Close);
+			Task<string> selector = Ui.Answer("YearSelector", Ui.Ok);
+			Task<string> failure = Ui.Answer("MessageBoxForm", Ui.Close);
 			Form report = Open("CreditCollect");
 			Ui.WaitFor(() => failure.IsCompleted);
 			Assert.False(string.IsNullOrEmpty(failure.Result));
@@ -78,10 +76,10 @@ namespace Report.Tests
 			WaitLoaded(report);
 			Assert.Equal("年度核查情况汇总表", Cell(report, "A1"));
 			Assert.True(Ui.Button(report, "保存").Visible);
-			Task<string> saved = Answer("MessageBoxForm", Close);
+			Task<string> saved = Ui.Answer("MessageBoxForm", Ui.Close);
 			Ui.Click(report, "保存");
 			Assert.Equal("保存失败！", saved.Result);
-			saved = Answer("MessageBoxForm", Close);
+			saved = Ui.Answer("MessageBoxForm", Ui.Close);
 			Ui.Click(report, "上报");
 			Assert.Equal("上报失败！", saved.Result);
 		}
@@ -93,7 +91,7 @@ namespace Report.Tests
 			using (Ui messages = new Ui())
 			{
 				Ui.Login("02", database.Port);
-				Task<string> selector = Answer("YearSelector", Ok);
+				Task<string> selector = Ui.Answer("YearSelector", Ui.Ok);
 				Form report = Open("CreditCollect");
 				Ui.WaitFor(() => selector.IsCompleted);
 				WaitLoaded(report);
@@ -109,7 +107,7 @@ namespace Report.Tests
 		[Fact]
 		public void CreditCollectWithoutAChoiceQueriesNothing()
 		{
-			Task<string> selector = Answer("YearSelector", Close);
+			Task<string> selector = Ui.Answer("YearSelector", Ui.Close);
 			Form report = Open("CreditCollect");
 			Ui.WaitFor(() => selector.IsCompleted);
 			WaitLoaded(report);
@@ -150,7 +148,7 @@ namespace Report.Tests
 			Form report = Open01(2026);
 			string xml = Path.Combine(dir, "broken.xml");
 			File.WriteAllText(xml, "not a sheet");
-			Task<string> failure = Answer("MessageBoxForm", Close);
+			Task<string> failure = Ui.Answer("MessageBoxForm", Ui.Close);
 			Import(report, xml);
 			Assert.StartsWith(xml + "导入失败！", failure.Result);
 		}
@@ -165,7 +163,7 @@ namespace Report.Tests
 		private Form Open01(int year)
 		{
 			Ui.Login("01", server.Port);
-			Task<string> selector = Answer("YearSelector", Year(year));
+			Task<string> selector = Ui.Answer("YearSelector", Year(year));
 			Form report = Open("CreditCollect");
 			Ui.WaitFor(() => selector.IsCompleted);
 			WaitLoaded(report);
@@ -174,8 +172,8 @@ namespace Report.Tests
 
 		private void Import(Form report, string file)
 		{
-			Task<string> selector = Answer("YearSelector", Year(2026));
-			Task<string> dialog = Answer("DialogForm", FileName(file));
+			Task<string> selector = Ui.Answer("YearSelector", Year(2026));
+			Task<string> dialog = Ui.Answer("DialogForm", Ui.FileName(file));
 			Ui.Click(report, "导入");
 			Task.WaitAll(selector, dialog);
 		}
@@ -190,51 +188,9 @@ namespace Report.Tests
 			Ui.WaitFor(() => report.Controls.OfType<SKControls.SKProgressBar>().Any(p => !p.Visible));
 		}
 
-		/// <summary>
-		/// Waits for the next shown dialog of that class, runs answer on its thread and gives its message.
-		/// </summary>
-		private static Task<string> Answer(string kind, Action<Form> answer)
-		{
-			return Task.Run(() =>
-			{
-				for (DateTime end = DateTime.Now.AddSeconds(60); DateTime.Now < end; Thread.Sleep(50))
-				{
-					Form dialog = null;
-					try
-					{
-						dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == kind && f.Visible);
-					}
-					catch (InvalidOperationException)
-					{
-					}
-					if (dialog == null)
-						continue;
-					FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-					dialog.Invoke(answer, dialog);
-					return message == null ? dialog.Text : (string)message.GetValue(dialog);
-				}
-				throw new TimeoutException(kind);
-			});
-		}
-
-		private static void Ok(Form dialog)
-		{
-			((Button)dialog.AcceptButton).PerformClick();
-		}
-
-		private static void Close(Form dialog)
-		{
-			dialog.Close();
-		}
-
 		private static Action<Form> Year(int year)
 		{
-			return dialog => { dialog.Controls.OfType<NumericUpDown>().Single().Value = year; Ok(dialog); };
-		}
-
-		private static Action<Form> FileName(string file)
-		{
-			return dialog => { dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file; Ok(dialog); };
+			return dialog => { dialog.Controls.OfType<NumericUpDown>().Single().Value = year; Ui.Ok(dialog); };
 		}
 
 		/// <summary>

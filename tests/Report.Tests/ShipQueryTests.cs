@@ -34,10 +34,12 @@ namespace Report.Tests
 				Assert.NotEmpty(ui.Messages);
 				Assert.False(report.IsDisposed);
 
-				int before = server.Connections;
-				Ui.Click(report, "保存");
-				if (name != "ShipChangeMonthly")
+				if (name != "ShipChangeMonthly")     // it has no save
+				{
+					int before = server.Connections;
+					Ui.Click(report, "保存");
 					Assert.True(server.Connections > before);
+				}
 			}
 		}
 	}

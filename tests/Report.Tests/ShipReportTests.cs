@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using AxMicrosoft.Office.Interop.Owc11;
 using Xunit;
 
@@ -25,10 +26,14 @@ namespace Report.Tests
 		public void ExportWritesAFileThatLoadsBackWithTheSameCells()
 		{
 			string file = Path.Combine(Path.GetTempPath(), "AllShips-export.xml");
+			File.Delete(file);
 			using (Ui ui = new Ui())
 			{
-				AxSpreadsheet sheet = Ui.Sheet(ui.Open("AllShips"));
-				sheet.Export(file, Microsoft.Office.Interop.Owc11.SheetExportActionEnum.ssExportActionOpenInExcel, Microsoft.Office.Interop.Owc11.SheetExportFormat.ssExportAsAppropriate);
+				FrmReport report = ui.Open("AllShips");
+				AxSpreadsheet sheet = Ui.Sheet(report);
+				Task<string> dialog = Ui.Answer("DialogForm", Ui.FileName(file));
+				Ui.Click(report, "导出");
+				dialog.Wait();
 				AxSpreadsheet loaded = new AxSpreadsheet();
 				loaded.XMLURL = file;
 				foreach (string cell in new[] { "A1", "A2", "A5", "A6", "A7", "B7" })

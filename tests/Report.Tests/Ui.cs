@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using AxMicrosoft.Office.Interop.Owc11;
 
@@ -115,6 +116,48 @@ namespace Report.Tests
 			}
 		}
 
+		/// <summary>
+		/// Waits for the next shown dialog of that class, runs answer on its thread and gives its message.
+		/// </summary>
+		public static Task<string> Answer(string kind, Action<Form> answer)
+		{
+			return Task.Run(() =>
+			{
+				for (DateTime end = DateTime.Now.AddSeconds(60); DateTime.Now < end; Thread.Sleep(50))
+				{
+					Form dialog = null;
+					try
+					{
+						dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == kind && f.Visible);
+					}
+					catch (InvalidOperationException)
+					{
+					}
+					if (dialog == null)
+						continue;
+					FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+					dialog.Invoke(answer, dialog);
+					return message == null ? dialog.Text : (string)message.GetValue(dialog);
+				}
+				throw new TimeoutException(kind);
+			});
+		}
+
+		public static void Ok(Form dialog)
+		{
+			((Button)dialog.AcceptButton).PerformClick();
+		}
+
+		public static void Close(Form dialog)
+		{
+			dialog.Close();
+		}
+
+		public static Action<Form> FileName(string file)
+		{
+			return dialog => { dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file; Ok(dialog); };
+		}
+
 		private void Answer()
 		{
 			foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
@@ -162,8 +205,9 @@ namespace Report.Tests
 			{
 				try
 				{
-					listener.EndAcceptTcpClient(result).Close();
-					Interlocked.Increment(ref connections);
+					TcpClient client = listener.EndAcceptTcpClient(result);
+					Interlocked.Increment(ref connections);     // before the drop that the caller sees
+					client.Close();
 					Accept();
 				}
 				catch (ObjectDisposedException)
