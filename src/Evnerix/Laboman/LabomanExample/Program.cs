@@ -19,10 +19,18 @@ namespace Evnerix.Laboman.LabomanExample
             string rtn;
             if (job == "page")
             {
-                using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["Laboman"].ConnectionString))
+                try
                 {
-                    conn.Open();
-                    rtn = new PrepareReport(conn).PreviewPrintReport(args[1], args[2]);
+                    using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["Laboman"].ConnectionString))
+                    {
+                        conn.Open();
+                        rtn = new PrepareReport(conn).PreviewPrintReport(args[1], args[2]);
+                    }
+                }
+                catch (SqlException ex)
+                {
+                    Console.WriteLine(ex.Message);
+                    return 1;
                 }
                 Console.WriteLine(rtn);
                 return rtn == "0" ? 0 : 1;

@@ -11,7 +11,6 @@ namespace Teltavik.Slp.SlpClientToolsExample
     /// SlpClientToolsExample [rows]: writes a format file and a data file of that many records (60 by default) into
     /// the temp folder, opens the preview form on them, and when it is closed, a form holding the print bar with
     /// buttons for its Preview and Print.
-    /// SlpClientToolsExample bar FILE: only the print bar form, on the data file FILE.
     /// </summary>
     internal static class Program
     {
@@ -35,15 +34,10 @@ namespace Teltavik.Slp.SlpClientToolsExample
             File.WriteAllText(format, Format);
 
             ArrayList records = new ArrayList();
-            int rows = args.Length > 0 && args[0] != "bar" ? int.Parse(args[0]) : 60;
+            int rows = args.Length > 0 ? int.Parse(args[0]) : 60;
             for (int i = 1; i <= rows; i++)
                 records.Add(new ArrayList { i.ToString(), "Item " + i, (i * 125).ToString(), i % 10 == 0 ? "checked,\r\nsee note " + i : "record " + i });
 
-            if (args.Length > 1 && args[0] == "bar")
-            {
-                Application.Run(PrintBar(format, args[1], records));
-                return;
-            }
             PreviewControl preview = new PreviewControl();
             preview.XmlFormat = format;
             preview.XmlData = WriteData(folder, records);
