@@ -7,11 +7,14 @@ namespace P_DataAccess
 	/// <summary>
 	/// 数据访问: runs the reports' T-SQL on SQL Server through System.Data.SqlClient.
 	/// The methods that take a connection string open and close their own connection;
-	/// ExecuteReader runs on Connection_DB, which the caller opens and closes.
+	/// ExecuteReader runs on Connection_DB, which the caller opens and closes. After BeginTransaction
+	/// the ExecuteCommand calls run in one transaction on Connection_DB until Commit; Dispose rolls
+	/// back what is not committed.
 	/// </summary>
 	public class DA_P_DataAccess : IDisposable
 	{
 		private SqlConnection connection;
+		private SqlTransaction transaction;
 
 		public SqlConnection Connection_DB
 		{
@@ -22,6 +25,19 @@ namespace P_DataAccess
 		public SqlConnection GetConnection(string connectionString)
 		{
 			return new SqlConnection(connectionString);
+		}
+
+		public void BeginTransaction(string connectionString)
+		{
+			connection = new SqlConnection(connectionString);
+			connection.Open();
+			transaction = connection.BeginTransaction();
+		}
+
+		public void Commit()
+		{
+			transaction.Commit();
+			transaction = null;
 		}
 
 		public DataSet ExecuteQuery(string connectionString, string sql)
@@ -60,6 +76,12 @@ namespace P_DataAccess
 		{
 			try
 			{
+				if (transaction != null)
+				{
+					using (SqlCommand cmd = new SqlCommand(sql, connection, transaction))
+						cmd.ExecuteNonQuery();
+					return true;
+				}
 				using (SqlConnection conn = new SqlConnection(connectionString))
 				using (SqlCommand cmd = new SqlCommand(sql, conn))
 				{
@@ -81,14 +103,18 @@ namespace P_DataAccess
 		{
 			try
 			{
-				using (SqlConnection conn = new SqlConnection(connectionString))
+				using (SqlConnection conn = transaction == null ? new SqlConnection(connectionString) : null)
 				{
-					conn.Open();
+					if (conn != null)
+						conn.Open();
 					foreach (string tableName in tableNames)
 					{
-						using (SqlDataAdapter adapter = new SqlDataAdapter("select * from " + tableName, conn))
+						using (SqlDataAdapter adapter = new SqlDataAdapter("select * from " + tableName, conn ?? connection))
 						using (SqlCommandBuilder builder = new SqlCommandBuilder(adapter))
+						{
+							adapter.SelectCommand.Transaction = transaction;
 							adapter.Update(ds, tableName);
+						}
 					}
 				}
 				return true;
@@ -107,6 +133,8 @@ namespace P_DataAccess
 
 		public void Dispose()
 		{
+			if (transaction != null)
+				transaction.Dispose();
 			if (connection != null)
 				connection.Dispose();
 		}
