@@ -114,7 +114,8 @@ namespace Wellavio.Tests
 		[Fact]
 		public void Ok_BuildsAndShowsReport_FromInlineData() => Ui(() =>
 		{
-			var r = Ok(Param("Sales"));
+			var f = Param("Sales");
+			var r = Ok(f);
 			Assert.True(r.Visible);
 			Assert.Equal("报表：销售报表    请用A5类型纸张打印", r.Text);
 			string[] pages = Pages(r);
@@ -122,6 +123,9 @@ namespace Wellavio.Tests
 			Assert.Contains("<b>2004年销售报表</b> 第1页 共2页", pages[0]);
 			Assert.Contains("部门：销售部 单号：S2004<img src=", pages[0]);
 			Assert.Contains("合计数量：121", pages[1]);
+			// A typed value with a quote and an ampersand goes into the inline data as it reads.
+			Boxes(f)[1].Text = "O'Brien & Sons";
+			Assert.Contains("部门：O'Brien &amp; Sons 单号：S2004<img src=", Pages(Ok(f))[0]);
 		});
 
 		[Fact]
@@ -139,8 +143,10 @@ namespace Wellavio.Tests
 			}
 			var f = Param("SalesDb");
 			Boxes(f)[0].Text = "2005";
+			Boxes(f)[1].Text = "US$ & O'Brien";   // a $ in a value is no constant
 			string page = Pages(Ok(f)).Single();
 			Assert.Contains("<b>2005年销售报表</b>", page);
+			Assert.Contains("部门：US$ &amp; O'Brien 单号：S2005", page);
 			Assert.Contains("value=\"X2\"", page);
 			Assert.Contains("value=\"X3\"", page);
 			Assert.DoesNotContain("X1", page);

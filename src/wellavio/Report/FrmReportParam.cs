@@ -215,7 +215,8 @@ namespace wellavio.Report
 				foreach(string Name in this.Input.Keys)
 				{
 					string value=((TextBox)this.Input[Name]).Text;
-					select=select.Replace("@"+Name+";",value);
+					//输入值按 XML 转义后代入；其中的 $ 写作 &#36;，不当作常量替换
+					select=select.Replace("@"+Name+";",System.Security.SecurityElement.Escape(value).Replace("$","&#36;"));
 				}
 				while(select.IndexOf("$",0)>=0)
 				{
@@ -242,7 +243,8 @@ namespace wellavio.Report
 				foreach(string Name in this.Input.Keys)
 				{
 					string value=((TextBox)this.Input[Name]).Text;
-					select=select.Replace("@"+Name+";",value);
+					//输入值按 XML 转义后代入；其中的 $ 写作 &#36;，不当作常量替换
+					select=select.Replace("@"+Name+";",System.Security.SecurityElement.Escape(value).Replace("$","&#36;"));
 				}
 				while(select.IndexOf("$",0)>=0)
 				{
