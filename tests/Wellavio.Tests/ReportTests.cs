@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Text;
@@ -237,7 +238,7 @@ namespace Wellavio.Tests
 		/// <summary>The data table's rows below its head, as the value of each cell.</summary>
 		static string[][] Cells(string page) =>
 			Regex.Matches(Regex.Match(page, "Zalbeto_Report_Data_Market\">(.*?)</table>").Groups[1].Value, "<tr>(.*?)</tr>").Cast<Match>().Skip(1)
-				.Select(r => Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>").Cast<Match>().Select(c => Regex.Match(c.Value, "value=\"([^\"]*)\"").Groups[1].Value).ToArray()).ToArray();
+				.Select(r => Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>").Cast<Match>().Select(c => WebUtility.HtmlDecode(Regex.Match(c.Value, "value=\"([^\"]*)\"").Groups[1].Value)).ToArray()).ToArray();
 
 		static string Join(string[][] rows) => string.Join("|", rows.Select(r => string.Join(",", r)));
 
@@ -251,6 +252,13 @@ namespace Wellavio.Tests
 			Assert.Equal("h,a,,,|d,a,,,1|d,a,,,2|f,,,,3|h,b,,,|d,b,,,4|f,,,,4", Join(Cells(pages.Single())));
 			Assert.Contains(">T7</td>", pages[0]);
 			Assert.Contains(">F7</td>", pages[0]);
+		}
+
+		[Fact]
+		public void DataValues_WithQuotesAmpersandsAndAngleBrackets_ShowAsTheyRead()
+		{
+			string page = Build("<Base Name=\"T\" Page=\"A5\"/>" + Cols + "<Data><Field>G</Field><Field>Q</Field></Data>", Rows("&quot;Best&quot; &amp; &lt;Co&gt;:1")).Single();
+			Assert.Equal("\"Best\" & <Co>,1,,,", Join(Cells(page)));
 		}
 
 		[Fact]

@@ -37,7 +37,8 @@ namespace wellavio.Report
 			else str = "<td calss=" + ClassType + ">";
 			//格式化字符串
 			Text = Zalbeto.Format.StringFormat.Format(Text, Format);
-			str = str + "<Input type=\"text\" readonly size=\"" + Width.ToString() + "\" value=\"" + Text + "\"";
+			// The value is escaped, so quotes or angle brackets in the data do not break the tag.
+			str = str + "<Input type=\"text\" readonly size=\"" + Width.ToString() + "\" value=\"" + System.Security.SecurityElement.Escape(Text) + "\"";
 			// Left alignment adds no style. The closing quote on the next line only balances the
 			// value attribute when a style was opened.
 			if (sAlign.Equals("C")) str = str + " style=\"text-align:Center";
