@@ -34,16 +34,15 @@ namespace wellavio.Report
 			// An empty ClassType gives a bare cell. Any other value is written unquoted into the
 			// tag.
 			if (ClassType.Equals("")) str = "<td>";
-			else str = "<td calss=" + ClassType + ">";
+			else str = "<td class=" + ClassType + ">";
 			//格式化字符串
 			Text = Zalbeto.Format.StringFormat.Format(Text, Format);
 			// The value is escaped, so quotes or angle brackets in the data do not break the tag.
 			str = str + "<Input type=\"text\" readonly size=\"" + Width.ToString() + "\" value=\"" + System.Security.SecurityElement.Escape(Text) + "\"";
-			// Left alignment adds no style. The closing quote on the next line only balances the
-			// value attribute when a style was opened.
-			if (sAlign.Equals("C")) str = str + " style=\"text-align:Center";
-			if (sAlign.Equals("R")) str = str + " style=\"text-align:Right";
-			str = str + "\" />";
+			// Left alignment adds no style.
+			if (sAlign.Equals("C")) str = str + " style=\"text-align:Center\"";
+			if (sAlign.Equals("R")) str = str + " style=\"text-align:Right\"";
+			str = str + " />";
 			str = str + "</td>";
 			return str;
 
