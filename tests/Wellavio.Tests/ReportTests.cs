@@ -284,6 +284,7 @@ namespace Wellavio.Tests
 			string page = Build("<Base Name=\"T\" Page=\"A5\"/><PageHead High=\"20\">H<Field>T</Field></PageHead>" + Cols + "<TitleFoot High=\"20\">E</TitleFoot>", null).Single();
 			Assert.Contains(">Hx</td>", page);
 			Assert.Contains(">E</td>", page);
+			Assert.Matches("(?s)Zalbeto_Report_Data_Market\">.*</table></td></tr>.*>E</td>", page);   // the data table is closed before the end
 		}
 
 		[Fact]

@@ -407,13 +407,15 @@ namespace wellavio.Report{
                     //判断RptData是否也定义为Null了
                     if(RptData==null){
                         // With no data source the report is one page: begin sections, the data
-                        // head, end sections, then the page end, with no events raised.
+                        // head and its closing, end sections, then the page end, with no events
+                        // raised.
                         pa.Begin();
                         pa.AddSection(PageBeginString1+ReportName+PageBeginString2+GridLineType+PageBeginString3,0,false);
                         int High;
                         String tmpStock = ImportSectionXml("ReportBegin",out High);
                         pa.AddSection(tmpStock,High,false);
                         pa.AddSection(DataHeadString,0,false);
+                        pa.AddSection("</table></td></tr>",0,false);    //关闭单元明细的表
                         tmpStock = ImportSectionXml("ReportEnd",out High);
                         pa.AddSection(tmpStock,High,false);
                         pa.AddSection(PageEndString,0,false);
