@@ -346,6 +346,7 @@ namespace wellavio.Report
 					rk.SetValue("margin_left",((double)p.Left/(double)100).ToString());
 					rk.SetValue("margin_right",((double)p.Right/(double)100).ToString());
 					rk.SetValue("margin_top",((double)p.Top/(double)100).ToString());
+					rk.Close();
 				}
 				// 注册表不允许更改时抛出异常
 				catch 

@@ -820,6 +820,7 @@ namespace wellavio.Report{
                             // src is that file name.
                             String file = File.GetFileName("gif");
                             bm.Save(file,ImageFormat.Gif);
+                            bm.Dispose();
 
                             XmlNode BarNode = vxml.CreateElement("img");
                             HighAttr = vxml.CreateAttribute("src");
@@ -870,6 +871,7 @@ namespace wellavio.Report{
 
                             String file = File.GetFileName("jpg");
                             bm.Save(file,ImageFormat.Jpeg);
+                            bm.Dispose();
 
                             XmlNode BarNode = vxml.CreateElement("img");
                             HighAttr = vxml.CreateAttribute("src");
@@ -899,6 +901,7 @@ namespace wellavio.Report{
 
                             String file = File.GetFileName("gif");
                             bm.Save(file,ImageFormat.Gif);
+                            bm.Dispose();
 
                             XmlNode BarNode = vxml.CreateElement("img");
                             HighAttr = vxml.CreateAttribute("src");
