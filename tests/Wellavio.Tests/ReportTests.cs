@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Text;
@@ -114,7 +115,8 @@ namespace Wellavio.Tests
 		[Fact]
 		public void Ok_BuildsAndShowsReport_FromInlineData() => Ui(() =>
 		{
-			var r = Ok(Param("Sales"));
+			var f = Param("Sales");
+			var r = Ok(f);
 			Assert.True(r.Visible);
 			Assert.Equal("报表：销售报表    请用A5类型纸张打印", r.Text);
 			string[] pages = Pages(r);
@@ -122,6 +124,9 @@ namespace Wellavio.Tests
 			Assert.Contains("<b>2004年销售报表</b> 第1页 共2页", pages[0]);
 			Assert.Contains("部门：销售部 单号：S2004<img src=", pages[0]);
 			Assert.Contains("合计数量：121", pages[1]);
+			// A typed value with a quote and an ampersand goes into the inline data as it reads.
+			Boxes(f)[1].Text = "O'Brien & Sons";
+			Assert.Contains("部门：O'Brien &amp; Sons 单号：S2004<img src=", Pages(Ok(f))[0]);
 		});
 
 		[Fact]
@@ -139,8 +144,10 @@ namespace Wellavio.Tests
 			}
 			var f = Param("SalesDb");
 			Boxes(f)[0].Text = "2005";
+			Boxes(f)[1].Text = "US$ & O'Brien";   // a $ in a value is no constant
 			string page = Pages(Ok(f)).Single();
 			Assert.Contains("<b>2005年销售报表</b>", page);
+			Assert.Contains("部门：US$ &amp; O'Brien 单号：S2005", page);
 			Assert.Contains("value=\"X2\"", page);
 			Assert.Contains("value=\"X3\"", page);
 			Assert.DoesNotContain("X1", page);
@@ -231,7 +238,7 @@ namespace Wellavio.Tests
 		/// <summary>The data table's rows below its head, as the value of each cell.</summary>
 		static string[][] Cells(string page) =>
 			Regex.Matches(Regex.Match(page, "Zalbeto_Report_Data_Market\">(.*?)</table>").Groups[1].Value, "<tr>(.*?)</tr>").Cast<Match>().Skip(1)
-				.Select(r => Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>").Cast<Match>().Select(c => Regex.Match(c.Value, "value=\"([^\"]*)\"").Groups[1].Value).ToArray()).ToArray();
+				.Select(r => Regex.Matches(r.Groups[1].Value, "<td[^>]*>(.*?)</td>").Cast<Match>().Select(c => WebUtility.HtmlDecode(Regex.Match(c.Value, "value=\"([^\"]*)\"").Groups[1].Value)).ToArray()).ToArray();
 
 		static string Join(string[][] rows) => string.Join("|", rows.Select(r => string.Join(",", r)));
 
@@ -245,6 +252,13 @@ namespace Wellavio.Tests
 			Assert.Equal("h,a,,,|d,a,,,1|d,a,,,2|f,,,,3|h,b,,,|d,b,,,4|f,,,,4", Join(Cells(pages.Single())));
 			Assert.Contains(">T7</td>", pages[0]);
 			Assert.Contains(">F7</td>", pages[0]);
+		}
+
+		[Fact]
+		public void DataValues_WithQuotesAmpersandsAndAngleBrackets_ShowAsTheyRead()
+		{
+			string page = Build("<Base Name=\"T\" Page=\"A5\"/>" + Cols + "<Data><Field>G</Field><Field>Q</Field></Data>", Rows("&quot;Best&quot; &amp; &lt;Co&gt;:1")).Single();
+			Assert.Equal("\"Best\" & <Co>,1,,,", Join(Cells(page)));
 		}
 
 		[Fact]
@@ -270,6 +284,7 @@ namespace Wellavio.Tests
 			string page = Build("<Base Name=\"T\" Page=\"A5\"/><PageHead High=\"20\">H<Field>T</Field></PageHead>" + Cols + "<TitleFoot High=\"20\">E</TitleFoot>", null).Single();
 			Assert.Contains(">Hx</td>", page);
 			Assert.Contains(">E</td>", page);
+			Assert.Matches("(?s)Zalbeto_Report_Data_Market\">.*</table></td></tr>.*>E</td>", page);   // the data table is closed before the end
 		}
 
 		[Fact]

@@ -407,13 +407,15 @@ namespace wellavio.Report{
                     //判断RptData是否也定义为Null了
                     if(RptData==null){
                         // With no data source the report is one page: begin sections, the data
-                        // head, end sections, then the page end, with no events raised.
+                        // head and its closing, end sections, then the page end, with no events
+                        // raised.
                         pa.Begin();
                         pa.AddSection(PageBeginString1+ReportName+PageBeginString2+GridLineType+PageBeginString3,0,false);
                         int High;
                         String tmpStock = ImportSectionXml("ReportBegin",out High);
                         pa.AddSection(tmpStock,High,false);
                         pa.AddSection(DataHeadString,0,false);
+                        pa.AddSection("</table></td></tr>",0,false);    //关闭单元明细的表
                         tmpStock = ImportSectionXml("ReportEnd",out High);
                         pa.AddSection(tmpStock,High,false);
                         pa.AddSection(PageEndString,0,false);
@@ -818,6 +820,7 @@ namespace wellavio.Report{
                             // src is that file name.
                             String file = File.GetFileName("gif");
                             bm.Save(file,ImageFormat.Gif);
+                            bm.Dispose();
 
                             XmlNode BarNode = vxml.CreateElement("img");
                             HighAttr = vxml.CreateAttribute("src");
@@ -868,6 +871,7 @@ namespace wellavio.Report{
 
                             String file = File.GetFileName("jpg");
                             bm.Save(file,ImageFormat.Jpeg);
+                            bm.Dispose();
 
                             XmlNode BarNode = vxml.CreateElement("img");
                             HighAttr = vxml.CreateAttribute("src");
@@ -897,6 +901,7 @@ namespace wellavio.Report{
 
                             String file = File.GetFileName("gif");
                             bm.Save(file,ImageFormat.Gif);
+                            bm.Dispose();
 
                             XmlNode BarNode = vxml.CreateElement("img");
                             HighAttr = vxml.CreateAttribute("src");
