@@ -2,8 +2,11 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Evnerix.Laboman.LabomanDOTNET.Report;
+using Mono.Data.Sqlite;
 using Xunit;
 
 namespace Laboman.Tests
@@ -22,7 +25,10 @@ namespace Laboman.Tests
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
         }
 
-        /// <summary>Runs the job and returns what its preview showed ("" when none opened).</summary>
+        /// <summary>
+        /// Runs the job and returns what its preview showed ("" when none opened); the message boxes
+        /// that a failed query shows are closed too.
+        /// </summary>
         private static string Preview(Func<string> job, out string result)
         {
             string shown = "";
@@ -30,18 +36,22 @@ namespace Laboman.Tests
             {
                 timer.Tick += delegate
                 {
-                    Form preview = null;
-                    foreach (Form form in Application.OpenForms)
-                        if (form is Report) preview = form;
-                    if (preview == null) return;
-                    timer.Stop();
-                    shown = preview.Controls[0].Text;
-                    preview.Close();
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    {
+                        if (form is Report) shown = form.Controls[0].Text;
+                        form.Close();
+                    }
                 };
                 timer.Start();
                 result = job();
             }
             return shown;
+        }
+
+        /// <summary>The command of the adapter that the class shares, as the last query left it.</summary>
+        private SqlCommand Command()
+        {
+            return ((SqlDataAdapter)typeof(PrepareReport).GetField("sda", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(prepare)).SelectCommand;
         }
 
         private static DataTable Table(string name, string columns, params string[] rows)
@@ -84,14 +94,14 @@ namespace Laboman.Tests
         }
 
         [Fact]
-        public void TodayQC_NonPositiveValuesShowZero_TextResultIsKeptWithoutLimit()
+        public void TodayQC_NonPositiveValuesShowZero_TextResultIsKeptWithLimit()
         {
             string result;
             string shown = Preview(() => prepare.PrintTodayQCReport(QC("尿素,-0.3,0,±2SD,-1,mmol/L,UREA,5.4-6.6,1",
                 "肌酐,溶血,80,±2SD,4,umol/L,CREA,72-88,0"), QCHead), out result);
             Assert.Equal("0", result);
             Assert.Contains("尿素 | 0 | 0 | ±2SD | 0 | mmol/L | UREA | 5.4-6.6 | 1", shown);
-            Assert.Contains("肌酐 | 溶血 | 80 |  | 4 | umol/L | CREA | 72-88 | 0", shown);
+            Assert.Contains("肌酐 | 溶血 | 80 | ±2SD | 4 | umol/L | CREA | 72-88 | 0", shown);
         }
 
         [Fact]
@@ -154,6 +164,38 @@ namespace Laboman.Tests
             Assert.False(PrepareReport.isNumeric("3-4"));
             Assert.False(PrepareReport.isNumeric("1e5"));
             Assert.False(PrepareReport.isNumeric(""));
+        }
+
+        [Fact]
+        public void WorkList_BySampleRange_EveryDateParameterConverts()
+        {
+            string result;
+            Preview(() => prepare.PrintWorkList("", "", "2024-03-01", "1", "9", null, "李四", "G1"), out result);
+            SqlParameter[] dates = Command().Parameters.Cast<SqlParameter>().Where(p => p.SqlDbType == SqlDbType.DateTime).ToArray();
+            Assert.Equal(3, dates.Length);
+            // As SqlClient converts each value to its parameter's type when the command runs.
+            Assert.All(dates.Where(p => p.Value != DBNull.Value), p => Convert.ToDateTime(p.Value));
+        }
+
+        [Fact]
+        public void ValidateList_EmptySampleType_ListsEveryType()
+        {
+            string result = prepare.PrintVerify_ValidateList("2024-03-01", "2024-03-31", "", "", "", "-1", "G1", 0);
+            Assert.NotEqual("0", result);
+            // The query the list sent, run on a copy of the view in SQLite.
+            using (SqliteConnection conn = new SqliteConnection("Data Source=:memory:"))
+            {
+                conn.Open();
+                new SqliteCommand("CREATE TABLE VIEW_SAMPLE_AFTER_PREVALIDATE (SAMPLE_CODE, SAMPLE_ID, TEST_DATE, TEST_GROUP, FAILURE_TYPE);"
+                    + "INSERT INTO VIEW_SAMPLE_AFTER_PREVALIDATE VALUES ('0001', '1', '2024-03-05', 'G1', '1'), ('0002', '2', '2024-03-06', 'G1', '2'),"
+                    + " ('0001', '3', '2024-04-02', 'G1', '1'), ('0001', '4', '2024-03-07', 'G2', '1')", conn).ExecuteNonQuery();
+                SqliteCommand query = new SqliteCommand(Command().CommandText, conn);
+                foreach (SqlParameter p in Command().Parameters)
+                    query.Parameters.AddWithValue(p.ParameterName, p.Value);
+                DataTable rows = new DataTable();
+                rows.Load(query.ExecuteReader());
+                Assert.Equal(new[] { "1", "2" }, rows.Rows.Cast<DataRow>().Select(r => r["SAMPLE_ID"].ToString()).OrderBy(id => id));
+            }
         }
 
         [Fact]

@@ -340,6 +340,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             {
                 TempRowNew = TableTemp.NewRow();
                 TempRowNew["ItemName"] = theRow["ItemName"];
+                // The limit is copied as is, with no numeric check, before a value that is not a
+                // number can skip to the catch.
+                TempRowNew["ItemLimit"] = theRow["ItemLimit"];
                 try
                 {
                     //当取不到有效值时，设置为0
@@ -354,9 +357,6 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                         TempRowNew["ItemTarget"] = theRow["ItemTarget"].ToString();
                     else
                         TempRowNew["ItemTarget"] = "0";
-
-                    // The limit is copied as is, with no numeric check.
-                    TempRowNew["ItemLimit"] = theRow["ItemLimit"];
 
                     if (Convert.ToDecimal(theRow["ItemSD"].ToString()) > 0)
                         TempRowNew["ItemSD"] = theRow["ItemSD"].ToString();

@@ -455,9 +455,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 // FillReportMicro returns null when the board has no main row. previewReport then
                 // gets a null data set.
                 myds = FillReportMicro(instrid, BoardCode, TestDate, Tester, inFlg);
-                // The -5 lookup always overwrites PageID, so a page passed in by the caller is not
-                // used.
-                GetPrinterAndReport(-5, out printerName, out ReportPath, out PageID);//获取Report
+                // A page passed in by the caller gives the template; without one, the template,
+                // printer and page come from the -5 setting.
+                if (PageID != "")
+                    ReportPath = GetPagePath(PageID);
+                else
+                    GetPrinterAndReport(-5, out printerName, out ReportPath, out PageID);//获取Report
                 ReportPath = @".\ReportSource\" + ReportPath;
                 if (System.IO.File.Exists(ReportPath))
                 {

@@ -33,7 +33,8 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			{
 				for (i = 0; i < OrderIDs.Length; i++)
 				{
-					if (inFlg == 2)
+					// Modes 1 and 2 query TB_TODAY_TEST_INFO without TB_ORDER_TEST (see below).
+					if ((inFlg == 1) || (inFlg == 2))
 						WhereStr = WhereStr + " OR TB_TODAY_TEST_INFO.ORDER_ID=@OrderID" + i;
 					else
 						WhereStr = WhereStr + " OR TB_ORDER_TEST.ORDER_ID=@OrderID" + i;
@@ -305,10 +306,10 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 				sda.SelectCommand.Parameters.Add("@starttime", SqlDbType.DateTime);
 				sda.SelectCommand.Parameters.Add("@endtime", SqlDbType.DateTime);
 				sda.SelectCommand.Parameters.Add("@today", SqlDbType.DateTime);
-				// The string values are converted to DateTime when the command runs. An empty
-				// StartTime is still bound, but the SQL never uses it.
-				sda.SelectCommand.Parameters["@starttime"].Value = StartTime;
-				sda.SelectCommand.Parameters["@endtime"].Value = EndTime;
+				// The string values are converted to DateTime when the command runs. An empty time
+				// is bound as NULL, since "" does not convert; the SQL then never uses it.
+				sda.SelectCommand.Parameters["@starttime"].Value = StartTime != "" ? (object)StartTime : DBNull.Value;
+				sda.SelectCommand.Parameters["@endtime"].Value = EndTime != "" ? (object)EndTime : DBNull.Value;
 				sda.SelectCommand.Parameters["@today"].Value = DateToday;
 				sda.SelectCommand.Parameters.Add(MakeParameter("@TestGroup", TestGroup));
 				sda.SelectCommand.Parameters.Add(MakeParameter("@StartSample", StartSample));

@@ -444,37 +444,46 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             strSql.Append(" FROM ");
             strSql.Append(" VIEW_SAMPLE_AFTER_PREVALIDATE ");
             strSql.Append(" WHERE ");
-            // SAMPLE_CODE is always applied, so an empty SampleCode matches only rows whose code
-            // is ''. Every other filter is skipped when it is empty.
-            strSql.Append(" SAMPLE_CODE='" + EscapeSqlString(SampleCode) + "'");
+            // An empty SampleCode matches every code, as the header above reads it; every other
+            // filter is skipped when it is empty.
+            strSql.Append(" (SAMPLE_CODE=@SampleCode OR @SampleCode='')");
             if (!"".Equals(StartDate))
             {
-                strSql.Append(" AND TEST_DATE>='" + EscapeSqlString(StartDate) + "'");
+                strSql.Append(" AND TEST_DATE>=@StartDate");
             }
             if (!"".Equals(EndDate))
             {
-                strSql.Append(" AND TEST_DATE<='" + EscapeSqlString(EndDate) + "'");
+                strSql.Append(" AND TEST_DATE<=@EndDate");
             }
             if ((!"".Equals(strType)) && (!("-1".Equals(strType))))
             {
-                strSql.Append(" AND FAILURE_TYPE='" + EscapeSqlString(strType) + "'");
+                strSql.Append(" AND FAILURE_TYPE=@FailureType");
             }
             if (!"".Equals(StartSampleID))
             {
                 // Unlike FillSumData, this sample range is a plain string comparison with no
                 // length handling, so "10" sorts before "9".
-                strSql.Append(" AND SAMPLE_ID>='" + EscapeSqlString(StartSampleID) + "'");
+                strSql.Append(" AND SAMPLE_ID>=@StartSampleID");
             }
             if (!"".Equals(EndSampleID))
             {
-                strSql.Append(" AND SAMPLE_ID<='" + EscapeSqlString(EndSampleID) + "'");
+                strSql.Append(" AND SAMPLE_ID<=@EndSampleID");
             }
             if (!"".Equals(TestGroup))
             {
-                strSql.Append(" AND TEST_GROUP='" + EscapeSqlString(TestGroup) + "'");
+                strSql.Append(" AND TEST_GROUP=@TestGroup");
             }
             strSql.Append(" ORDER BY TEST_GROUP ASC");
 
+            // The values go in as parameters, which the second query below uses too.
+            sda.SelectCommand.Parameters.Clear();
+            sda.SelectCommand.Parameters.Add(MakeParameter("@SampleCode", SampleCode));
+            sda.SelectCommand.Parameters.Add(MakeParameter("@StartDate", StartDate));
+            sda.SelectCommand.Parameters.Add(MakeParameter("@EndDate", EndDate));
+            sda.SelectCommand.Parameters.Add(MakeParameter("@FailureType", strType));
+            sda.SelectCommand.Parameters.Add(MakeParameter("@StartSampleID", StartSampleID));
+            sda.SelectCommand.Parameters.Add(MakeParameter("@EndSampleID", EndSampleID));
+            sda.SelectCommand.Parameters.Add(MakeParameter("@TestGroup", TestGroup));
             sda.SelectCommand.CommandText = strSql.ToString();
             sda.Fill(data, "VIEW_SAMPLE_AFTER_PREVALIDATE");
 
@@ -486,26 +495,26 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             strSql.Append(" FROM ");
             strSql.Append(" TB_SAMPLE_VAL_RULE_INFO ");
             strSql.Append(" WHERE ");
-            strSql.Append(" SAMPLE_CODE='" + EscapeSqlString(SampleCode) + "'");
+            strSql.Append(" (SAMPLE_CODE=@SampleCode OR @SampleCode='')");
             if (!"".Equals(StartDate))
             {
-                strSql.Append(" AND TEST_DATE>='" + EscapeSqlString(StartDate) + "'");
+                strSql.Append(" AND TEST_DATE>=@StartDate");
             }
             if (!"".Equals(EndDate))
             {
-                strSql.Append(" AND TEST_DATE<='" + EscapeSqlString(EndDate) + "'");
+                strSql.Append(" AND TEST_DATE<=@EndDate");
             }
             if (!"".Equals(StartSampleID))
             {
-                strSql.Append(" AND SAMPLE_ID>='" + EscapeSqlString(StartSampleID) + "'");
+                strSql.Append(" AND SAMPLE_ID>=@StartSampleID");
             }
             if (!"".Equals(EndSampleID))
             {
-                strSql.Append(" AND SAMPLE_ID<='" + EscapeSqlString(EndSampleID) + "'");
+                strSql.Append(" AND SAMPLE_ID<=@EndSampleID");
             }
             if (!"".Equals(TestGroup))
             {
-                strSql.Append(" AND TEST_GROUP='" + EscapeSqlString(TestGroup) + "'");
+                strSql.Append(" AND TEST_GROUP=@TestGroup");
             }
             strSql.Append(" ORDER BY TEST_GROUP ASC");
 
