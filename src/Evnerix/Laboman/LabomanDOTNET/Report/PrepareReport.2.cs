@@ -42,7 +42,8 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 strReportSource = ReportPath + strReportSource;
 
                 // Page size and orientation come from the first TB_SYSTEM_PAGES row with this page
-                // ID; with no such row nothing is printed and false is returned.
+                // ID; with no such row nothing is printed and false is returned, as it is when
+                // previewReport does not return "0".
                 SqlDataAdapter sda_Page = new SqlDataAdapter("SELECT * FROM TB_SYSTEM_PAGES WHERE PAGE_ID=@PageID", sqlConn);
                 sda_Page.SelectCommand.Parameters.AddWithValue("@PageID", PageID);
                 sda_Page.Fill(tstReport, "Page");
@@ -52,8 +53,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                     string strWidth = tstReport.Tables["Page"].Rows[0]["PAGE_WIDTH"].ToString().Trim();
                     string strHight = tstReport.Tables["Page"].Rows[0]["PAGE_HEIGHT"].ToString().Trim();
                     string strOrientation = tstReport.Tables["Page"].Rows[0]["PAGE_ORIENTATION"].ToString().Trim();
-                    reportDocument.previewReport(strReportSource, tstReport, strPrinterName, strSize, strHight, strWidth, strOrientation, showModal);
-                    bResult = true;
+                    bResult = reportDocument.previewReport(strReportSource, tstReport, strPrinterName, strSize, strHight, strWidth, strOrientation, showModal) == "0";
                 }
 
                 if (sda_Page != null) sda_Page.Dispose();
@@ -146,13 +146,16 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                     string strWidth = tstReport.Tables["Page"].Rows[0]["PAGE_WIDTH"].ToString().Trim();
                     string strHight = tstReport.Tables["Page"].Rows[0]["PAGE_HEIGHT"].ToString().Trim();
                     string strOrientation = tstReport.Tables["Page"].Rows[0]["PAGE_ORIENTATION"].ToString().Trim();
-                    reportDocument.previewReport(strReportSource, tstReport, strPrinterName, strSize, strHight, strWidth, strOrientation, ShowEnable);
+                    // Only "0" from previewReport is success.
+                    string status = reportDocument.previewReport(strReportSource, tstReport, strPrinterName, strSize, strHight, strWidth, strOrientation, ShowEnable);
                     if (sda_Page != null) sda_Page.Dispose();
-                    return true;
+                    reportDocument.Dispose();
+                    return status == "0";
                 }
                 else
                 {
                     if (sda_Page != null) sda_Page.Dispose();
+                    reportDocument.Dispose();
                     return false;
                 }
             }

@@ -107,7 +107,11 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 				// reaches the report.
 				dgImage.Save(dgStream_2,
 					System.Drawing.Imaging.ImageFormat.Bmp);	
-				dr["IMAGE_DATA"]=dgStream_2.GetBuffer();
+				// ToArray takes only the bytes written, not the stream's spare capacity.
+				dr["IMAGE_DATA"]=dgStream_2.ToArray();
+				dgImage.Dispose();
+				dgStream.Dispose();
+				dgStream_2.Dispose();
 			}
 			
 		}

@@ -136,12 +136,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                             myda.Fill(myds, "TB_ORDER_TEST");
                             if (myds.Tables["TB_ORDER_TEST"].Rows.Count > 0)
                             {
-                                // When PrintReport fails, no message is returned here; control
-                                // breaks out of the switch and the method still ends with "0".
-                                if (PrintReport(myds.Tables["TB_ORDER_TEST"].Rows[0]["ORDER_ID"].ToString(), DateTime.Now.ToShortDateString(), 0, PageID)) return "0";
+                                // A failed preview returns its message; on success control breaks
+                                // out of the switch and the method ends with "0".
+                                if (!PrintReport(myds.Tables["TB_ORDER_TEST"].Rows[0]["ORDER_ID"].ToString(), DateTime.Now.ToShortDateString(), 0, PageID)) return "预览报告单出错！";
                             }
                             else return "无记录";
-                            // Reached only when the row exists; the code after the switch then
+                            // Reached only when the preview succeeded; the code after the switch then
                             // disposes the adapter and data set.
                             break;
                         }

@@ -67,9 +67,8 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 				}
 
 				// Each ID in the list adds one IN entry and one matching parameter. A non-null
-				// empty array leaves a dangling " IN (" that is never opened, so only the ")" is
-				// appended.
-				if (OrderIDs != null)
+				// empty array adds no filter, as null does.
+				if ((OrderIDs != null) && (OrderIDs.Length > 0))
 				{
 					for (k = 0; k < OrderIDs.Length; k++)
 					{
@@ -276,9 +275,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			{
 				if (StartSample != "") wherestr = wherestr + " AND SAMPLE_ID>=@StartSample";
 				if (EndSample != "") wherestr = wherestr + " AND SAMPLE_ID<=@EndSample";
-				if (SampleIDs != null)
+				// A non-null empty array adds no filter, as null does.
+				if ((SampleIDs != null) && (SampleIDs.Length > 0))
 				{
-					// A non-null empty array produces " AND ()", which is invalid SQL.
 					wherestr = wherestr + " AND (";
 					for (int i = 0; i < SampleIDs.Length; i++)
 					{

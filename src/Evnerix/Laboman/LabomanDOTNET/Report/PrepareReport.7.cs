@@ -236,17 +236,18 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 // relies on strWhere naming only TB_TODAY_ITEM_RESULT.
                 strSql += " AND " + strWhere.Replace("TB_TODAY_ITEM_RESULT", "TB_TODAY_TEST_INFO");
                 // When booDataFlg is false, only samples with input and test both marked '1' and
-                // with a non-empty name are printed. strPrintNameFlg is a field, so it stays set
-                // after this call returns.
+                // with a non-empty name are printed. The flag is local, so the caller's
+                // strPrintNameFlg stays as it was for later reports.
+                string strNameFlg;
                 if (!booDataFlg)
                 {
                     strSql += " AND TB_TODAY_TEST_STATUS.INPUT_FLG='1'";
                     strSql += " AND TB_TODAY_TEST_STATUS.TEST_FLG='1'";
-                    strPrintNameFlg = "1";
+                    strNameFlg = "1";
                 }
                 else
-                    strPrintNameFlg = "0";
-                if (strPrintNameFlg == "1")
+                    strNameFlg = "0";
+                if (strNameFlg == "1")
                 {
                     strSql += " AND TB_TODAY_TEST_INFO.NAME<>''";
                     strSql += " AND TB_TODAY_TEST_INFO.NAME IS NOT null";
@@ -319,7 +320,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 sda.SelectCommand.Parameters.AddWithValue("@PAGE_ID", strPageID);
                 // The page settings are added into the caller's DataSet as table "Page", and
                 // previewReport receives that same DataSet. True is returned only when the page ID
-                // exists, even if previewing itself fails.
+                // exists and previewReport returns "0".
                 sda.Fill(datasetCode, "Page");
                 if (datasetCode.Tables["Page"].Rows.Count > 0)
                 {
@@ -327,8 +328,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                     string strPageWidth = datasetCode.Tables["Page"].Rows[0]["PAGE_WIDTH"].ToString().Trim();
                     string strPageHeight = datasetCode.Tables["Page"].Rows[0]["PAGE_HEIGHT"].ToString().Trim();
                     string strPageOrientation = datasetCode.Tables["Page"].Rows[0]["PAGE_ORIENTATION"].ToString().Trim();
-                    prt.previewReport(strReportSource, datasetCode, strprinterName, strPageSize, strPageHeight, strPageWidth, strPageOrientation, ShowEnable);
-                    ret = true;
+                    ret = prt.previewReport(strReportSource, datasetCode, strprinterName, strPageSize, strPageHeight, strPageWidth, strPageOrientation, ShowEnable) == "0";
                 }
                 sda?.Dispose();
                 prt?.Dispose();

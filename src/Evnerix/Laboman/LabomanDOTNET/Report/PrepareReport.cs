@@ -425,9 +425,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 						  +" AND TEST_DATE= '" + EscapeSql(TestDate) + "' "
 						  +" AND TEST_GROUP= '" + EscapeSql(TestGroup) + "' ";
 
-			// This uses the instance field rather than a parameter. FillMicroSumData forces the
-			// field to "1" when booDataFlg is false, and that setting stays for later calls on the
-			// same instance.
+			// This uses the instance field rather than a parameter, as the caller set it.
 			if (strPrintNameFlg == "1")
 				sqlCmd += " AND (TB_TODAY_TEST_INFO.NAME<>'' AND TB_TODAY_TEST_INFO.NAME IS NOT null)"; //打印姓名为空的样本 0 打印空的 1 不打印空的
 
@@ -716,18 +714,19 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 				CheckSql = CheckSql + " AND TB_TODAY_TEST_INFO.TEST_GROUP=TB_TODAY_TEST_STATUS.TEST_GROUP";
 				CheckSql = CheckSql + " AND " + CheckPara.Replace("TB_BIO_BACT_RESULT", "TB_TODAY_TEST_INFO");
 
-				// Restricting to entered and tested samples also forces the empty-name filter on,
-				// overriding whatever the caller had set on strPrintNameFlg.
+				// Restricting to entered and tested samples also turns the empty-name filter on for
+				// this query; the caller's strPrintNameFlg stays as it was for later reports.
+				string strNameFlg = strPrintNameFlg;
 				if (!booDataFlg)
 				{
 					//按审核查询时限定是AND INPUT_FLG='1' AND TEST_FLG='1'
 					CheckSql = CheckSql + " AND TB_TODAY_TEST_STATUS.INPUT_FLG='1'";
 					CheckSql = CheckSql + " AND TB_TODAY_TEST_STATUS.TEST_FLG='1'";
-					strPrintNameFlg = "1";
+					strNameFlg = "1";
  
 				}
 
-				if (strPrintNameFlg == "1")
+				if (strNameFlg == "1")
 				{
 					CheckSql = CheckSql + " AND TB_TODAY_TEST_INFO.NAME<>''";
 					CheckSql = CheckSql + " AND TB_TODAY_TEST_INFO.NAME IS NOT null";
