@@ -136,12 +136,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                             myda.Fill(myds, "TB_ORDER_TEST");
                             if (myds.Tables["TB_ORDER_TEST"].Rows.Count > 0)
                             {
-                                // When PrintReport fails, no message is returned here; control
-                                // breaks out of the switch and the method still ends with "0".
-                                if (PrintReport(myds.Tables["TB_ORDER_TEST"].Rows[0]["ORDER_ID"].ToString(), DateTime.Now.ToShortDateString(), 0, PageID)) return "0";
+                                // A failed preview returns its message; on success control breaks
+                                // out of the switch and the method ends with "0".
+                                if (!PrintReport(myds.Tables["TB_ORDER_TEST"].Rows[0]["ORDER_ID"].ToString(), DateTime.Now.ToShortDateString(), 0, PageID)) return "预览报告单出错！";
                             }
                             else return "无记录";
-                            // Reached only when the row exists; the code after the switch then
+                            // Reached only when the preview succeeded; the code after the switch then
                             // disposes the adapter and data set.
                             break;
                         }
@@ -455,9 +455,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 // FillReportMicro returns null when the board has no main row. previewReport then
                 // gets a null data set.
                 myds = FillReportMicro(instrid, BoardCode, TestDate, Tester, inFlg);
-                // The -5 lookup always overwrites PageID, so a page passed in by the caller is not
-                // used.
-                GetPrinterAndReport(-5, out printerName, out ReportPath, out PageID);//获取Report
+                // A page passed in by the caller gives the template; without one, the template,
+                // printer and page come from the -5 setting.
+                if (PageID != "")
+                    ReportPath = GetPagePath(PageID);
+                else
+                    GetPrinterAndReport(-5, out printerName, out ReportPath, out PageID);//获取Report
                 ReportPath = @".\ReportSource\" + ReportPath;
                 if (System.IO.File.Exists(ReportPath))
                 {
