@@ -101,6 +101,38 @@ namespace Report.Tests
 				Assert.Equal(20, database.Inserted.Count);
 				Assert.Equal("0", database.Inserted.Single(row => row["nIndex"] == "5")["nItem1"]);
 				Assert.Equal("7", database.Inserted.Single(row => row["nIndex"] == "6")["nItem1"]);
+				Assert.Equal("COMMIT", database.Requests.Last().Sql);
+			}
+		}
+
+		[Theory]
+		[InlineData("七", false)]
+		[InlineData("7", true)]
+		public void CreditCollectSaveThatFailsKeepsTheStoredFigures(string text, bool insertFails)
+		{
+			using (TdsServer database = new TdsServer(new YearCensorReport.DataSetCreditCollect().Tables[0]))
+			using (Ui messages = new Ui())
+			{
+				database.Answer = request =>
+				{
+					if (insertFails && request.Sql.StartsWith("INSERT"))
+						throw new InvalidOperationException("disk full");
+					return null;
+				};
+				Ui.Login("02", database.Port);
+				Task<string> selector = Ui.Answer("YearSelector", Ui.Ok);
+				Form report = Open("CreditCollect");
+				Ui.WaitFor(() => selector.IsCompleted);
+				WaitLoaded(report);
+				report.Controls.OfType<AxSpreadsheet>().Single().get_Range("D6", "D6").Value2 = text;
+				Ui.Click(report, "保存");
+				Assert.Equal("保存失败！", messages.Messages.Last());
+				// The delete went out in a transaction that was rolled back, so the stored rows stay.
+				string[] sent = database.Requests.Select(request => request.Sql).ToArray();
+				Assert.Equal("BEGIN", sent[1]);
+				Assert.StartsWith("delete from tbl_CreditCollect", sent[2]);
+				Assert.Equal("ROLLBACK", sent.Last());
+				Assert.DoesNotContain("COMMIT", sent);
 			}
 		}
 

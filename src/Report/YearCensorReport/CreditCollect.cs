@@ -199,18 +199,21 @@ namespace Report.YearCensorReport
 
         /// <summary>
         /// Reads rows 5 to 12 and 16 to 27 of the sheet and replaces the records for this year and
-        /// unit at conn. Returns false if the delete, a conversion or the insert fails.
+        /// unit at conn. Returns false if the connection, the delete, a conversion or the insert
+        /// fails, and then the stored records stay as they were.
         /// </summary>
         private bool SaveData(string conn, AxSpreadsheet sheet)
         {
             ((Microsoft.Office.Interop.Owc11._Range)sheet.get_Range((object)"A1", (object)"K1")).Select();
             // All rows for this year and unit are removed first, so saving again replaces the
             // figures instead of adding to them. If the delete fails, nothing is inserted and
-            // false is returned.
+            // false is returned. The delete and the inserts run in one transaction, committed
+            // after the last insert; disposing p rolls back one that failed.
             string strSQL = "delete from tbl_CreditCollect where nyear=" + this.year.ToString() + " and scode='" + this.entCode.Replace("'", "''") + "'";
             P_DataAccess.DA_P_DataAccess p = new P_DataAccess.DA_P_DataAccess();
             try
             {
+                p.BeginTransaction(conn);
                 if (!p.ExecuteCommand(conn, strSQL))
                     return false;
                 DataSetCreditCollect dataSource = new DataSetCreditCollect();
@@ -229,7 +232,7 @@ namespace Report.YearCensorReport
                         // An empty cell reads as null and is stored as 0. Convert.ToInt32 rounds a
                         // fraction to the nearest even whole number, so 2.5 is stored as 2 and 3.5
                         // as 4. Text that is not a number throws, and the catch below shows it and
-                        // returns false.
+                        // returns false, which rolls back the delete.
                         r["nItem1"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2));
                         r["nItem2"] = (object)0;
                         r["nItem3"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2));
@@ -257,10 +260,13 @@ namespace Report.YearCensorReport
                         r["nItem8"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2));
                         dataSource.Tables[0].Rows.Add(r);
                     }
-                    return p.ExecuteCommand(conn, (DataSet)dataSource, new string[1]
+                    if (!p.ExecuteCommand(conn, (DataSet)dataSource, new string[1]
           {
           dataSource.Tables[0].TableName
-          });
+          }))
+                        return false;
+                    p.Commit();
+                    return true;
                 }
                 catch (Exception ex)
                 {
@@ -272,6 +278,11 @@ namespace Report.YearCensorReport
                     if (dataSource != null)
                         ((IDisposable)dataSource).Dispose();
                 }
+            }
+            catch (Exception)
+            {
+                // The connection could not be opened: a failed save, as when the delete fails.
+                return false;
             }
             finally
             {
