@@ -310,7 +310,8 @@ namespace Report.YearCensorReport
 
 
             OpenFileDialog openFile = new OpenFileDialog();
-            openFile.Multiselect = true;
+            // One file: every import replaces the records of the one year and unit chosen above.
+            openFile.Multiselect = false;
             openFile.Filter = "Excel|*.xls|XML|*.xml";
             if (openFile.ShowDialog() == DialogResult.OK)
             {
@@ -369,12 +370,14 @@ namespace Report.YearCensorReport
 
         private bool LoadXml(String file)
         {
-            // A spreadsheet control that is never placed on the form reads the file. Its cells
-            // must follow the same row and column layout that SaveData reads.
+            // A spreadsheet control that is never placed on the form reads the file; it is created
+            // first, as its properties need the created control. Its cells must follow the same
+            // row and column layout that SaveData reads.
             AxSpreadsheet sheet = new AxSpreadsheet();
             bool result = false;
             try
             {
+                sheet.CreateControl();
                 sheet.XMLURL = file;
                 // Imports always go to the local database. Errors from SaveData that are not
                 // caught there are shown here with the file name.
