@@ -185,6 +185,42 @@ namespace Report.Tests
 			Assert.StartsWith(xml + "导入失败！", failure.Result);
 		}
 
+		[Fact]
+		public void RefreshFindsTheTemplateFromAnyWorkingFolder()
+		{
+			FrmCreditReport report = (FrmCreditReport)Open("FrmCreditReport");
+			report.ReportFile = "Reports\\跨省人员\\跨省企业管理人员名单.xml";
+			string current = Directory.GetCurrentDirectory();
+			Directory.SetCurrentDirectory(dir);
+			try
+			{
+				Ui.Click(report, "刷新");
+			}
+			finally
+			{
+				Directory.SetCurrentDirectory(current);
+			}
+			Assert.Contains("跨省企业管理人员名单", (string)Cell(report, "A1"));
+		}
+
+		[Fact]
+		public void ScreenOpensAsChildOfAMainWindowOfItsOwnClass()
+		{
+			using (MainWindow main = new MainWindow())
+			{
+				main.IsMdiContainer = true;
+				main.Show();
+				Task<string> modal = Ui.Answer("FrmKS", dialog => { if (dialog.Modal) dialog.Close(); });
+				Form report = (Form)Program.OpenReport("FrmKS", main);
+				Ui.WaitFor(() => modal.IsCompleted);
+				Assert.True(report.IsMdiChild);
+			}
+		}
+
+		private class MainWindow : Form
+		{
+		}
+
 		private Form Open(string name)
 		{
 			Form report = (Form)Program.OpenReport(name, host);

@@ -247,9 +247,9 @@ namespace Report
             {
                 if (bIsTopLevel == true)
                 {
-                    // This is an exact type match, so an instance of any Form subclass falls
-                    // through to ShowDialog.
-                    if (ParentForm.GetType() == typeof(Form))
+                    // Any Form, of a subclass too, can be the MDI parent; other controls get
+                    // the form as a dialog.
+                    if (ParentForm is Form)
                     {
                         Form mainform = ParentForm as Form;
                         if (mainform.IsMdiContainer)
@@ -304,7 +304,7 @@ namespace Report
         {            
             // When the template file is not found, the sheet keeps its current content and only
             // the display options below are applied.
-            if (File.Exists(this.reportFile))
+            if (File.Exists(Application.StartupPath + "\\" + this.reportFile))
             {
                 axSpreadsheet1.XMLURL = Application.StartupPath + "\\" + this.reportFile;
             }            
