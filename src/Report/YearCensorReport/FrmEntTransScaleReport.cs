@@ -32,9 +32,9 @@ namespace Report.YearCensorReport
         protected override bool Save()
         {
             T_Common.T_EntTransScaleReport _EntTransScaleReport = new T_Common.T_EntTransScaleReport();
-            // RowCount is set by FillGrid, so FillGrid must run first. The bound is inclusive:
-            // with RowCount 3, rows 7 to 10 are read, giving ids ending 1 to 4.
-            for (int i = 7; i <= 7+RowCount; i++)
+            // RowCount is set by FillGrid, so FillGrid must run first. With RowCount 3, rows 7
+            // to 9 are read, giving ids ending 1 to 3.
+            for (int i = 7; i < 7+RowCount; i++)
             {
                 DataRow _Row = _EntTransScaleReport.Tables["tbl_EntTransScaleReport"].NewRow();
                 // The id is "ES" + unit code + year + a 1-based ordinal counted from row 7.
@@ -66,7 +66,7 @@ namespace Report.YearCensorReport
             if (Save())
             {
                 T_Common.T_EntTransScaleReport _EntTransScaleReport = new T_Common.T_EntTransScaleReport();
-                for (int i =7; i <= 7+RowCount; i++)
+                for (int i =7; i < 7+RowCount; i++)
                 {
                     DataRow _Row = _EntTransScaleReport.Tables["tbl_EntTransScaleReport"].NewRow();
                     string _Id = "ES" + CSelectUnit.SelectedUnit.Code + CSelectUnit.Year.ToString() + Convert.ToString(i - 7 + 1);
@@ -105,14 +105,15 @@ namespace Report.YearCensorReport
                         ((Range)Sheet.Cells[i + StartCell.X, j]).Borders.LineStyle = XlLineStyle.xlContinuous;
                     }
                 }
-                //挂靠船舶
+                //挂靠船舶, in the rows below the owned ships
+                int offset = DataSource.Tables[1].Rows.Count;
                 for (i = 0; i <= DataSource.Tables[0].Rows.Count - 1; i++)
                 {
                     for (j = 1; j <= 34; j++)
                     {
-                        if (j == 1) ((Range)Sheet.Cells[i + StartCell.X, j]).Value2 = Convert.ToString(i + 1);
-                        else((Range)Sheet.Cells[i + StartCell.X, j]).Value2 = DataSource.Tables[0].Rows[i][j - 2 + 4].ToString();
-                        ((Range)Sheet.Cells[i + StartCell.X, j]).Borders.LineStyle = XlLineStyle.xlContinuous;
+                        if (j == 1) ((Range)Sheet.Cells[offset + i + StartCell.X, j]).Value2 = Convert.ToString(i + 1);
+                        else((Range)Sheet.Cells[offset + i + StartCell.X, j]).Value2 = DataSource.Tables[0].Rows[i][j - 2 + 4].ToString();
+                        ((Range)Sheet.Cells[offset + i + StartCell.X, j]).Borders.LineStyle = XlLineStyle.xlContinuous;
                     }
                 }
             // RowCount covers both tables together and sets how many rows Save and Commit read

@@ -20,7 +20,7 @@ namespace Report.YearCensorReport
 			T_Common.T_EntOperationReport ds = new T_Common.T_EntOperationReport();
 			DataRow dr;
 			string rid;
-			for (int i = 6; i <= 6 + RowCount; i++)
+			for (int i = 6; i < 6 + RowCount; i++)
 			{
 				dr = ds.tbl_EntOperationReport.NewRow(); 
 				// Sheet row 6 gets sequence 1, so unit code "A1" in year 2010 gives "EOA120101".
@@ -47,7 +47,7 @@ namespace Report.YearCensorReport
 				DataRow dr;
 				string rid;
 				T_Common.T_EntOperationReport ds = new T_Common.T_EntOperationReport();
-				for (int i = 6; i <= RowCount; i++)
+				for (int i = 6; i < 6 + RowCount; i++)
 				{
 					dr = ds.tbl_EntOperationReport.NewRow(); 
 					rid = "EO"+CSelectUnit.SelectedUnit.Code+CSelectUnit.Year.ToString()+Convert.ToString(i - 6 + 1);
@@ -78,7 +78,7 @@ namespace Report.YearCensorReport
 			for (indexI = 0; indexI <= DataSource.Tables[1].Rows.Count-1; indexI++)
 			{
 
-				for (indexJ = 1; indexJ < 20; indexJ++)
+				for (indexJ = 1; indexJ <= 20; indexJ++)
 				{
 					// Column 1 holds the 1-based row number; column indexJ reads data column
 					// indexJ+2.
@@ -87,16 +87,16 @@ namespace Report.YearCensorReport
 					Sheet.Cells[indexI + StartCell.X, indexJ].Borders.LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlContinuous;
 				}
 			}
-			// Both tables are written from the same start row, so where they overlap, Tables[0]
-			// values replace Tables[1] values.
+			// Tables[0] is written in the rows below those of Tables[1].
+			int offset = DataSource.Tables[1].Rows.Count;
 			for (indexI = 0; indexI <= DataSource.Tables[0].Rows.Count-1; indexI++)
 			{
 
-				for (indexJ = 1; indexJ < 20; indexJ++)
+				for (indexJ = 1; indexJ <= 20; indexJ++)
 				{
-					if (indexJ == 1)   Sheet.Cells[indexI + StartCell.X, indexJ].Value2 = Convert.ToString(indexI+1);
-					else Sheet.Cells[indexI + StartCell.X, indexJ].Value2 = DataSource.Tables[0].Rows[indexI][indexJ - 2+4].ToString();
-					Sheet.Cells[indexI + StartCell.X, indexJ].Borders.LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlContinuous;
+					if (indexJ == 1)   Sheet.Cells[offset + indexI + StartCell.X, indexJ].Value2 = Convert.ToString(indexI+1);
+					else Sheet.Cells[offset + indexI + StartCell.X, indexJ].Value2 = DataSource.Tables[0].Rows[indexI][indexJ - 2+4].ToString();
+					Sheet.Cells[offset + indexI + StartCell.X, indexJ].Borders.LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlContinuous;
 				}
 			}	
 			RowCount = DataSource.Tables[0].Rows.Count+DataSource.Tables[1].Rows.Count;
