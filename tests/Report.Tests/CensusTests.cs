@@ -101,6 +101,38 @@ namespace Report.Tests
 				Assert.Equal(20, database.Inserted.Count);
 				Assert.Equal("0", database.Inserted.Single(row => row["nIndex"] == "5")["nItem1"]);
 				Assert.Equal("7", database.Inserted.Single(row => row["nIndex"] == "6")["nItem1"]);
+				Assert.Equal("COMMIT", database.Requests.Last().Sql);
+			}
+		}
+
+		[Theory]
+		[InlineData("七", false)]
+		[InlineData("7", true)]
+		public void CreditCollectSaveThatFailsKeepsTheStoredFigures(string text, bool insertFails)
+		{
+			using (TdsServer database = new TdsServer(new YearCensorReport.DataSetCreditCollect().Tables[0]))
+			using (Ui messages = new Ui())
+			{
+				database.Answer = request =>
+				{
+					if (insertFails && request.Sql.StartsWith("INSERT"))
+						throw new InvalidOperationException("disk full");
+					return null;
+				};
+				Ui.Login("02", database.Port);
+				Task<string> selector = Ui.Answer("YearSelector", Ui.Ok);
+				Form report = Open("CreditCollect");
+				Ui.WaitFor(() => selector.IsCompleted);
+				WaitLoaded(report);
+				report.Controls.OfType<AxSpreadsheet>().Single().get_Range("D6", "D6").Value2 = text;
+				Ui.Click(report, "保存");
+				Assert.Equal("保存失败！", messages.Messages.Last());
+				// The delete went out in a transaction that was rolled back, so the stored rows stay.
+				string[] sent = database.Requests.Select(request => request.Sql).ToArray();
+				Assert.Equal("BEGIN", sent[1]);
+				Assert.StartsWith("delete from tbl_CreditCollect", sent[2]);
+				Assert.Equal("ROLLBACK", sent.Last());
+				Assert.DoesNotContain("COMMIT", sent);
 			}
 		}
 
@@ -151,6 +183,42 @@ namespace Report.Tests
 			Task<string> failure = Ui.Answer("MessageBoxForm", Ui.Close);
 			Import(report, xml);
 			Assert.StartsWith(xml + "导入失败！", failure.Result);
+		}
+
+		[Fact]
+		public void RefreshFindsTheTemplateFromAnyWorkingFolder()
+		{
+			FrmCreditReport report = (FrmCreditReport)Open("FrmCreditReport");
+			report.ReportFile = "Reports\\跨省人员\\跨省企业管理人员名单.xml";
+			string current = Directory.GetCurrentDirectory();
+			Directory.SetCurrentDirectory(dir);
+			try
+			{
+				Ui.Click(report, "刷新");
+			}
+			finally
+			{
+				Directory.SetCurrentDirectory(current);
+			}
+			Assert.Contains("跨省企业管理人员名单", (string)Cell(report, "A1"));
+		}
+
+		[Fact]
+		public void ScreenOpensAsChildOfAMainWindowOfItsOwnClass()
+		{
+			using (MainWindow main = new MainWindow())
+			{
+				main.IsMdiContainer = true;
+				main.Show();
+				Task<string> modal = Ui.Answer("FrmKS", dialog => { if (dialog.Modal) dialog.Close(); });
+				Form report = (Form)Program.OpenReport("FrmKS", main);
+				Ui.WaitFor(() => modal.IsCompleted);
+				Assert.True(report.IsMdiChild);
+			}
+		}
+
+		private class MainWindow : Form
+		{
 		}
 
 		private Form Open(string name)
