@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
@@ -7,14 +8,19 @@ using System.Reflection;
 using System.Windows.Forms;
 using Evnerix.Laboman.LabomanDOTNET.Report;
 using Mono.Data.Sqlite;
+using Report.Tests;
 using Xunit;
 
 namespace Laboman.Tests
 {
+    // The linked TDS listener brings a namespace Report, which would hide the preview form's name.
+    using Report = Evnerix.Laboman.LabomanDOTNET.Report.Report;
+
     /// <summary>
-    /// The jobs that need no database, run as the example runs them: PrepareReport built without a
-    /// query, templates under .\ReportSource\ of the current folder (MONO_IOMAP=all), the modal
-    /// preview read and closed by a timer. The print path needs a printer queue.
+    /// The jobs, run as the example runs them: PrepareReport built without a query (or, for the jobs
+    /// that query the database, on a TDS listener that answers them), templates under .\ReportSource\
+    /// of the current folder (MONO_IOMAP=all), the modal preview read and closed by a timer. The
+    /// print path needs a printer queue.
     /// </summary>
     public class PrepareReportTests
     {
@@ -46,6 +52,32 @@ namespace Laboman.Tests
                 result = job();
             }
             return shown;
+        }
+
+        /// <summary>
+        /// As Preview, for a job of a PrepareReport built on a connection to a TDS listener that
+        /// answers each statement with the rows of answer (none for null).
+        /// </summary>
+        private static string Preview(Func<TdsServer.Request, DataTable> answer, Func<PrepareReport, string> job, out string result)
+        {
+            using (TdsServer database = new TdsServer { Answer = answer })
+            using (SqlConnection conn = new SqlConnection("Data Source=localhost," + database.Port + ";Initial Catalog=Laboman;User ID=lab;Password=lab;Connect Timeout=3;Pooling=false"))
+            {
+                conn.Open();
+                PrepareReport prepare = new PrepareReport(conn);
+                return Preview(() => job(prepare), out result);
+            }
+        }
+
+        /// <summary>Runs a statement with its parameters on a copy of its tables in SQLite.</summary>
+        private static DataTable Run(SqliteConnection conn, string sql, IEnumerable<KeyValuePair<string, object>> parameters)
+        {
+            SqliteCommand query = new SqliteCommand(sql, conn);
+            foreach (KeyValuePair<string, object> p in parameters)
+                query.Parameters.AddWithValue(p.Key, p.Value);
+            DataTable rows = new DataTable();
+            rows.Load(query.ExecuteReader());
+            return rows;
         }
 
         /// <summary>The command of the adapter that the class shares, as the last query left it.</summary>
@@ -144,6 +176,41 @@ namespace Laboman.Tests
         }
 
         [Fact]
+        public void HZWorkList_ByOrderIDs_ListsTheGivenOrders()
+        {
+            using (SqliteConnection copy = new SqliteConnection("Data Source=:memory:"))
+            {
+                copy.Open();
+                new SqliteCommand("CREATE TABLE TB_TODAY_TEST_INFO (ORDER_ID, TEST_DATE, NAME, GENDER, SAMPLE_ID, SAMPLE_CODE, ORDER_ITEM, TEST_GROUP, DISTRICT_NO, SAMPLE_TYPE, BED, DEPARTMENT);"
+                    + "CREATE TABLE TB_TEST_GROUP (GROUP_ID, NAME); CREATE TABLE TB_ORDER_STORE (ORDER_ID, STORE_NO, STORE_DATE, STORE_SPLACE_1, STORE_SPLACE_2);"
+                    + "INSERT INTO TB_TEST_GROUP VALUES ('G1', '生化组');"
+                    + "INSERT INTO TB_TODAY_TEST_INFO VALUES ('A1', '2024-03-01', '张三', '男', '1', '0001', '肝功能', 'G1', '', '', '', ''),"
+                    + " ('A2', '2024-03-01', '李四', '女', '2', '0001', '血脂', 'G1', '', '', '', '')", copy).ExecuteNonQuery();
+                string result;
+                // The list's statement runs on the copy (SQLite calls LEN length); its template is the -11 setting's.
+                string shown = Preview(request => request.Sql.Contains("FROM TB_TODAY_TEST_INFO")
+                        ? Run(copy, request.Sql.Replace("LEN(", "LENGTH("), request.Parameters.ToDictionary(p => p.Key, p => (object)p.Value))
+                        : request.Sql.Contains("PRINT_TYPE=-11") ? Table("PAGES", "PAGE_ID,PAGE_PATH", "11,Report_WorkList_List.rpt") : null,
+                    prepare => prepare.PrintHZWorkList("", "", "-1", "-1", new[] { "A2" }, "G1", 0), out result);
+                Assert.Equal("0", result);
+                Assert.Contains("| 李四 |", shown);
+                Assert.DoesNotContain("张三", shown);
+            }
+        }
+
+        [Fact]
+        public void Micro_GivenPage_PreviewsThatPagesTemplate()
+        {
+            string result;
+            string shown = Preview(request => request.Sql.Contains("PRINT_TYPE=-5") ? Table("PAGES", "PAGE_ID,PAGE_PATH", "5,Report_WorkList_List.rpt")
+                    : request.Sql.StartsWith("SELECT PAGE_PATH") && request.Parameters["@PageID"] == "7" ? Table("PAGES", "PAGE_PATH", "Report_TodayQC.rpt")
+                    : request.Sql.StartsWith("SELECT tb_labbymain.*") ? Table("tb_labbymain", "instrid,testno", "M1,B1") : null,
+                prepare => prepare.PrintMicro("M1", "B1", "2024-03-01", "王五", "7", 0, 0), out result);
+            Assert.Equal("0", result);
+            Assert.StartsWith("Report_TodayQC.rpt", shown);
+        }
+
+        [Fact]
         public void Report_PrintsWithoutPreview_MissingTemplateGives81001()
         {
             DataSet data = new DataSet();
@@ -189,11 +256,7 @@ namespace Laboman.Tests
                 new SqliteCommand("CREATE TABLE VIEW_SAMPLE_AFTER_PREVALIDATE (SAMPLE_CODE, SAMPLE_ID, TEST_DATE, TEST_GROUP, FAILURE_TYPE);"
                     + "INSERT INTO VIEW_SAMPLE_AFTER_PREVALIDATE VALUES ('0001', '1', '2024-03-05', 'G1', '1'), ('0002', '2', '2024-03-06', 'G1', '2'),"
                     + " ('0001', '3', '2024-04-02', 'G1', '1'), ('0001', '4', '2024-03-07', 'G2', '1')", conn).ExecuteNonQuery();
-                SqliteCommand query = new SqliteCommand(Command().CommandText, conn);
-                foreach (SqlParameter p in Command().Parameters)
-                    query.Parameters.AddWithValue(p.ParameterName, p.Value);
-                DataTable rows = new DataTable();
-                rows.Load(query.ExecuteReader());
+                DataTable rows = Run(conn, Command().CommandText, Command().Parameters.Cast<SqlParameter>().ToDictionary(p => p.ParameterName, p => p.Value));
                 Assert.Equal(new[] { "1", "2" }, rows.Rows.Cast<DataRow>().Select(r => r["SAMPLE_ID"].ToString()).OrderBy(id => id));
             }
         }
