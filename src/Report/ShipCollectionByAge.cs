@@ -228,8 +228,10 @@ namespace Report
             DataRow[] dRow = null;
 
             //先设置总计为零
-            for (int col = 3; col <= 7; col++)
+            for (int col = 3; col <= 8; col++)
             {
+                for (int row = 5; row <= 10; row++)
+                    ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2 = 0;
                 ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2 = 0;
                 ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[18, col]).Value2 = 0;
                 ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[25, col]).Value2 = 0;
@@ -248,15 +250,16 @@ namespace Report
                 {
                     // Sheet column col reads result column col - 1, because both queries put area
                     // and type before the six figures. C (3) takes index 2, the average age, and H
-                    // (8) takes index 7, the power. Each value is also added to the inland
-                    // subtotal row 18, to the grand-total band row (row - 7, so 12 maps to 5) and
-                    // to the overall total row 11.
+                    // (8) takes index 7, the power; a null sum shows 0, which Save can store. Each
+                    // value is also added (see Weighted) to the inland subtotal row 18, to the
+                    // grand-total band row (row - 7, so 12 maps to 5) and to the overall total row
+                    // 11.
                     for (int col = 3; col <= 8; col++)
                     {
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2 = dRow[0][col - 1];
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[18, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[18, col]).Value2) + Convert.ToDouble(dRow[0][col - 1]);
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 7, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 7, col]).Value2) + Convert.ToDouble(dRow[0][col - 1]);
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2) + Convert.ToDouble(dRow[0][col - 1]);
+                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2 = dRow[0].IsNull(col - 1) ? 0 : dRow[0][col - 1];
+                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[18, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[18, col]).Value2) + Weighted(dRow[0], col - 1);
+                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 7, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 7, col]).Value2) + Weighted(dRow[0], col - 1);
+                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2) + Weighted(dRow[0], col - 1);
                     }
                 }
                 else
@@ -288,10 +291,10 @@ namespace Report
                     // 19 to 5 and 24 to 10, and row 25 is the coastal subtotal.
                     for (int col = 3; col <= 8; col++)
                     {
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2 = dRow[0][col - 1];
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[25, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[25, col]).Value2) + Convert.ToDouble(dRow[0][col - 1]);
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 14, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 14, col]).Value2) + Convert.ToDouble(dRow[0][col - 1]);
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2) + Convert.ToDouble(dRow[0][col - 1]);
+                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2 = dRow[0].IsNull(col - 1) ? 0 : dRow[0][col - 1];
+                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[25, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[25, col]).Value2) + Weighted(dRow[0], col - 1);
+                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 14, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 14, col]).Value2) + Weighted(dRow[0], col - 1);
+                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2) + Weighted(dRow[0], col - 1);
                     }
                 }
                 else
@@ -308,9 +311,27 @@ namespace Report
 
             #endregion
 
+            // Column C of the total rows now holds age times ship count; divided by their ship
+            // count (column D) it is the average age of their ships.
+            foreach (int row in new int[] { 5, 6, 7, 8, 9, 10, 11, 18, 25 })
+                if (Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 4]).Value2) != 0)
+                    ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 3]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 3]).Value2) / Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 4]).Value2);
+
             da.Dispose();
 
             skProgressBar.Value = 80;
+        }
+
+        /// <summary>
+        /// What a band's figure at index adds to the total rows: nothing for a null sum, and for
+        /// the average age (index 2) the age times the ship count (index 3), so that the totals
+        /// can be averaged by ship count.
+        /// </summary>
+        private static double Weighted(DataRow band, int index)
+        {
+            if (band.IsNull(index))
+                return 0;
+            return index == 2 ? Convert.ToDouble(band[2]) * Convert.ToDouble(band[3]) : Convert.ToDouble(band[index]);
         }
 
         /// <summary>
@@ -389,51 +410,58 @@ namespace Report
         {
             P_DataAccess.DA_P_DataAccess da = new P_DataAccess.DA_P_DataAccess();
             string code = (P_Common.GM_P_Configuration.gclsEnterprise.Code ?? "").Replace("'", "''");
-            // Existing rows for this unit and month are deleted before the inserts. If a value or
-            // an insert fails below, the method returns and the month keeps only the rows inserted
-            // so far.
-            da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, "delete tbl_rp_shipcollectionbyage where scode='" + code + "' and nyear=" + ReportDate.Year.ToString() + " and nmonth=" + ReportDate.Month.ToString() + "");
-
-            // parameter1 to parameter8 are filled by plain text replacement. Slot 1 is the area, 2
-            // the band label, and 3 to 8 the figures from columns C to H.
-            string sql = "insert into tbl_rp_shipcollectionbyage (scode,nyear,nmonth,sarea,stype,navgage,nshipcount,nweight,nmancount,nteu,npower) values ('" + code + "'," + ReportDate.Year.ToString() + "," + ReportDate.Month.ToString() + ",parameter1,parameter2,parameter3,parameter4,parameter5,parameter6,parameter7,parameter8)";
-            string tempsql = "";
-            // Only the twelve band rows are stored: 12-17 and 19-24. Rows 18, 25 and the total
-            // block 5-11 are skipped, because Query rebuilds them by summing when saved rows are
-            // reloaded.
-            for (int row = 12; row < 25; row++)
+            // Existing rows for this unit and month are deleted before the inserts, in one
+            // transaction with them. If a value or an insert fails below, the method returns and
+            // Dispose rolls the delete back, so the month keeps its saved rows.
+            try
             {
-                if (row != 18)
-                {
-                    if (row >= 12 && row <= 17)
-                        tempsql = sql.Replace("parameter1", "'内河'");
-                    else
-                        tempsql = sql.Replace("parameter1", "'沿海'");
+                da.BeginTransaction(P_Common.GM_P_Configuration.gstrConnectionString);
+                da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, "delete tbl_rp_shipcollectionbyage where scode='" + code + "' and nyear=" + ReportDate.Year.ToString() + " and nmonth=" + ReportDate.Month.ToString() + "");
 
-                    tempsql = tempsql.Replace("parameter2", "'" + ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 2]).Value2.ToString().Replace("'", "''") + "'");
-                    for (int col = 3; col <= 8; col++)
+                // parameter1 to parameter8 are filled by plain text replacement. Slot 1 is the area, 2
+                // the band label, and 3 to 8 the figures from columns C to H.
+                string sql = "insert into tbl_rp_shipcollectionbyage (scode,nyear,nmonth,sarea,stype,navgage,nshipcount,nweight,nmancount,nteu,npower) values ('" + code + "'," + ReportDate.Year.ToString() + "," + ReportDate.Month.ToString() + ",parameter1,parameter2,parameter3,parameter4,parameter5,parameter6,parameter7,parameter8)";
+                string tempsql = "";
+                // Only the twelve band rows are stored: 12-17 and 19-24. Rows 18, 25 and the total
+                // block 5-11 are skipped, because Query rebuilds them by summing when saved rows are
+                // reloaded.
+                for (int row = 12; row < 25; row++)
+                {
+                    if (row != 18)
                     {
-                        string number;
-                        if (!TryFormatNumber(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2, out number))
+                        if (row >= 12 && row <= 17)
+                            tempsql = sql.Replace("parameter1", "'内河'");
+                        else
+                            tempsql = sql.Replace("parameter1", "'沿海'");
+
+                        tempsql = tempsql.Replace("parameter2", "'" + ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 2]).Value2.ToString().Replace("'", "''") + "'");
+                        for (int col = 3; col <= 8; col++)
+                        {
+                            string number;
+                            if (!TryFormatNumber(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2, out number))
+                            {
+                                MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                return;
+                            }
+                            // parameterN takes column N, so col 3 fills parameter3 (navgage) and col 8
+                            // fills parameter8 (npower).
+                            tempsql = tempsql.Replace("parameter" + col.ToString(), number);
+                        }
+
+                        if (!da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, tempsql))
                         {
                             MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             return;
                         }
-                        // parameterN takes column N, so col 3 fills parameter3 (navgage) and col 8
-                        // fills parameter8 (npower).
-                        tempsql = tempsql.Replace("parameter" + col.ToString(), number);
-                    }
 
-                    if (!da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, tempsql))
-                    {
-                        MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        return;
                     }
-
                 }
+                da.Commit();
             }
-
-            da.Dispose();
+            finally
+            {
+                da.Dispose();
+            }
 
             MessageBox.Show("保存成功！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
