@@ -230,11 +230,12 @@ namespace Report
             //进度条
             skProgressBar.Value = 50;
           
-            // RowCount restarts at 5 here; the 4 set while defining the header is replaced.
+            // RowCount restarts at 5 here; the 4 set while defining the header is replaced. The rows
+            // of an earlier query (5 to RowCount - 1) are cleared first.
             Microsoft.Office.Interop.Owc11.Range r = null;
+            (sheet.get_Range("A5", "K" + Math.Max(RowCount - 1, 5).ToString())).Value2 = "";
             //报表数据头开始行号
             this.RowCount = 5;
-            (sheet.get_Range("A5", "K" + RowCount.ToString())).Value2 = "";
 
             while (dr.Read())
             {
@@ -293,12 +294,13 @@ namespace Report
             string sSql = "";
             if (Calculate)
             {
-                // Fresh data: ships with state 3 saved within the chosen month, for the current
+                // Fresh data: ships with state 3 saved within the chosen month (up to the end of its
+                // last day, as the save date holds a time of day), for the current
                 // unit's manage level. soldowner is an empty placeholder so both queries return
                 // the same ten columns. Ordering by save date makes the serial numbers follow save
                 // order.
                 sSql = "select t.slicence as sentlicence,t.saddress,s.slicence as sshiplicence,s.sshipname,s.sshipowner,(select top 1 senterprisename from tbl_transenterprise where nid=s.nOperatorNo) as soperator," +
-                       "dbo.func_GetBasicInfo(52,s.nshipclass) as sshipclass,s.nparameter11,s.nparameter15,'' as soldowner from tbl_ship s left join tbl_transenterprise t on s.nownerno=t.nid  where s.nmanageLevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + " and t.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.nshipstate=3 and s.dsavedate>='" + monthSelector.StartDate.ToShortDateString() + "' and s.dsavedate<='" + monthSelector.EndDate.ToShortDateString() + "' order by s.dsavedate";
+                       "dbo.func_GetBasicInfo(52,s.nshipclass) as sshipclass,s.nparameter11,s.nparameter15,'' as soldowner from tbl_ship s left join tbl_transenterprise t on s.nownerno=t.nid  where s.nmanageLevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + " and t.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.nshipstate=3 and s.dsavedate>='" + monthSelector.StartDate.ToShortDateString() + "' and s.dsavedate<dateadd(day,1,'" + monthSelector.EndDate.ToShortDateString() + "') order by s.dsavedate";
             }
             else
             {
@@ -342,37 +344,45 @@ namespace Report
         private void NewLicence_Save(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
         {
             // Saving replaces this unit's rows for the month: the delete runs first, then one
-            // insert per sheet row. If an insert fails, the method stops there, and the rows
-            // inserted before it stay.
+            // insert per sheet row, all in one transaction. If an insert fails, the method stops
+            // there and Dispose rolls the delete back, so the month keeps its saved rows.
             DA_P_DataAccess da = new DA_P_DataAccess();
-            //清除数据
-            da.ExecuteCommand(GM_P_Configuration.gstrConnectionString, "delete tbl_rp_newlicence where scode='" + GM_P_Configuration.gclsEnterprise.Code + "' and nyear=" + monthSelector.Year.ToString() + " and nmonth=" + monthSelector.Month.ToString());
-            //写入数据
-            string sSql = "insert into tbl_rp_newlicence (scode,nyear,nmonth,sEntLicence,sAddress,sShipLicence,sShipName,sShipOwner,sOperator,sShipClass,nParameter11,nParameter15,sOldowner) values ('" + GM_P_Configuration.gclsEnterprise.Code + "'," +
-                    monthSelector.Year.ToString() + "," + monthSelector.Month.ToString() + ",";
-            string strTemp = "";
-            // Only rows 5 to RowCount-1 are saved, so this depends on the RowCount left by Query.
-            // Cells edited in the sheet are saved as shown.
-            for (int i = 5; i < RowCount; i++)
+            try
             {
-                strTemp = sSql +
-                    SqlString((sheet.Cells[i, 2] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
-                    SqlString((sheet.Cells[i, 3] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
-                    SqlString((sheet.Cells[i, 4] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
-                    SqlString((sheet.Cells[i, 5] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
-                    SqlString((sheet.Cells[i, 6] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
-                    SqlString((sheet.Cells[i, 7] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
-                    SqlString((sheet.Cells[i, 8] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
-                    SqlNumber((sheet.Cells[i, 9] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
-                    SqlNumber((sheet.Cells[i, 10] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
-                    SqlString((sheet.Cells[i, 11] as Microsoft.Office.Interop.Owc11.Range).Value2) + ")";
-                if (!da.ExecuteCommand(GM_P_Configuration.gstrConnectionString, strTemp))
+                da.BeginTransaction(GM_P_Configuration.gstrConnectionString);
+                //清除数据
+                da.ExecuteCommand(GM_P_Configuration.gstrConnectionString, "delete tbl_rp_newlicence where scode='" + GM_P_Configuration.gclsEnterprise.Code + "' and nyear=" + monthSelector.Year.ToString() + " and nmonth=" + monthSelector.Month.ToString());
+                //写入数据
+                string sSql = "insert into tbl_rp_newlicence (scode,nyear,nmonth,sEntLicence,sAddress,sShipLicence,sShipName,sShipOwner,sOperator,sShipClass,nParameter11,nParameter15,sOldowner) values ('" + GM_P_Configuration.gclsEnterprise.Code + "'," +
+                        monthSelector.Year.ToString() + "," + monthSelector.Month.ToString() + ",";
+                string strTemp = "";
+                // Only rows 5 to RowCount-1 are saved, so this depends on the RowCount left by Query.
+                // Cells edited in the sheet are saved as shown.
+                for (int i = 5; i < RowCount; i++)
                 {
-                    MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    return;
+                    strTemp = sSql +
+                        SqlString((sheet.Cells[i, 2] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
+                        SqlString((sheet.Cells[i, 3] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
+                        SqlString((sheet.Cells[i, 4] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
+                        SqlString((sheet.Cells[i, 5] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
+                        SqlString((sheet.Cells[i, 6] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
+                        SqlString((sheet.Cells[i, 7] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
+                        SqlString((sheet.Cells[i, 8] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
+                        SqlNumber((sheet.Cells[i, 9] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
+                        SqlNumber((sheet.Cells[i, 10] as Microsoft.Office.Interop.Owc11.Range).Value2) + "," +
+                        SqlString((sheet.Cells[i, 11] as Microsoft.Office.Interop.Owc11.Range).Value2) + ")";
+                    if (!da.ExecuteCommand(GM_P_Configuration.gstrConnectionString, strTemp))
+                    {
+                        MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
+                    }
                 }
+                da.Commit();
             }
-            da.Dispose();
+            finally
+            {
+                da.Dispose();
+            }
             MessageBox.Show("保存成功！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
     }
