@@ -186,7 +186,7 @@ namespace Report
                 // Counts only ships with nshipstate 3, saved on or before the last day of the
                 // report month. Rows are grouped per area and ordered by scode.
                 sql = "select e.sname,count(s.nid) as shipcount,sum(s.nparameter11) as weight,sum(s.nparameter12) as mancount,sum(s.nparameter14) as teu,sum(s.nparameter15) as power from tbl_ship s left join tbl_enterprise e on s.nlevel=e.nid "
-                    + "where s.scode in (select * from dbo.func_AreaCodeList(" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ",'" + SqlText(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "')) and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.nshipstate=3 and s.dsavedate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' group by e.sname,s.scode order by s.scode";
+                    + "where s.scode in (select * from dbo.func_AreaCodeList(" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ",'" + SqlText(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "')) and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.nshipstate=3 and s.dsavedate<dateadd(day,1,'" + DateHelper.GetMonthLastDay(this.ReportDate) + "') group by e.sname,s.scode order by s.scode";
             }
             else
             {
@@ -200,32 +200,41 @@ namespace Report
         {
             DA_P_DataAccess da = new DA_P_DataAccess();
             // Deletes this unit's rows for the month first, so saving again replaces them rather
-            // than adding duplicates.
-            da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, "delete tbl_rp_shipcollectionbyarea where scode='" + SqlText(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "' and nyear=" + this.ReportDate.Year.ToString() + " and nmonth=" + this.ReportDate.Month.ToString());
-
-            string Sql = "insert into tbl_rp_shipcollectionbyarea (scode,nyear,nmonth,sarea,nshipcount,nweight,nmancount,nteu,npower) values ('" + SqlText(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "',"
-                + this.ReportDate.Year.ToString() + "," + this.ReportDate.Month.ToString() + ",";
-            string strSql = "";
-            // Reads back exactly the rows the last Query filled. With ContentRowCount 3, rows 5, 6
-            // and 7 are saved.
-            for (int i = 5; i < this.ContentRowCount + 5; i++)
+            // than adding duplicates. The delete and the inserts run in one transaction, which
+            // Dispose rolls back unless all of them are done.
+            try
             {
-                strSql = Sql
-                    + "'" + SqlText(((Range)(sheet.Cells[i, 1] as Range)).Value2.ToString()) + "',"
-                    + SqlNumber(((Range)(sheet.Cells[i, 2] as Range)).Value2.ToString()) + ","
-                    + SqlNumber(((Range)(sheet.Cells[i, 3] as Range)).Value2.ToString()) + ","
-                    + SqlNumber(((Range)(sheet.Cells[i, 4] as Range)).Value2.ToString()) + ","
-                    + SqlNumber(((Range)(sheet.Cells[i, 5] as Range)).Value2.ToString()) + ","
-                    + SqlNumber(((Range)(sheet.Cells[i, 6] as Range)).Value2.ToString()) + ")";
-                // Stops at the first insert that fails. Rows inserted before it remain, and no
-                // success message is shown.
-                if (!da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, strSql))
+                da.BeginTransaction(P_Common.GM_P_Configuration.gstrConnectionString);
+                da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, "delete tbl_rp_shipcollectionbyarea where scode='" + SqlText(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "' and nyear=" + this.ReportDate.Year.ToString() + " and nmonth=" + this.ReportDate.Month.ToString());
+
+                string Sql = "insert into tbl_rp_shipcollectionbyarea (scode,nyear,nmonth,sarea,nshipcount,nweight,nmancount,nteu,npower) values ('" + SqlText(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "',"
+                    + this.ReportDate.Year.ToString() + "," + this.ReportDate.Month.ToString() + ",";
+                string strSql = "";
+                // Reads back exactly the rows the last Query filled. With ContentRowCount 3, rows 5, 6
+                // and 7 are saved.
+                for (int i = 5; i < this.ContentRowCount + 5; i++)
                 {
-                    MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    return;
+                    strSql = Sql
+                        + "'" + SqlText(Convert.ToString(((Range)(sheet.Cells[i, 1] as Range)).Value2)) + "',"
+                        + SqlNumber(Convert.ToString(((Range)(sheet.Cells[i, 2] as Range)).Value2)) + ","
+                        + SqlNumber(Convert.ToString(((Range)(sheet.Cells[i, 3] as Range)).Value2)) + ","
+                        + SqlNumber(Convert.ToString(((Range)(sheet.Cells[i, 4] as Range)).Value2)) + ","
+                        + SqlNumber(Convert.ToString(((Range)(sheet.Cells[i, 5] as Range)).Value2)) + ","
+                        + SqlNumber(Convert.ToString(((Range)(sheet.Cells[i, 6] as Range)).Value2)) + ")";
+                    // Stops at the first insert that fails, with the rows inserted before it rolled
+                    // back, and no success message is shown.
+                    if (!da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, strSql))
+                    {
+                        MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
+                    }
                 }
+                da.Commit();
             }
-            da.Dispose();
+            finally
+            {
+                da.Dispose();
+            }
 
             MessageBox.Show("保存成功！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }

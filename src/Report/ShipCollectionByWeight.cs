@@ -220,11 +220,12 @@ namespace Report
                 drs = dsN.Tables[0].Select("sarea='内河' and stype='" + ((Range)sheet.Cells[i, 2]).Value2.ToString() + "'");                
                 if (drs.Length > 0)
                 {
-                    // Sheet columns 3 to 7 map to result columns 2 to 6, skipping area and band.
+                    // Sheet columns 3 to 7 map to result columns 2 to 6, skipping area and band. A
+                    // null sum leaves its cell empty and adds nothing to the subtotal.
                     for (int j = 3; j <= 7; j++)
                     {
                         ((Range)sheet.Cells[i, j]).Value2 = drs[0][j - 1];
-                        ((Range)sheet.Cells[9, j]).Value2 = Convert.ToDouble(((Range)sheet.Cells[9, j]).Value2) + Convert.ToDouble(drs[0][j - 1]);
+                        ((Range)sheet.Cells[9, j]).Value2 = Convert.ToDouble(((Range)sheet.Cells[9, j]).Value2) + (drs[0].IsNull(j - 1) ? 0 : Convert.ToDouble(drs[0][j - 1]));
                     }
                 }
                 else
@@ -247,7 +248,7 @@ namespace Report
                     for (int j = 3; j <= 7; j++)
                     {
                         ((Range)sheet.Cells[i, j]).Value2 = drs[0][j - 1];
-                        ((Range)sheet.Cells[22, j]).Value2 = Convert.ToDouble(((Range)sheet.Cells[22, j]).Value2) + Convert.ToDouble(drs[0][j - 1]);
+                        ((Range)sheet.Cells[22, j]).Value2 = Convert.ToDouble(((Range)sheet.Cells[22, j]).Value2) + (drs[0].IsNull(j - 1) ? 0 : Convert.ToDouble(drs[0][j - 1]));
                     }
                 }
                 else
@@ -299,17 +300,17 @@ namespace Report
                     // clause. Only ships are counted that have state 3, were saved by the last day
                     // of the report month, have an operating area ending in 内河, and have a code in
                     // the unit's area list.
-                    strSql = "select '内河' as sArea,t.stype,count(t.nid) as shipcount,sum(t.nparameter11) as weight,sum(t.nparameter12) as mancount,sum(t.nparameter14) as teu,sum(t.nparameter15) as power from (select s.nid,s.nparameter11,s.nparameter12,s.nparameter14,s.nparameter15,case when s.nparameter9<100 then '100吨以下' when s.nparameter9>=100 and s.nparameter9<200 then '100吨-200吨' when s.nparameter9>=200 and s.nparameter9<300 then '200吨-300吨' when s.nparameter9>=300 then '300吨以上' else '无' end as stype from tbl_ship s where s.nshipstate=3 and s.dsavedate<='"
+                    strSql = "select '内河' as sArea,t.stype,count(t.nid) as shipcount,sum(t.nparameter11) as weight,sum(t.nparameter12) as mancount,sum(t.nparameter14) as teu,sum(t.nparameter15) as power from (select s.nid,s.nparameter11,s.nparameter12,s.nparameter14,s.nparameter15,case when s.nparameter9<100 then '100吨以下' when s.nparameter9>=100 and s.nparameter9<200 then '100吨-200吨' when s.nparameter9>=200 and s.nparameter9<300 then '200吨-300吨' when s.nparameter9>=300 then '300吨以上' else '无' end as stype from tbl_ship s where s.nshipstate=3 and s.dsavedate<dateadd(day,1,'"
                             + DateHelper.GetMonthLastDay(this.ReportDate)
-                            + "' and s.soperatearea like '%内河' and s.scode in (select * from dbo.func_AreaCodeList(" + GM_P_Configuration.gclsEnterprise.ID + ",'" + SqlText(GM_P_Configuration.gclsEnterprise.Code) + "')) and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID + ") t group by t.stype having t.stype<>'无'  order by t.stype";
+                            + "') and s.soperatearea like '%内河' and s.scode in (select * from dbo.func_AreaCodeList(" + GM_P_Configuration.gclsEnterprise.ID + ",'" + SqlText(GM_P_Configuration.gclsEnterprise.Code) + "')) and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID + ") t group by t.stype having t.stype<>'无'  order by t.stype";
                 }
                 else if (type == "沿海")
                 {
                     // This uses the same filters as the inland query, with the coastal bands; its
                     // labels must match sheet rows 10 to 21.
-                    strSql = "select '沿海' as sarea,t.stype,count(t.nid) as shipcount,sum(t.nparameter11) as weight,sum(t.nparameter12) as mancount,sum(t.nparameter14) as teu,sum(t.nparameter15) as power from (select s.nid,s.nparameter11,s.nparameter12,s.nparameter14,s.nparameter15,case when s.nparameter9<100 then '100吨以下' when s.nparameter9>=100 and s.nparameter9<500 then '100吨-500吨' when s.nparameter9>=500 and s.nparameter9<1000 then '500吨-1000吨' when s.nparameter9>=1000 and s.nparameter9<2000 then '1000吨-2000吨' when s.nparameter9>=2000 and s.nparameter9<3000 then '2000吨-3000吨' when s.nparameter9>=3000 and s.nparameter9<5000 then '3000吨-5000吨' when s.nparameter9>5000 and s.nparameter9<6000 then '5000吨-6000吨' when s.nparameter9>=6000 and s.nparameter9<10000 then '6000吨-10000吨' when s.nparameter9>=10000 and s.nparameter9<20000 then '10000吨-20000吨' when s.nparameter9>=20000 and s.nparameter9<50000 then '20000吨-50000吨' when s.nparameter9>=50000 and s.nparameter9<80000 then '50000吨-80000吨' when s.nparameter9>=80000 then '80000吨以上' else '无' end as stype from tbl_ship s where s.nshipstate=3 and s.dsavedate<='"
+                    strSql = "select '沿海' as sarea,t.stype,count(t.nid) as shipcount,sum(t.nparameter11) as weight,sum(t.nparameter12) as mancount,sum(t.nparameter14) as teu,sum(t.nparameter15) as power from (select s.nid,s.nparameter11,s.nparameter12,s.nparameter14,s.nparameter15,case when s.nparameter9<100 then '100吨以下' when s.nparameter9>=100 and s.nparameter9<500 then '100吨-500吨' when s.nparameter9>=500 and s.nparameter9<1000 then '500吨-1000吨' when s.nparameter9>=1000 and s.nparameter9<2000 then '1000吨-2000吨' when s.nparameter9>=2000 and s.nparameter9<3000 then '2000吨-3000吨' when s.nparameter9>=3000 and s.nparameter9<5000 then '3000吨-5000吨' when s.nparameter9>=5000 and s.nparameter9<6000 then '5000吨-6000吨' when s.nparameter9>=6000 and s.nparameter9<10000 then '6000吨-10000吨' when s.nparameter9>=10000 and s.nparameter9<20000 then '10000吨-20000吨' when s.nparameter9>=20000 and s.nparameter9<50000 then '20000吨-50000吨' when s.nparameter9>=50000 and s.nparameter9<80000 then '50000吨-80000吨' when s.nparameter9>=80000 then '80000吨以上' else '无' end as stype from tbl_ship s where s.nshipstate=3 and s.dsavedate<dateadd(day,1,'"
                             + DateHelper.GetMonthLastDay(this.ReportDate)
-                            + "' and s.soperatearea like '%沿海' and s.scode in (select * from dbo.func_AreaCodeList(" + GM_P_Configuration.gclsEnterprise.ID + ",'" + SqlText(GM_P_Configuration.gclsEnterprise.Code) + "')) and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID + ") t group by t.stype having t.stype<>'无'  order by t.stype";
+                            + "') and s.soperatearea like '%沿海' and s.scode in (select * from dbo.func_AreaCodeList(" + GM_P_Configuration.gclsEnterprise.ID + ",'" + SqlText(GM_P_Configuration.gclsEnterprise.Code) + "')) and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID + ") t group by t.stype having t.stype<>'无'  order by t.stype";
                 }
             }
             else
@@ -334,41 +335,50 @@ namespace Report
         {
             DA_P_DataAccess da = new DA_P_DataAccess();
             // Deleting the month's rows first makes a repeated save replace the copy rather than
-            // add to it. The year and month come from ReportDate, which Query sets.
-            da.ExecuteCommand(GM_P_Configuration.gstrConnectionString, "delete tbl_rp_shipcollectionbyweight where scode='" + SqlText(GM_P_Configuration.gclsEnterprise.Code) + "' and nyear=" + this.ReportDate.Year + " and nmonth=" + this.ReportDate.Month);
-
-            string sql = "insert into tbl_rp_shipcollectionbyweight (scode,nyear,nmonth,sarea,stype,nshipcount,nweight,nmancount,nteu,npower) values ('"
-                         + SqlText(GM_P_Configuration.gclsEnterprise.Code) + "'," + this.ReportDate.Year + "," + this.ReportDate.Month + ",parameter1,parameter2,parameter3,parameter4,parameter5,parameter6,parameter7)";
-            string strSql = "";
-
-            // Rows 5 to 8 are inland and rows 10 to 21 coastal. Row 9 is skipped and row 22 lies
-            // past the bound, so subtotals are never stored; they are rebuilt when the saved copy
-            // is loaded.
-            for (int i = 5; i < 22; i++)
+            // add to it. The year and month come from ReportDate, which Query sets. The delete and
+            // the inserts run in one transaction, which Dispose rolls back unless all are done.
+            try
             {
-                if (i != 9)
-                {
-                    if (i >= 5 && i <= 8)
-                        strSql = sql.Replace("parameter1", "'内河'");
-                    else
-                        strSql = sql.Replace("parameter1", "'沿海'");
-                    // Placeholders are replaced in sequence, so text inserted here must not
-                    // contain the name of a later placeholder. The band labels do not.
-                    strSql = strSql.Replace("parameter2", "'" + SqlText(((Range)sheet.Cells[i, 2]).Value2.ToString()) + "'");
-                    strSql = strSql.Replace("parameter3", SqlNumber(((Range)sheet.Cells[i, 3]).Value2));
-                    strSql = strSql.Replace("parameter4", SqlNumber(((Range)sheet.Cells[i, 4]).Value2));
-                    strSql = strSql.Replace("parameter5", SqlNumber(((Range)sheet.Cells[i, 5]).Value2));
-                    strSql = strSql.Replace("parameter6", SqlNumber(((Range)sheet.Cells[i, 6]).Value2));
-                    strSql = strSql.Replace("parameter7", SqlNumber(((Range)sheet.Cells[i, 7]).Value2));
+                da.BeginTransaction(GM_P_Configuration.gstrConnectionString);
+                da.ExecuteCommand(GM_P_Configuration.gstrConnectionString, "delete tbl_rp_shipcollectionbyweight where scode='" + SqlText(GM_P_Configuration.gclsEnterprise.Code) + "' and nyear=" + this.ReportDate.Year + " and nmonth=" + this.ReportDate.Month);
 
-                    if (!da.ExecuteCommand(GM_P_Configuration.gstrConnectionString, strSql))
+                string sql = "insert into tbl_rp_shipcollectionbyweight (scode,nyear,nmonth,sarea,stype,nshipcount,nweight,nmancount,nteu,npower) values ('"
+                             + SqlText(GM_P_Configuration.gclsEnterprise.Code) + "'," + this.ReportDate.Year + "," + this.ReportDate.Month + ",parameter1,parameter2,parameter3,parameter4,parameter5,parameter6,parameter7)";
+                string strSql = "";
+
+                // Rows 5 to 8 are inland and rows 10 to 21 coastal. Row 9 is skipped and row 22 lies
+                // past the bound, so subtotals are never stored; they are rebuilt when the saved copy
+                // is loaded.
+                for (int i = 5; i < 22; i++)
+                {
+                    if (i != 9)
                     {
-                        MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        return;
+                        if (i >= 5 && i <= 8)
+                            strSql = sql.Replace("parameter1", "'内河'");
+                        else
+                            strSql = sql.Replace("parameter1", "'沿海'");
+                        // Placeholders are replaced in sequence, so text inserted here must not
+                        // contain the name of a later placeholder. The band labels do not.
+                        strSql = strSql.Replace("parameter2", "'" + SqlText(((Range)sheet.Cells[i, 2]).Value2.ToString()) + "'");
+                        strSql = strSql.Replace("parameter3", SqlNumber(((Range)sheet.Cells[i, 3]).Value2));
+                        strSql = strSql.Replace("parameter4", SqlNumber(((Range)sheet.Cells[i, 4]).Value2));
+                        strSql = strSql.Replace("parameter5", SqlNumber(((Range)sheet.Cells[i, 5]).Value2));
+                        strSql = strSql.Replace("parameter6", SqlNumber(((Range)sheet.Cells[i, 6]).Value2));
+                        strSql = strSql.Replace("parameter7", SqlNumber(((Range)sheet.Cells[i, 7]).Value2));
+
+                        if (!da.ExecuteCommand(GM_P_Configuration.gstrConnectionString, strSql))
+                        {
+                            MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            return;
+                        }
                     }
                 }
+                da.Commit();
             }
-            da.Dispose();
+            finally
+            {
+                da.Dispose();
+            }
             MessageBox.Show("保存成功！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);        
         }
 
