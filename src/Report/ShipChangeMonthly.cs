@@ -74,15 +74,18 @@ namespace Report
 
             // lastDayStr is the upper bound for stock carried into the month. firstDayStr and
             // lastMonthLastDa1y bound the selected month for additions and removals, with both
-            // ends inclusive because the SQL uses >= and <=.
+            // ends inclusive: the save date holds a time of day, so its bound is the day after.
             string lastDayStr = DateHelper.GetLastMonthLastDay(ReportDate);
             string firstDayStr = DateHelper.GetMonthFirstDay(ReportDate);
             string lastMonthLastDa1y = DateHelper.GetMonthLastDay(ReportDate);
+            // A ship deregistered (state 4) in the month or later was still in service before it,
+            // so the stock and the additions count it as the removals do.
+            string inService = "(s.nshipstate=3 or s.nshipstate=4 and s.nid in (select g.nshipid from tbl_shiplogoffapply g where g.ddate>='" + firstDayStr + "'))";
 
             string[] shipClassNames = new string[] { "客船", "拖轮", "货轮", "油船", "散装水泥船", "化学品船" };
             // Each code replaces SHIPCLASSCODE inside "like 'SHIPCLASSCODE%'", so matching is by
-            // prefix. For example, "0102" becomes like '0102%' and also takes in every code
-            // starting "010204", which index 4 counts again on its own. The index order fixes the
+            // prefix. For example, "0102" becomes like '0102%', less the codes starting "010204",
+            // which index 4 counts on its own (SUBCLASSCODES). The index order fixes the
             // row block each class lands in (see the switch), so reordering this array moves data
             // between template rows.
             string[] shipClassCodes = new string[] { "02", "0401", "0102", "010101", "010204","010103" };
@@ -96,62 +99,62 @@ namespace Report
             // Every column is a correlated subquery on the outer row's sshipclass, built from four
             // measures over three periods and two owner groups. The measures are the ship count,
             // and the sums of nParameter11 (Weight), nParameter12 (Man) and nParameter15 (KW). The
-            // periods are stock up to lastDayStr with nshipstate 3, additions dated from
-            // firstDayStr to lastMonthLastDa1y with nshipstate 3, and removals with nshipstate 4
+            // periods are stock up to lastDayStr in service then (inService), additions dated from
+            // firstDayStr to lastMonthLastDa1y (inService), and removals with nshipstate 4
             // whose tbl_shiplogoffapply ddate falls in that same range. Rows with e.ntype 8 go to
             // the Person columns and all other ntype values go to the Ent columns. Both the ship
             // and its enterprise must carry the current enterprise ID as nmanagelevel.
-            string strSql = @"select distinct ts.sshipclass, (select count(s.nid) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='"
-                                        + lastDayStr + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastEntCount, "
-                                        + "(select count(s.nid) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='"
-                                        + lastDayStr + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastPersonCount, "
-                                        + "(select count(s.nid) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<='" + lastMonthLastDa1y + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntCount, "
-                                        + "(select count(s.nid) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<='" + lastMonthLastDa1y +
-                                        "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonCount, "
+            string strSql = @"select distinct ts.sshipclass, (select count(s.nid) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
+                                        + lastDayStr + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastEntCount, "
+                                        + "(select count(s.nid) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
+                                        + lastDayStr + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastPersonCount, "
+                                        + "(select count(s.nid) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntCount, "
+                                        + "(select count(s.nid) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y +
+                                        "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonCount, "
                                         + "(select count(s.nid) from tbl_ship s, tbl_shiplogoffapply l,tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
                                         + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reduceEntCount, "
                                         + "(select count(s.nid) from tbl_ship s ,tbl_shiplogoffapply l, tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
                                         + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reducePersonCount, "
-                                        + "(select sum(s.nParameter11) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='"
-                                        + lastDayStr + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastEntWeight, "
-                                        + "(select sum(s.nParameter11) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='"
-                                        + lastDayStr + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastPersonWeight, "
-                                        + "(select sum(s.nParameter11) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<='" + lastMonthLastDa1y + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntWeight, "
-                                        + "(select sum(s.nParameter11) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<='" + lastMonthLastDa1y + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonWeight, "
+                                        + "(select sum(s.nParameter11) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
+                                        + lastDayStr + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastEntWeight, "
+                                        + "(select sum(s.nParameter11) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
+                                        + lastDayStr + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastPersonWeight, "
+                                        + "(select sum(s.nParameter11) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntWeight, "
+                                        + "(select sum(s.nParameter11) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonWeight, "
                                         + "(select sum(s.nParameter11) from tbl_ship s, tbl_shiplogoffapply l,tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
                                         + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reduceEntWeight, "
                                         + "(select sum(s.nParameter11) from tbl_ship s ,tbl_shiplogoffapply l, tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
                                         + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reducePersonWeight, "
-                                        + "(select sum(s.nParameter12) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='"
-                                        + lastDayStr + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastEntMan, "
-                                        + "(select sum(s.nParameter12) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='"
-                                        + lastDayStr + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastPersonMan, "
-                                        + "(select sum(s.nParameter12) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<='" + lastMonthLastDa1y + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntMan, "
-                                        + "(select sum(s.nParameter12) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<='" + lastMonthLastDa1y + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonMan, "
+                                        + "(select sum(s.nParameter12) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
+                                        + lastDayStr + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastEntMan, "
+                                        + "(select sum(s.nParameter12) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
+                                        + lastDayStr + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastPersonMan, "
+                                        + "(select sum(s.nParameter12) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntMan, "
+                                        + "(select sum(s.nParameter12) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonMan, "
                                         + "(select sum(s.nParameter12) from tbl_ship s, tbl_shiplogoffapply l,tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
                                         + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reduceEntMan, "
                                         + "(select sum(s.nParameter12) from tbl_ship s ,tbl_shiplogoffapply l, tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
                                         + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reducePersonMan, "
                                         
-                                        + "(select sum(s.nParameter15) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='"
-                                        + lastDayStr + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastEntKW, "
-                                        + "(select sum(s.nParameter15) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='"
-                                        + lastDayStr + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastPersonKW, "
-                                        + "(select sum(s.nParameter15) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<='" + lastMonthLastDa1y + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntKW, "
-                                        + "(select sum(s.nParameter15) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<='" + lastMonthLastDa1y + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonKW, "
+                                        + "(select sum(s.nParameter15) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
+                                        + lastDayStr + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastEntKW, "
+                                        + "(select sum(s.nParameter15) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
+                                        + lastDayStr + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastPersonKW, "
+                                        + "(select sum(s.nParameter15) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntKW, "
+                                        + "(select sum(s.nParameter15) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonKW, "
                                         + "(select sum(s.nParameter15) from tbl_ship s, tbl_shiplogoffapply l,tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
                                         + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reduceEntKW, "
                                         + "(select sum(s.nParameter15) from tbl_ship s ,tbl_shiplogoffapply l, tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
                                         + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reducePersonKW "
-                                        + "from  tbl_ship ts left join tbl_basicinfo b on ts.nshipclass=b.nselectindex where b.ntype=52 and b.scode like 'SHIPCLASSCODE%' and ts.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " group by ts.sshipclass,b.scode";
+                                        + "from  tbl_ship ts left join tbl_basicinfo b on ts.nshipclass=b.nselectindex where b.ntype=52 and b.scode like 'SHIPCLASSCODE%'SUBCLASSCODES and ts.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " group by ts.sshipclass,b.scode";
 
             int all;
             int lastCount;
@@ -223,10 +226,15 @@ namespace Report
                 increaseKW = 0; increasePersonKW = 0; increaseKWAll = 0;
                 reduceKW = 0; reducePersonKW = 0; reduceKWAll = 0;
 
+                // A longer code of the list under this prefix has its own row, so it is left out.
+                string subClassCodes = "";
+                foreach (string code in shipClassCodes)
+                    if (code.Length > shipClassCodes[i].Length && code.StartsWith(shipClassCodes[i]))
+                        subClassCodes += " and b.scode not like '" + code + "%'";
                 // Replace returns a new string and leaves strSql untouched, so every pass starts
-                // again from the SHIPCLASSCODE token. The token therefore has to stay unique in
-                // the SQL text, because Replace substitutes every occurrence.
-                DataSet ds = da.ExecuteQuery(P_Common.GM_P_Configuration.gstrConnectionString, strSql.Replace("SHIPCLASSCODE", shipClassCodes[i]));
+                // again from the SHIPCLASSCODE and SUBCLASSCODES tokens. They therefore have to
+                // stay unique in the SQL text, because Replace substitutes every occurrence.
+                DataSet ds = da.ExecuteQuery(P_Common.GM_P_Configuration.gstrConnectionString, strSql.Replace("SHIPCLASSCODE", shipClassCodes[i]).Replace("SUBCLASSCODES", subClassCodes));
                 // The bar moves in steps of 7 from 50 to 85 across the six classes, and each step
                 // is taken after that class's query returns.
                 skProgressBar.Value=50 + i * 7;
