@@ -44,7 +44,7 @@ namespace Report
             range.Value2 = "填报单位:";
             // Font, alignment and borders are set once over the whole table area, before the
             // header and body cells are written.
-            range = (Range) sheet.get_Range("A4", "G92");
+            range = (Range) sheet.get_Range("A4", "G70");
             range.Font.Size = 10;
             range.VerticalAlignment = XlVAlign.xlVAlignCenter;
             range.HorizontalAlignment = XlHAlign.xlHAlignLeft;

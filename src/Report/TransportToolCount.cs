@@ -103,10 +103,10 @@ namespace Report
 			cell.MergeCells = true;
 			cell.Value2 = "合计";
 			cell.HorizontalAlignment = Microsoft.Office.Interop.Owc11.XlHAlign.xlHAlignCenter;
-			// The line under the group heading is removed so 合计 visually runs into E8, while F8
-			// carries the 个体 sub-heading. The shared edge is also cleared from E8's side, since
-			// either range can hold a setting for it.
-			cell.Borders[Microsoft.Office.Interop.Owc11.XlBordersIndex.xlEdgeBottom].LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlLineStyleNone;
+			// The line under the group heading is removed over E only, so 合计 visually runs into
+			// E8, while F8 carries the 个体 sub-heading under its line. The shared edge is also
+			// cleared from E8's side, since either range can hold a setting for it.
+			sheet.get_Range("E7","E7").Borders[Microsoft.Office.Interop.Owc11.XlBordersIndex.xlEdgeBottom].LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlLineStyleNone;
 			sheet.get_Range("E8","E8").Borders[Microsoft.Office.Interop.Owc11.XlBordersIndex.xlEdgeTop].LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlLineStyleNone;
 
 			cell = sheet.get_Range("F8","F8");
@@ -119,7 +119,7 @@ namespace Report
 			cell.HorizontalAlignment = Microsoft.Office.Interop.Owc11.XlHAlign.xlHAlignCenter;
 			// Same treatment as the 合计 group: 内河 joins G8 below it, and H8 holds the 个体
 			// sub-heading.
-			cell.Borders[Microsoft.Office.Interop.Owc11.XlBordersIndex.xlEdgeBottom].LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlLineStyleNone;
+			sheet.get_Range("G7","G7").Borders[Microsoft.Office.Interop.Owc11.XlBordersIndex.xlEdgeBottom].LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlLineStyleNone;
 			sheet.get_Range("G8","G8").Borders[Microsoft.Office.Interop.Owc11.XlBordersIndex.xlEdgeTop].LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlLineStyleNone;
 
 			cell = sheet.get_Range("H8","H8");
@@ -131,7 +131,7 @@ namespace Report
 			cell.Value2 = "沿海";
 			cell.HorizontalAlignment = Microsoft.Office.Interop.Owc11.XlHAlign.xlHAlignCenter;
 			// Same treatment for 沿海: the heading joins I8, and J8 holds the 个体 sub-heading.
-			cell.Borders[Microsoft.Office.Interop.Owc11.XlBordersIndex.xlEdgeBottom].LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlLineStyleNone;
+			sheet.get_Range("I7","I7").Borders[Microsoft.Office.Interop.Owc11.XlBordersIndex.xlEdgeBottom].LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlLineStyleNone;
 			sheet.get_Range("I8","I8").Borders[Microsoft.Office.Interop.Owc11.XlBordersIndex.xlEdgeTop].LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlLineStyleNone;
 
 			cell = sheet.get_Range("J8","J8");
