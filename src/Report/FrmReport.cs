@@ -233,13 +233,33 @@ namespace Report
 		#region EntryPoint
 		public virtual void EntryPoint(bool bMdiChild, bool bIsTopLevel, System.Windows.Forms.Control ParentForm)
 		{
+			try
+			{
+				// The progress bar is docked to fill and brought to front, so it covers the sheet
+				// while InitReport runs.
+				skProgressBar = new SKControls.SKProgressBar();
+				this.Controls.Add(skProgressBar);
+				skProgressBar.BringToFront();
+				skProgressBar.Dock = DockStyle.Fill;
+				skProgressBar.Maximum = 100;
+				skProgressBar.Minimum = 0;
+				// InitReport runs on this form's thread once the form is loaded: under Mono, windows that
+				// two threads open and paint at once (its month dialog, the sheet) crash the runtime.
+				// This is set up before the form is shown, as ShowDialog below returns only when the
+				// form is closed.
+				this.Load += delegate { this.BeginInvoke(new MethodInvoker(InitReport)); };
+			}
+			catch (System.Exception)
+			{
+			}
+
 			if (bMdiChild)
 			{
 				if (bIsTopLevel)
 				{
-					// The exact type must be Form. A subclass of Form never matches and falls
-					// through to ShowDialog even when it is an MDI container.
-					if (ParentForm.GetType() == typeof(System.Windows.Forms.Form))
+					// Any Form (a main window's own class too) that is an MDI container takes the
+					// report as a maximized child; any other parent shows it with ShowDialog.
+					if (ParentForm is System.Windows.Forms.Form)
 					{
 						if ((ParentForm as System.Windows.Forms.Form).IsMdiContainer)
 						{
@@ -268,24 +288,6 @@ namespace Report
 			}
 			else
 				this.ShowDialog();
-
-			try
-			{
-				// The progress bar is docked to fill and brought to front, so it covers the sheet
-				// while InitReport runs.
-				skProgressBar = new SKControls.SKProgressBar();
-				this.Controls.Add(skProgressBar);
-				skProgressBar.BringToFront();
-				skProgressBar.Dock = DockStyle.Fill;
-				skProgressBar.Maximum = 100;
-				skProgressBar.Minimum = 0;
-				// InitReport runs on this form's thread once the form is shown: under Mono, windows that
-				// two threads open and paint at once (its month dialog, the sheet) crash the runtime.
-				this.BeginInvoke(new MethodInvoker(InitReport));
-			}
-			catch (System.Exception)
-			{
-			}
 		}
 		#endregion
 

@@ -17,7 +17,7 @@ namespace Report
 			P_Common.GM_P_Configuration.gclsEnterprise.ID = int.Parse(ConfigurationManager.AppSettings["EnterpriseID"]);
 			P_Common.GM_P_Configuration.gclsEnterprise.Code = ConfigurationManager.AppSettings["EnterpriseCode"];
 			P_Common.GM_P_Configuration.gclsEnterprise.Unit = ConfigurationManager.AppSettings["EnterpriseUnit"];
-			// FrmReport.EntryPoint makes an MDI child only of a host whose type is exactly Form.
+			// FrmReport.EntryPoint makes the report a maximized MDI child of a host that is an MDI container.
 			Form host = new Form();
 			host.IsMdiContainer = true;
 			host.Text = "报表";

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Report.Tests
@@ -40,6 +41,52 @@ namespace Report.Tests
 					Ui.Click(report, "保存");
 					Assert.True(server.Connections > before);
 				}
+			}
+		}
+
+		private class MainWindow : Form
+		{
+		}
+
+		[Fact]
+		public void ReportOpensAsMdiChildOfAMainWindowOfItsOwnClass()
+		{
+			using (Ui ui = new Ui())
+			using (MainWindow main = new MainWindow())
+			using (Timer closer = new Timer())
+			{
+				main.IsMdiContainer = true;
+				main.Show();
+				FrmReport report = new AllShips();
+				closer.Interval = 500;
+				closer.Tick += delegate { if (report.Modal) report.Close(); };
+				closer.Start();
+				report.EntryPoint(true, true, main);
+				Assert.Same(main, report.MdiParent);
+			}
+		}
+
+		[Fact]
+		public void ReportShownModallyIsFilledWhileItIsOpen()
+		{
+			using (Ui ui = new Ui())
+			using (Timer look = new Timer())
+			{
+				FrmReport report = new AllShips();
+				string heading = null;
+				DateTime end = DateTime.Now.AddSeconds(10);
+				look.Interval = 100;
+				look.Tick += delegate
+				{
+					Control bar = Ui.ProgressBar(report);
+					if (report.Visible && bar != null && !bar.Visible)
+						heading = Ui.Cell(Ui.Sheet(report), "A1");
+					if (heading != null || DateTime.Now > end)
+						report.Close();
+				};
+				look.Start();
+				report.EntryPoint(false, true, null);
+				Assert.Equal("全社会运输船舶名录", heading);
 			}
 		}
 	}
