@@ -52,14 +52,14 @@ namespace Report
             // removed and added. The fill loop reads them by index into columns B to J. Removed
             // ships are state 4 with a deregistration dated inside the month; the other figures
             // use state 3.
-            string strSql = "select e.sEnterpriseName,(select count(s.nid) as shipcount from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<'2009-1-1') as nbegincount,"
+            string strSql = "select e.sEnterpriseName,(select count(s.nid) as shipcount from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='" + DateHelper.GetLastYearLastDay(this.ReportDate) + "' and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nbegincount,"
                 + "(select sum(s.nParameter11) as shipweight from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='" + DateHelper.GetLastYearLastDay(this.ReportDate) + "' and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nbeginweight,"
                 + "(select count(s.nid) as shipcount from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nthiscount,"
                 + "(select sum(s.nParameter11) as shipweight from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nthisweight,"
                 + "(select count(s.nid) as shipcount from tbl_ship s left join tbl_shiplogoffapply l on s.nid=l.nshipid where s.noperatorno=e.nid and s.nshipstate=4 and l.ddate>='" + DateHelper.GetMonthFirstDay(this.ReportDate) + "' and l.ddate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + " and l.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nreducecount,"
                 + "(select sum(s.nParameter11) as shipweight from tbl_ship s left join tbl_shiplogoffapply l on s.nid=l.nshipid where s.noperatorno=e.nid and s.nshipstate=4 and l.ddate>='" + DateHelper.GetMonthFirstDay(this.ReportDate) + "' and l.ddate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + " and l.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nreduceweight,"
-                + "(select count(s.nid) as shipcount from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>'" + DateHelper.GetMonthFirstDay(this.ReportDate) + "' and s.dsavedate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nincreasecount,"
-                + "(select sum(s.nParameter11) as shipweight from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>'" + DateHelper.GetMonthFirstDay(this.ReportDate) + "' and s.dsavedate<'" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nincreaseweight "
+                + "(select count(s.nid) as shipcount from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>='" + DateHelper.GetMonthFirstDay(this.ReportDate) + "' and s.dsavedate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nincreasecount,"
+                + "(select sum(s.nParameter11) as shipweight from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>='" + DateHelper.GetMonthFirstDay(this.ReportDate) + "' and s.dsavedate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nincreaseweight "
                 + "from tbl_transenterprise e where rtrim(e.senterprisename)<>'' and e.nmanagelevel=" + GM_P_Configuration.gclsEnterprise.ID.ToString() + " group by e.sEnterpriseName,e.nid order by e.senterprisename";
 
             P_DataAccess.DA_P_DataAccess da = new P_DataAccess.DA_P_DataAccess();
@@ -114,35 +114,45 @@ namespace Report
         private void EntShipChange_Save(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
         {
             P_DataAccess.DA_P_DataAccess da = new P_DataAccess.DA_P_DataAccess();
-            // Removes any earlier save for this month first, so saving again replaces the rows
-            // instead of adding duplicates.
-            da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, "delete tbl_rp_EntShipChange where scode='" + SqlQuote(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "' and nyear=" + this.ReportDate.Year.ToString() + " and nmonth=" + this.ReportDate.Month.ToString());
-            // Placeholders are filled by plain text replacement. A placeholder named parameter10
-            // would be partly replaced by the parameter1 step.
-            string strSql = "insert into tbl_rp_EntShipChange (scode,nyear,nmonth,nbegincount,nbeginweight,nthiscount,nthisweight,nreducecount,nreduceweight,nincreasecount,nincreaseweight) values ('" + SqlQuote(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "'," + this.ReportDate.Year.ToString() + "," + this.ReportDate.Month.ToString() + ",parameter1,parameter2,parameter3,parameter4,parameter5,parameter6,parameter7,parameter8,parameter9)";
-            string strNewSql = "";
-            // Builds one insert per sheet row from row 5 on. Each placeholder takes a cell from
-            // columns B to J as a quoted string literal.
-            for (int loop = 5; loop < this.RowCount; loop++)
+            try
             {
-                strNewSql = strSql.Replace("parameter1", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(2)]).Value2.ToString()) + "'");
-                strNewSql = strNewSql.Replace("parameter2", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(3)]).Value2.ToString()) + "'");
-                strNewSql = strNewSql.Replace("parameter3", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(4)]).Value2.ToString()) + "'");
-                strNewSql = strNewSql.Replace("parameter4", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(5)]).Value2.ToString()) + "'");
-                strNewSql = strNewSql.Replace("parameter5", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(6)]).Value2.ToString()) + "'");
-                strNewSql = strNewSql.Replace("parameter6", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(7)]).Value2.ToString()) + "'");
-                strNewSql = strNewSql.Replace("parameter7", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(8)]).Value2.ToString()) + "'");
-                strNewSql = strNewSql.Replace("parameter8", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(9)]).Value2.ToString()) + "'");
-                strNewSql = strNewSql.Replace("parameter9", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(10)]).Value2.ToString()) + "'");
-                // Stops at the first failed insert and shows an error. The delete and any earlier
-                // inserts have already run by then.
-                if (!da.ExecuteCommand(GM_P_Configuration.gstrConnectionString, strNewSql))
+                // The delete and the inserts run in one transaction: a save that fails on the way
+                // is rolled back when da is disposed, and the month's earlier rows stay.
+                da.BeginTransaction(P_Common.GM_P_Configuration.gstrConnectionString);
+                // Removes any earlier save for this month first, so saving again replaces the rows
+                // instead of adding duplicates.
+                da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, "delete tbl_rp_EntShipChange where scode='" + SqlQuote(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "' and nyear=" + this.ReportDate.Year.ToString() + " and nmonth=" + this.ReportDate.Month.ToString());
+                // Placeholders are filled by plain text replacement. A placeholder named parameter10
+                // would be partly replaced by the parameter1 step.
+                string strSql = "insert into tbl_rp_EntShipChange (scode,nyear,nmonth,sEnterpriseName,nbegincount,nbeginweight,nthiscount,nthisweight,nreducecount,nreduceweight,nincreasecount,nincreaseweight) values ('" + SqlQuote(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "'," + this.ReportDate.Year.ToString() + "," + this.ReportDate.Month.ToString() + ",parameter1,parameter2,parameter3,parameter4,parameter5,parameter6,parameter7,parameter8,parameter9)";
+                string strNewSql = "";
+                // Builds one insert per sheet row from row 5 on. Each placeholder takes a cell from
+                // columns B to J as a quoted string literal.
+                for (int loop = 5; loop < this.RowCount; loop++)
                 {
-                    MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    return;
+                    strNewSql = strSql.Replace("parameter1", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(2)]).Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter2", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(3)]).Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter3", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(4)]).Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter4", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(5)]).Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter5", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(6)]).Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter6", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(7)]).Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter7", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(8)]).Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter8", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(9)]).Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter9", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(10)]).Value2.ToString()) + "'");
+                    // Stops at the first failed insert and shows an error; the delete and any earlier
+                    // inserts are then rolled back.
+                    if (!da.ExecuteCommand(GM_P_Configuration.gstrConnectionString, strNewSql))
+                    {
+                        MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
+                    }
                 }
+                da.Commit();
             }
-            da.Dispose();
+            finally
+            {
+                da.Dispose();
+            }
             MessageBox.Show("保存成功！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
     }

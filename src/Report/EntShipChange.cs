@@ -44,13 +44,13 @@ namespace Report
             // Each output column is a correlated subquery per enterprise. The nine result columns
             // are written to sheet columns 2–10 in this order, and Save reads them back in the
             // same order. Reordering any subquery changes both the display and the stored fields.
-            string strSql = "select e.sEnterpriseName,(select count(s.nid) as shipcount from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<'2009-1-1') as nbegincount,(select sum(s.nParameter11) as shipweight from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='" + DateHelper.GetLastYearLastDay(this.ReportDate) + "' and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nbeginweight,";
+            string strSql = "select e.sEnterpriseName,(select count(s.nid) as shipcount from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='" + DateHelper.GetLastYearLastDay(this.ReportDate) + "' and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nbegincount,(select sum(s.nParameter11) as shipweight from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='" + DateHelper.GetLastYearLastDay(this.ReportDate) + "' and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nbeginweight,";
             strSql = strSql + "(select count(s.nid) as shipcount from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nthiscount,";
             strSql = strSql + "(select sum(s.nParameter11) as shipweight from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nthisweight,";
             strSql = strSql + "(select count(s.nid) as shipcount from tbl_ship s left join tbl_shiplogoffapply l on s.nid=l.nshipid where s.noperatorno=e.nid and s.nshipstate=4 and l.ddate>='" + DateHelper.GetMonthFirstDay(this.ReportDate) + "' and l.ddate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and l.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nreducecount,";
             strSql = strSql + "(select sum(s.nParameter11) as shipweight from tbl_ship s left join tbl_shiplogoffapply l on s.nid=l.nshipid where s.noperatorno=e.nid and s.nshipstate=4 and l.ddate>='" + DateHelper.GetMonthFirstDay(this.ReportDate) + "' and l.ddate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and l.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nreduceweight,";
-            strSql = strSql + "(select count(s.nid) as shipcount from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>'" + DateHelper.GetMonthFirstDay(this.ReportDate) + "' and s.dsavedate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nincreasecount,";
-            strSql = strSql + "(select sum(s.nParameter11) as shipweight from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>'" + DateHelper.GetMonthFirstDay(this.ReportDate) + "' and s.dsavedate<'" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nincreaseweight from tbl_transenterprise e ";
+            strSql = strSql + "(select count(s.nid) as shipcount from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>='" + DateHelper.GetMonthFirstDay(this.ReportDate) + "' and s.dsavedate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nincreasecount,";
+            strSql = strSql + "(select sum(s.nParameter11) as shipweight from tbl_ship s where s.noperatorno=e.nid and s.nshipstate=3 and s.dsavedate>='" + DateHelper.GetMonthFirstDay(this.ReportDate) + "' and s.dsavedate<='" + DateHelper.GetMonthLastDay(this.ReportDate) + "' and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + ") as nincreaseweight from tbl_transenterprise e ";
             // Rows are grouped by both name and nid, so two enterprises with the same name stay as
             // separate rows. Blank names, ntype 8 and negative ntype are excluded.
             strSql = strSql + "where rtrim(e.senterprisename)<>'' and e.ntype<>8 and ntype>-1 and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " group by e.sEnterpriseName,e.nid order by e.senterprisename";
@@ -101,38 +101,48 @@ namespace Report
             P_DataAccess.DA_P_DataAccess access = new P_DataAccess.DA_P_DataAccess();
             P_DataAccess.DA_P_DataAccess local1 = access;
             string gstrConnectionString = P_Common.GM_P_Configuration.gstrConnectionString;
-            // Deleting first makes a re-save replace this enterprise's rows for the month instead
-            // of adding duplicates.
-            local1.ExecuteCommand(gstrConnectionString, "delete tbl_rp_EntShipChange where scode='" + P_Common.GM_P_Configuration.gclsEnterprise.Code + "' and nyear=" + this.ReportDate.Year.ToString() + " and nmonth=" + this.ReportDate.Month.ToString());
-            string strSql = "insert into tbl_rp_EntShipChange (scode,nyear,nmonth,nbegincount,nbeginweight,nthiscount,nthisweight,nreducecount,nreduceweight,nincreasecount,nincreaseweight) values ('" + P_Common.GM_P_Configuration.gclsEnterprise.Code + "'," + this.ReportDate.Year.ToString() + "," + this.ReportDate.Month.ToString() + ",parameter1,parameter2,parameter3,parameter4,parameter5,parameter6,parameter7,parameter8,parameter9)";
-            for (int i = 5; i < this.RowCount; i++)
+            try
             {
-                // parameter1 is replaced before the loop, and no other placeholder starts with
-                // "parameter1". Adding a parameter10 or higher would break this, because this
-                // Replace would also rewrite its first characters. Doubling single quotes keeps an
-                // enterprise name that contains an apostrophe a valid SQL literal.
-                string str2 = strSql.Replace("parameter1", "'" + ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i, 2]).Value2.ToString().Replace("'", "''") + "'");
-                for (int j = 3; j <= 10; j++)
+                // The delete and the inserts run in one transaction: a save that fails on the way
+                // is rolled back when access is disposed, and the month's earlier rows stay.
+                access.BeginTransaction(gstrConnectionString);
+                // Deleting first makes a re-save replace this enterprise's rows for the month instead
+                // of adding duplicates.
+                local1.ExecuteCommand(gstrConnectionString, "delete tbl_rp_EntShipChange where scode='" + P_Common.GM_P_Configuration.gclsEnterprise.Code + "' and nyear=" + this.ReportDate.Year.ToString() + " and nmonth=" + this.ReportDate.Month.ToString());
+                string strSql = "insert into tbl_rp_EntShipChange (scode,nyear,nmonth,sEnterpriseName,nbegincount,nbeginweight,nthiscount,nthisweight,nreducecount,nreduceweight,nincreasecount,nincreaseweight) values ('" + P_Common.GM_P_Configuration.gclsEnterprise.Code + "'," + this.ReportDate.Year.ToString() + "," + this.ReportDate.Month.ToString() + ",parameter1,parameter2,parameter3,parameter4,parameter5,parameter6,parameter7,parameter8,parameter9)";
+                for (int i = 5; i < this.RowCount; i++)
                 {
-                    string number = FormatNumber(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i, j]).Value2);
-                    if (number == null)
+                    // parameter1 is replaced before the loop, and no other placeholder starts with
+                    // "parameter1". Adding a parameter10 or higher would break this, because this
+                    // Replace would also rewrite its first characters. Doubling single quotes keeps an
+                    // enterprise name that contains an apostrophe a valid SQL literal.
+                    string str2 = strSql.Replace("parameter1", "'" + ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i, 2]).Value2.ToString().Replace("'", "''") + "'");
+                    for (int j = 3; j <= 10; j++)
+                    {
+                        string number = FormatNumber(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i, j]).Value2);
+                        if (number == null)
+                        {
+                            MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                            // Returning here rolls back the delete and any rows already inserted for
+                            // this code and month.
+                            return;
+                        }
+                        // j - 1 maps sheet column 3 to parameter2 and column 10 to parameter9, so the
+                        // column order must match the insert column list.
+                        str2 = str2.Replace("parameter" + Convert.ToString((int)(j - 1)), number);
+                    }
+                    if (!access.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, str2))
                     {
                         MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                        // Returning here leaves any rows already inserted for this code and month
-                        // in the table.
                         return;
                     }
-                    // j - 1 maps sheet column 3 to parameter2 and column 10 to parameter9, so the
-                    // column order must match the insert column list.
-                    str2 = str2.Replace("parameter" + Convert.ToString((int)(j - 1)), number);
                 }
-                if (!access.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, str2))
-                {
-                    MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                    return;
-                }
+                access.Commit();
             }
-            access.Dispose();
+            finally
+            {
+                access.Dispose();
+            }
             MessageBox.Show("保存成功！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
 

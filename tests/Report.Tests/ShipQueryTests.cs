@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -8,7 +10,8 @@ namespace Report.Tests
 	/// The reports that query the ship database. No SQL Server can be had here, so the connection
 	/// string points at a port on this machine that drops every connection: each report must lay
 	/// out its sheet, ask its month, hand its SQL to the database layer (seen as a connection),
-	/// tell the user of the failure and stay open; Save must reach the database again.
+	/// tell the user of the failure and stay open; Save must reach the database again. Where the
+	/// SQL sent or the rows shown matter, the TDS listener takes the statements and answers them.
 	/// </summary>
 	public class ShipQueryTests
 	{
@@ -41,6 +44,29 @@ namespace Report.Tests
 					Ui.Click(report, "保存");
 					Assert.True(server.Connections > before);
 				}
+			}
+		}
+
+		[Theory]
+		[InlineData("EntChange")]
+		[InlineData("EntShipChange")]
+		public void CapacityQueryCountsTheBeginAndTheAddedShipsOfTheChosenMonth(string name)
+		{
+			using (TdsServer database = new TdsServer())
+			using (Ui ui = new Ui())
+			{
+				database.Answer = ShipSaveTests.Answer(ShipSaveTests.Enterprises);
+				Ui.Login("02", database.Port);
+				FrmReport report = ui.Open(name);
+				Assert.Equal("甲航运公司", Ui.Cell(Ui.Sheet(report), "B5"));
+				string sql;
+				lock (database.Requests)
+					sql = database.Requests.Single(request => request.Sql.StartsWith("select e.sEnterpriseName")).Sql;
+				DateTime today = DateTime.Today;
+				string month = "s.dsavedate>='" + today.Year + "-" + today.Month + "-1' and s.dsavedate<='" + today.Year + "-" + today.Month + "-" + DateTime.DaysInMonth(today.Year, today.Month) + "' and s.nmanagelevel=1)";
+				Assert.Contains("s.nshipstate=3 and s.dsavedate<='" + (today.Year - 1) + "-12-31' and s.nmanagelevel=1) as nbegincount", sql);
+				Assert.Contains(month + " as nincreasecount", sql);
+				Assert.Contains(month + " as nincreaseweight", sql);
 			}
 		}
 

@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Xunit;
+
+namespace Report.Tests
+{
+	/// <summary>
+	/// 保存 of the monthly reports that write their rows back, against the TDS listener: the query is
+	/// answered with rows, and the delete and inserts that the save sends are read back.
+	/// </summary>
+	public class ShipSaveTests
+	{
+		/// <summary>
+		/// Two enterprises, as the capacity query gives them: the name, then count and tonnage of
+		/// begin, current, removed and added.
+		/// </summary>
+		internal static DataTable Enterprises()
+		{
+			DataTable rows = new DataTable();
+			rows.Columns.Add("sEnterpriseName");
+			foreach (string name in new[] { "nbegincount", "nbeginweight", "nthiscount", "nthisweight", "nreducecount", "nreduceweight", "nincreasecount", "nincreaseweight" })
+				rows.Columns.Add(name, typeof(double));
+			rows.Rows.Add("甲航运公司", 3, 1500, 4, 2100, 0, 0, 1, 600);
+			rows.Rows.Add("乙船务", 2, 800, 2, 800, 1, 200, 1, 200);
+			return rows;
+		}
+
+		/// <summary>
+		/// Answers "select count(*)" (is a report saved?) with 0 and any other select with the rows.
+		/// </summary>
+		internal static Func<TdsServer.Request, DataTable> Answer(Func<DataTable> rows)
+		{
+			return request =>
+			{
+				if (request.Sql.StartsWith("select count(*)"))
+				{
+					DataTable count = new DataTable();
+					count.Columns.Add("n", typeof(int));
+					count.Rows.Add(0);
+					return count;
+				}
+				return request.Sql.StartsWith("select") ? rows() : null;
+			};
+		}
+
+		/// <summary>
+		/// The column names and values of "insert into t (a,b) values (x,y)", value texts as sent.
+		/// </summary>
+		private static Dictionary<string, string> Values(string insert)
+		{
+			int open = insert.IndexOf('('), close = insert.IndexOf(')');
+			string[] columns = insert.Substring(open + 1, close - open - 1).Split(',');
+			string list = insert.Substring(insert.IndexOf('(', close) + 1).TrimEnd().TrimEnd(')');
+			List<string> values = new List<string>();
+			bool quoted = false;
+			int start = 0;
+			for (int i = 0; i < list.Length; i++)
+				if (list[i] == '\'')
+					quoted = !quoted;
+				else if (list[i] == ',' && !quoted)
+				{
+					values.Add(list.Substring(start, i - start));
+					start = i + 1;
+				}
+			values.Add(list.Substring(start));
+			Assert.Equal(columns.Length, values.Count);
+			return columns.Select((column, i) => new { column, value = values[i] }).ToDictionary(p => p.column, p => p.value);
+		}
+
+		private static string[] Sent(TdsServer database)
+		{
+			lock (database.Requests)
+				return database.Requests.Select(request => request.Sql).ToArray();
+		}
+
+		[Theory]
+		[InlineData("EntChange", "'{0}'")]
+		[InlineData("EntShipChange", "{0}")]
+		public void CapacitySaveWritesEachEnterpriseUnderItsName(string name, string number)
+		{
+			using (TdsServer database = new TdsServer())
+			using (Ui ui = new Ui())
+			{
+				database.Answer = Answer(Enterprises);
+				Ui.Login("02", database.Port);
+				FrmReport report = ui.Open(name);
+				Assert.Equal("乙船务", Ui.Cell(Ui.Sheet(report), "B6"));
+				int before = Sent(database).Length;
+
+				Ui.Click(report, "保存");
+				Assert.Equal(new[] { "保存成功！" }, ui.Messages);
+				string[] sent = Sent(database).Skip(before).ToArray();
+				Assert.Equal(new[] { "BEGIN", "delete tbl_rp_EntShipChange where scode='02' and nyear=" + DateTime.Today.Year + " and nmonth=" + DateTime.Today.Month }, sent.Take(2));
+				Assert.Equal("COMMIT", sent.Last());
+				Dictionary<string, string>[] rows = sent.Where(sql => sql.StartsWith("insert")).Select(Values).ToArray();
+				Assert.Equal(new[] { "'甲航运公司'", "'乙船务'" }, rows.Select(row => row["sEnterpriseName"]));
+				Assert.Equal(string.Format(number, 3), rows[0]["nbegincount"]);
+				Assert.Equal(string.Format(number, 1500), rows[0]["nbeginweight"]);
+				Assert.Equal(string.Format(number, 200), rows[1]["nincreaseweight"]);
+			}
+		}
+
+		[Theory]
+		[InlineData("EntChange", "delete tbl_rp_EntShipChange ")]
+		[InlineData("EntShipChange", "delete tbl_rp_EntShipChange ")]
+		public void SaveWhoseInsertFailsRollsBackItsDelete(string name, string delete)
+		{
+			using (TdsServer database = new TdsServer())
+			using (Ui ui = new Ui())
+			{
+				int inserts = 0;
+				Func<TdsServer.Request, DataTable> rows = Answer(Enterprises);
+				database.Answer = request =>
+				{
+					if (request.Sql.StartsWith("insert") && ++inserts == 2)
+						throw new Exception("String or binary data would be truncated.");
+					return rows(request);
+				};
+				Ui.Login("02", database.Port);
+				FrmReport report = ui.Open(name);
+				int before = Sent(database).Length;
+
+				Ui.Click(report, "保存");
+				Assert.Equal(new[] { "保存数据失败！" }, ui.Messages);
+				string[] sent = Sent(database).Skip(before).ToArray();
+				Assert.Equal("BEGIN", sent[0]);
+				Assert.StartsWith(delete, sent[1]);
+				Assert.Equal("ROLLBACK", sent.Last());
+				Assert.DoesNotContain("COMMIT", sent);
+			}
+		}
+	}
+}
