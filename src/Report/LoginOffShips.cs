@@ -76,8 +76,11 @@ namespace Report
             Range range = null;
             // Data starts at row 6. After the loop, RowCount is the first row below the data. For
             // example, three records fill rows 6 to 8 and leave RowCount at 9.
+            // The rows of an earlier query (row 6 to the row above RowCount, columns A to Q) are
+            // cleared first; the header rows above stay.
+            if (RowCount > 6)
+                sheet.get_Range("A6", "Q" + (RowCount - 1).ToString()).Value2 = "";
             RowCount = 6;
-            sheet.get_Range("A5", "K" + RowCount.ToString()).Value2 = "";
             while (reader.Read())
             {
                 range = sheet.Cells[RowCount, 1] as Microsoft.Office.Interop.Owc11.Range;
@@ -106,7 +109,7 @@ namespace Report
 
         private bool ExsitsReport(P_DataAccess.DA_P_DataAccess da, string code, int year, int month)
         {
-            string strSql = "select count(*) from tbl_rp_shipcollectionbyweight where scode='" + SqlText(code) + "' and nyear=" + year + " and nmonth=" + month;
+            string strSql = "select count(*) from tbl_rp_LoginOffShips where scode='" + SqlText(code) + "' and nyear=" + year + " and nmonth=" + month;
             // Calculate is true only when the count comes back as "0", meaning no saved rows exist
             // for this code, year and month.
             return Calculate = (da.ExecuteScalarQuery(P_Common.GM_P_Configuration.gstrConnectionString, strSql) == "0");
@@ -131,43 +134,54 @@ namespace Report
         void LoginOffShips_Save(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
         {
             P_DataAccess.DA_P_DataAccess da = new P_DataAccess.DA_P_DataAccess();
-            // Deleting first makes a save replace the selected month's rows instead of appending
-            // to them.
-            da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, "delete tbl_rp_newlicence where scode='" + SqlText(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "' and nyear=" + this.monthSelector.Year + " and nmonth=" + this.monthSelector.Month);
-            // The parameterNN tokens are replaced as text for each row. Each token is unique, so
-            // one replacement never touches another.
-            string strSql = @"insert into tbl_rp_newlicence (scode,nyear,nmonth,sShipName,sOperatorLicence,sShipLicence,sCreditNo,sShipNo,sShipOwner,sOperator,dIssueDate,sShipClass,dBuildDate,nParameter11,nParameter15,nOperatorVoyage,sMemo) values ('" + SqlText(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "'," + this.ReportDate.Year + "," + this.ReportDate.Month + ",parameter01,parameter02,parameter03,parameter04,parameter05,parameter06,parameter07,parameter08,parameter09,parameter10,parameter11,parameter12,parameter13,parameter14)";
-            string strSql2 = "";
-
-            for (int i = 6; i < RowCount; i++)
+            try
             {
-                strSql2 = strSql.Replace("parameter01", "'" + SqlText((sheet.Cells[i, 2] as Range).Value2.ToString()) + "'");
-                strSql2 = strSql2.Replace("parameter02", "'" + SqlText((sheet.Cells[i, 3] as Range).Value2.ToString()) + "'");
-                strSql2 = strSql2.Replace("parameter03", "'" + SqlText((sheet.Cells[i, 4] as Range).Value2.ToString()) + "'");
-                strSql2 = strSql2.Replace("parameter04", "'" + SqlText((sheet.Cells[i, 5] as Range).Value2.ToString()) + "'");
-                strSql2 = strSql2.Replace("parameter05", "'" + SqlText((sheet.Cells[i, 6] as Range).Value2.ToString()) + "'");
-                strSql2 = strSql2.Replace("parameter06", "'" + SqlText((sheet.Cells[i, 7] as Range).Value2.ToString()) + "'");
-                strSql2 = strSql2.Replace("parameter07", "'" + SqlText((sheet.Cells[i, 8] as Range).Value2.ToString()) + "'");
-                strSql2 = strSql2.Replace("parameter08", "'" + SqlText((sheet.Cells[i, 9] as Range).Value2.ToString()) + "'");
-                strSql2 = strSql2.Replace("parameter09", "'" + SqlText((sheet.Cells[i, 10] as Range).Value2.ToString()) + "'");
-                strSql2 = strSql2.Replace("parameter10", "'" + SqlText((sheet.Cells[i, 11] as Range).Value2.ToString()) + "'");
-                strSql2 = strSql2.Replace("parameter11", "'" + SqlText((sheet.Cells[i, 12] as Range).Value2.ToString()) + "'");
-                // Numeric columns go in unquoted through SqlNumber, so a blank or non-numeric cell
-                // is stored as NULL.
-                strSql2 = strSql2.Replace("parameter12", SqlNumber((sheet.Cells[i, 13] as Range).Value2.ToString()));
-                strSql2 = strSql2.Replace("parameter13", SqlNumber((sheet.Cells[i, 14] as Range).Value2.ToString()));
-                strSql2 = strSql2.Replace("parameter14", "'" + SqlText((sheet.Cells[i, 15] as Range).Value2.ToString()) + "'");
-                strSql2 = strSql2.Replace("parameter15", "'" + SqlText((sheet.Cells[i, 16] as Range).Value2.ToString()) + "'");
+                // The delete and the inserts run in one transaction: a save that fails on the way
+                // is rolled back when da is disposed, and the month's earlier rows stay.
+                da.BeginTransaction(P_Common.GM_P_Configuration.gstrConnectionString);
+                // Deleting first makes a save replace the selected month's rows instead of appending
+                // to them.
+                da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, "delete tbl_rp_LoginOffShips where scode='" + SqlText(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "' and nyear=" + this.monthSelector.Year + " and nmonth=" + this.monthSelector.Month);
+                // The parameterNN tokens are replaced as text for each row. Each token is unique, so
+                // one replacement never touches another.
+                string strSql = @"insert into tbl_rp_LoginOffShips (scode,nyear,nmonth,sShipName,sOperatorLicence,sOwnerAddress,sShipLicence,sCreditNo,sShipNo,sShipOwner,sOperator,dIssueDate,sShipClass,dBuildDate,dReBuildDate,nParameter11,nParameter15,nOperatorVoyage,sMemo) values ('" + SqlText(P_Common.GM_P_Configuration.gclsEnterprise.Code) + "'," + this.monthSelector.Year + "," + this.monthSelector.Month + ",parameter01,parameter02,parameter03,parameter04,parameter05,parameter06,parameter07,parameter08,parameter09,parameter10,parameter11,parameter12,parameter13,parameter14,parameter15,parameter16)";
+                string strSql2 = "";
 
-                // Stops at the first failed row. Rows inserted before it remain, and the delete
-                // has already run.
-                if (!da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, strSql2))
+                for (int i = 6; i < RowCount; i++)
                 {
-                    System.Windows.Forms.MessageBox.Show("保存数据失败！", "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
-                    return;
+                    strSql2 = strSql.Replace("parameter01", "'" + SqlText(Convert.ToString((sheet.Cells[i, 2] as Range).Value2)) + "'");
+                    strSql2 = strSql2.Replace("parameter02", "'" + SqlText(Convert.ToString((sheet.Cells[i, 3] as Range).Value2)) + "'");
+                    strSql2 = strSql2.Replace("parameter03", "'" + SqlText(Convert.ToString((sheet.Cells[i, 4] as Range).Value2)) + "'");
+                    strSql2 = strSql2.Replace("parameter04", "'" + SqlText(Convert.ToString((sheet.Cells[i, 5] as Range).Value2)) + "'");
+                    strSql2 = strSql2.Replace("parameter05", "'" + SqlText(Convert.ToString((sheet.Cells[i, 6] as Range).Value2)) + "'");
+                    strSql2 = strSql2.Replace("parameter06", "'" + SqlText(Convert.ToString((sheet.Cells[i, 7] as Range).Value2)) + "'");
+                    strSql2 = strSql2.Replace("parameter07", "'" + SqlText(Convert.ToString((sheet.Cells[i, 8] as Range).Value2)) + "'");
+                    strSql2 = strSql2.Replace("parameter08", "'" + SqlText(Convert.ToString((sheet.Cells[i, 9] as Range).Value2)) + "'");
+                    strSql2 = strSql2.Replace("parameter09", "'" + SqlText(Convert.ToString((sheet.Cells[i, 10] as Range).Value2)) + "'");
+                    strSql2 = strSql2.Replace("parameter10", "'" + SqlText(Convert.ToString((sheet.Cells[i, 11] as Range).Value2)) + "'");
+                    strSql2 = strSql2.Replace("parameter11", "'" + SqlText(Convert.ToString((sheet.Cells[i, 12] as Range).Value2)) + "'");
+                    strSql2 = strSql2.Replace("parameter12", "'" + SqlText(Convert.ToString((sheet.Cells[i, 13] as Range).Value2)) + "'");
+                    // Numeric columns go in unquoted through SqlNumber, so a blank or non-numeric cell
+                    // is stored as NULL.
+                    strSql2 = strSql2.Replace("parameter13", SqlNumber(Convert.ToString((sheet.Cells[i, 14] as Range).Value2)));
+                    strSql2 = strSql2.Replace("parameter14", SqlNumber(Convert.ToString((sheet.Cells[i, 15] as Range).Value2)));
+                    strSql2 = strSql2.Replace("parameter15", SqlNumber(Convert.ToString((sheet.Cells[i, 16] as Range).Value2)));
+                    strSql2 = strSql2.Replace("parameter16", "'" + SqlText(Convert.ToString((sheet.Cells[i, 17] as Range).Value2)) + "'");
+
+                    // Stops at the first failed row; the delete and the rows inserted before it are
+                    // then rolled back.
+                    if (!da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, strSql2))
+                    {
+                        System.Windows.Forms.MessageBox.Show("保存数据失败！", "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                        return;
+                    }
                 }
+                da.Commit();
             }
-            da.Dispose();
+            finally
+            {
+                da.Dispose();
+            }
             System.Windows.Forms.MessageBox.Show("保存成功！", "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
         }
 

@@ -70,6 +70,26 @@ namespace Report.Tests
 			}
 		}
 
+		[Fact]
+		public void LoginOffShipsQueriedAgainShowsOnlyTheNewRows()
+		{
+			using (TdsServer database = new TdsServer())
+			using (Ui ui = new Ui())
+			{
+				int count = 2;
+				database.Answer = ShipSaveTests.Answer(() => ShipSaveTests.LoggedOffShips(count));
+				Ui.Login("02", database.Port);
+				FrmReport report = ui.Open("LoginOffShips");
+				AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet = Ui.Sheet(report);
+				Assert.Equal("转出", Ui.Cell(sheet, "Q7"));
+				count = 1;
+				Ui.Click(report, "查询");
+				Assert.Equal(new[] { "江达1号", "", "", "船名" }, new[] { Ui.Cell(sheet, "B6"), Ui.Cell(sheet, "B7"), Ui.Cell(sheet, "Q7"), Ui.Cell(sheet, "B4") });
+				lock (database.Requests)
+					Assert.All(database.Requests.Where(request => request.Sql.StartsWith("select count(*)")), request => Assert.StartsWith("select count(*) from tbl_rp_LoginOffShips where scode='02'", request.Sql));
+			}
+		}
+
 		private class MainWindow : Form
 		{
 		}

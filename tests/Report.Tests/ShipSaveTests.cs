@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Report.Tests
@@ -28,6 +30,22 @@ namespace Report.Tests
 		}
 
 		/// <summary>
+		/// Deregistered ships as the live query of LoginOffShips gives them (its 16 fields); the
+		/// owner address comes back empty, as that query selects ''.
+		/// </summary>
+		internal static DataTable LoggedOffShips(int count)
+		{
+			DataTable rows = new DataTable();
+			foreach (string name in new[] { "sshipname", "soperatorlicence", "sowneraddress", "sShipLicence", "screditno", "sshipno", "sshipowner", "soperator", "dIssuedate", "shipclass", "dbuilddate", "drebuilddate", "nparameter11", "nparameter15", "noperatevoyage", "smemo" })
+				rows.Columns.Add(name, name.StartsWith("d") ? typeof(DateTime) : name.StartsWith("n") ? typeof(double) : typeof(string));
+			rows.Rows.Add("江达1号", "交港许001", "", "营001", "信001", "船001", "张三", "甲航运公司", new DateTime(2020, 3, 1), "干货船", new DateTime(2010, 5, 1), new DateTime(2018, 6, 1), 1200, 450, 2, "拆解");
+			rows.Rows.Add("江达2号", "交港许002", "", "营002", "信002", "船002", "李四", "乙船务", new DateTime(2021, 4, 2), "油船", new DateTime(2012, 7, 1), DBNull.Value, 800, 300, 3, "转出");
+			while (rows.Rows.Count > count)
+				rows.Rows.RemoveAt(rows.Rows.Count - 1);
+			return rows;
+		}
+
+		/// <summary>
 		/// Answers "select count(*)" (is a report saved?) with 0 and any other select with the rows.
 		/// </summary>
 		internal static Func<TdsServer.Request, DataTable> Answer(Func<DataTable> rows)
@@ -43,6 +61,15 @@ namespace Report.Tests
 				}
 				return request.Sql.StartsWith("select") ? rows() : null;
 			};
+		}
+
+		/// <summary>
+		/// Sets the month that the report's month selector gives next.
+		/// </summary>
+		internal static void ChooseMonth(FrmReport report, int month)
+		{
+			MonthSelector selector = (MonthSelector)report.GetType().GetField("monthSelector", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(report);
+			((NumericUpDown)typeof(MonthSelector).GetField("numMonth", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(selector)).Value = month;
 		}
 
 		/// <summary>
@@ -102,16 +129,51 @@ namespace Report.Tests
 			}
 		}
 
+		[Fact]
+		public void LoginOffShipsSavesItsColumnsForTheChosenMonth()
+		{
+			using (TdsServer database = new TdsServer())
+			using (Ui ui = new Ui())
+			{
+				database.Answer = Answer(() => LoggedOffShips(2));
+				Ui.Login("02", database.Port);
+				FrmReport report = ui.Open("LoginOffShips");
+				int month = DateTime.Today.Month % 12 + 1;
+				ChooseMonth(report, month);
+				Ui.Click(report, "查询");
+				int before = Sent(database).Length;
+
+				Ui.Click(report, "保存");
+				Assert.Equal(new[] { "保存成功！" }, ui.Messages);
+				string[] sent = Sent(database).Skip(before).ToArray();
+				string where = " where scode='02' and nyear=" + DateTime.Today.Year + " and nmonth=" + month;
+				Assert.Equal(new[] { "BEGIN", "delete tbl_rp_LoginOffShips" + where }, sent.Take(2));
+				Assert.Equal("COMMIT", sent.Last());
+				Assert.All(sent.Where(sql => sql.StartsWith("insert")), sql => Assert.StartsWith("insert into tbl_rp_LoginOffShips ", sql));
+				Dictionary<string, string>[] rows = sent.Where(sql => sql.StartsWith("insert")).Select(Values).ToArray();
+				Assert.Equal(2, rows.Length);
+				Assert.Equal(new[] { "'02'", DateTime.Today.Year.ToString(), month.ToString() }, new[] { rows[0]["scode"], rows[0]["nyear"], rows[0]["nmonth"] });
+				Assert.Equal("''", rows[0]["sOwnerAddress"]);
+				Assert.Equal("'营001'", rows[0]["sShipLicence"]);
+				Assert.Equal("'" + new DateTime(2018, 6, 1) + "'", rows[0]["dReBuildDate"]);
+				Assert.Equal("1200", rows[0]["nParameter11"]);
+				Assert.Equal("450", rows[0]["nParameter15"]);
+				Assert.Equal("2", rows[0]["nOperatorVoyage"]);
+				Assert.Equal("'拆解'", rows[0]["sMemo"]);
+			}
+		}
+
 		[Theory]
 		[InlineData("EntChange", "delete tbl_rp_EntShipChange ")]
 		[InlineData("EntShipChange", "delete tbl_rp_EntShipChange ")]
+		[InlineData("LoginOffShips", "delete tbl_rp_LoginOffShips ")]
 		public void SaveWhoseInsertFailsRollsBackItsDelete(string name, string delete)
 		{
 			using (TdsServer database = new TdsServer())
 			using (Ui ui = new Ui())
 			{
 				int inserts = 0;
-				Func<TdsServer.Request, DataTable> rows = Answer(Enterprises);
+				Func<TdsServer.Request, DataTable> rows = name == "LoginOffShips" ? Answer(() => LoggedOffShips(2)) : Answer(Enterprises);
 				database.Answer = request =>
 				{
 					if (request.Sql.StartsWith("insert") && ++inserts == 2)
