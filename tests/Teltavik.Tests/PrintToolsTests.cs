@@ -116,7 +116,7 @@ namespace Teltavik.Tests
 		}
 
 		[Fact]
-		public void PrintBar_PreviewsAllPagesTwiceThenPrints()
+		public void PrintBar_PreviewsAndPrintsFromThePreviewTwiceThenPrints()
 		{
 			using (Form host = new Form())
 			{
@@ -130,18 +130,22 @@ namespace Teltavik.Tests
 
 				for (int shown = 0; shown < 2; shown++)
 				{
-					int pages = 0, exports = 0;
+					int pages = 0, exports = 0, printedTo = 0;
 					Sample.Answering(form =>
 					{
 						PrintPreviewDialog dialog = form as PrintPreviewDialog;
 						if (dialog == null || (pages = Pages(dialog.PrintPreviewControl)) <= 0)
 							return false;
 						exports = dialog.Controls.OfType<Button>().Count(b => b.Text == "Export");
+						// What the dialog's print button does (Mono's only writes a line).
+						dialog.Document.Print();
+						printedTo = PrintControl.pageCounter;
 						dialog.Close();
 						return true;
 					}, bar.Preview);
 					Assert.Equal(2, pages);
 					Assert.Equal(1, exports);
+					Assert.Equal(2, printedTo);
 				}
 				Assert.False(File.Exists(bar.XmlData));
 

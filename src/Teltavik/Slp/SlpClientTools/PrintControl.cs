@@ -78,6 +78,7 @@ namespace Teltavik.Slp.SlpClientTools
 		{
 			InitializeComponent();
             printPreviewDialog.Load += new EventHandler(printPreviewDialog_Load);	
+            printDocument.BeginPrint += new PrintEventHandler(printDocument_BeginPrint);
 		}
 
         public void Preview()
@@ -324,6 +325,12 @@ namespace Teltavik.Slp.SlpClientTools
         private void PrintControl_Load(object sender, System.EventArgs e)
 		{
 		}
+
+        private void printDocument_BeginPrint(object sender, PrintEventArgs e)
+        {
+            // Every job starts at page 1, the preview dialog's own print button included.
+            pageCounter = 1;
+        }
 
         private void printPreviewDialog_Load(object sender, EventArgs e)
         {
