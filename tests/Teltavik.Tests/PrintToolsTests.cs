@@ -1,3 +1,4 @@
+using System;
 using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
@@ -73,17 +74,46 @@ namespace Teltavik.Tests
 		}
 
 		[Fact]
-		public void PreviewForm_ExportsTheRecordsAsCsv()
+		public void PreviewForm_ExportsTheRecordsAsCsv_AndTellsWhenTheFileIsOpen()
 		{
 			string csv = Path.Combine(Sample.Folder, "export.csv");
 			File.Delete(csv);
 			using (PreviewControl preview = Preview(12))
+			{
 				Sample.Answering(form => SaveAs(form, csv), () => Click(preview, "buttonExport"));
-			string[] lines = File.ReadAllLines(csv);
-			Assert.Equal(13, lines.Length);
-			Assert.Equal("No.,Description", lines[0].TrimStart('\uFEFF'));
-			Assert.Equal("1,\"Item 1\"", lines[1]);
-			Assert.Equal("10,\"Item 10,\\x0d\\x0dchecked\"", lines[10]);
+				string[] lines = File.ReadAllLines(csv);
+				Assert.Equal(13, lines.Length);
+				Assert.Equal("No.,Description", lines[0].TrimStart('\uFEFF'));
+				Assert.Equal("1,\"Item 1\"", lines[1]);
+				Assert.Equal("10,\"Item 10,\\x0d\\x0dchecked\"", lines[10]);
+
+				using (new FileStream(csv, FileMode.Open, FileAccess.Read, FileShare.None))
+					Sample.Answering(OntoOpenFile(csv), () => Click(preview, "buttonExport"));
+			}
+		}
+
+		/// <summary>
+		/// Answers an export onto a file that another program holds open (as a spreadsheet does): the
+		/// save dialog, then the question whether to replace the file; true once the export's message
+		/// (titled Export) shows.
+		/// </summary>
+		private static Func<Form, bool> OntoOpenFile(string path)
+		{
+			bool saved = false;
+			return form =>
+			{
+				if (form.Text == "Export")
+				{
+					form.Close();
+					return true;
+				}
+				if (!saved)
+					saved = SaveAs(form, path);
+				else
+					foreach (Button ok in All(form).OfType<Button>().Where(b => b.Text == "OK"))
+						form.BeginInvoke(new Action(ok.PerformClick));
+				return false;
+			};
 		}
 
 		/// <summary>Types the path into a save dialog and presses Save.</summary>
@@ -94,13 +124,64 @@ namespace Teltavik.Tests
 			if (name == null || save == null)
 				return false;
 			name.Text = path;
-			save.PerformClick();
+			// Clicked after this timer tick, so that the timer answers the dialogs the click opens.
+			dialog.BeginInvoke(new Action(save.PerformClick));
 			return true;
 		}
 
 		private static Control[] All(Control parent)
 		{
 			return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c))).ToArray();
+		}
+
+		/// <summary>The print bar on a shown host form, on the sample of n records.</summary>
+		private static PrintControl Bar(Form host, int rows)
+		{
+			PrintControl bar = new PrintControl();
+			host.Controls.Add(bar);
+			host.Show();
+			bar.XmlFormat = Sample.Format();
+			bar.XmlData = Sample.Data(rows);
+			bar.FieldNames = Sample.FieldNames();
+			bar.Records = Sample.Records(rows);
+			return bar;
+		}
+
+		/// <summary>Opens the print bar's preview, presses its Export and answers the export's forms.</summary>
+		private static void ExportFromPreview(PrintControl bar, Func<Form, bool> answer)
+		{
+			bool pressed = false;
+			Sample.Answering(form =>
+			{
+				PrintPreviewDialog dialog = form as PrintPreviewDialog;
+				if (dialog == null)
+					return answer(form);
+				if (!pressed && Pages(dialog.PrintPreviewControl) > 0)
+				{
+					pressed = true;
+					Button export = dialog.Controls.OfType<Button>().Single(b => b.Text == "Export");
+					dialog.BeginInvoke(new Action(() => { export.PerformClick(); dialog.Close(); }));
+				}
+				return false;
+			}, bar.Preview);
+		}
+
+		[Fact]
+		public void PrintBar_ExportsTheRecordsAsCsv_AndTellsWhenTheFileIsOpen()
+		{
+			string csv = Path.Combine(Sample.Folder, "bar.csv");
+			File.Delete(csv);
+			using (Form host = new Form())
+			{
+				PrintControl bar = Bar(host, 12);
+				ExportFromPreview(bar, form => SaveAs(form, csv));
+				string[] lines = File.ReadAllLines(csv);
+				Assert.Equal(13, lines.Length);
+				Assert.Equal("10,\"Item 10,\\x0d\\x0dchecked\"", lines[10]);
+
+				using (new FileStream(csv, FileMode.Open, FileAccess.Read, FileShare.None))
+					ExportFromPreview(bar, OntoOpenFile(csv));
+			}
 		}
 
 		[Fact]
@@ -120,11 +201,7 @@ namespace Teltavik.Tests
 		{
 			using (Form host = new Form())
 			{
-				PrintControl bar = new PrintControl();
-				host.Controls.Add(bar);
-				host.Show();
-				bar.XmlFormat = Sample.Format();
-				bar.XmlData = Sample.Data(60);
+				PrintControl bar = Bar(host, 60);
 				// A preview form closed on its first page leaves the shared table counter mid-table.
 				((Table)Parser.CreateElement(Sample.TableNode(60), Sample.A4, bar.XmlFormat)).MyCount = 32;
 

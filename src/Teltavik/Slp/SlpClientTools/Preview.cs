@@ -442,8 +442,7 @@ namespace Teltavik.Slp.SlpClientTools
 					colNames += fieldNames[colIndex].ToString()+",";
 				}
 				// This drops the trailing comma. An empty field list makes the length -1 and
-				// Substring throws; the empty catch then ends the export with the file already
-				// created.
+				// Substring throws; the catch then shows the error, with the file already created.
 				sw.WriteLine(colNames.Substring(0, colNames.Length-1));
 						
 				foreach(ArrayList rec in records)
@@ -461,8 +460,10 @@ namespace Teltavik.Slp.SlpClientTools
 					sw.WriteLine(dataToSave.Substring(0, dataToSave.Length-1));
 				}
 			}
-			catch
-			{}
+			catch(Exception ex)
+			{
+				MessageBox.Show(ex.Message, ResourceManage.GetString("Export"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 			finally
 			{
 				if(sw!=null)

@@ -398,8 +398,8 @@ namespace Teltavik.Slp.SlpClientTools
                     }
                     title = title + fieldNames[i].ToString() + ",";
                 }
-                // An empty fieldNames list makes this Substring throw. The catch then leaves an
-                // empty file.
+                // An empty fieldNames list makes this Substring throw. The catch then shows the
+                // error and leaves an empty file.
                 sw.WriteLine(title.Substring(0, title.Length - 1));
                 
                 foreach (ArrayList aList in records)
@@ -416,12 +416,14 @@ namespace Teltavik.Slp.SlpClientTools
                         else
                             content = content + aList[i].ToString() + ",";
                     }
-                    // An empty record makes this throw, and the remaining records are not written.
+                    // An empty record makes this throw; the error is shown and the remaining
+                    // records are not written.
                     sw.WriteLine(content.Substring(0, content.Length - 1));
                 }               
             }
-            catch 
-            {                
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, ResourceManage.GetString("Export"), MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
