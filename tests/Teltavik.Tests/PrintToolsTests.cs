@@ -83,9 +83,9 @@ namespace Teltavik.Tests
 				Sample.Answering(form => SaveAs(form, csv), () => Click(preview, "buttonExport"));
 				string[] lines = File.ReadAllLines(csv);
 				Assert.Equal(13, lines.Length);
-				Assert.Equal("No.,Description", lines[0].TrimStart('\uFEFF'));
-				Assert.Equal("1,\"Item 1\"", lines[1]);
-				Assert.Equal("10,\"Item 10,\\x0d\\x0dchecked\"", lines[10]);
+				Assert.Equal("No.,Name,Description", lines[0].TrimStart('\uFEFF'));
+				Assert.Equal("1,Name 1,\"Item 1\"", lines[1]);
+				Assert.Equal("10,\"Lee, \"\"Jo\"\"\",\"Item \"\"10\"\",\\x0d\\x0achecked\"", lines[10]);
 
 				using (new FileStream(csv, FileMode.Open, FileAccess.Read, FileShare.None))
 					Sample.Answering(OntoOpenFile(csv), () => Click(preview, "buttonExport"));
@@ -177,7 +177,7 @@ namespace Teltavik.Tests
 				ExportFromPreview(bar, form => SaveAs(form, csv));
 				string[] lines = File.ReadAllLines(csv);
 				Assert.Equal(13, lines.Length);
-				Assert.Equal("10,\"Item 10,\\x0d\\x0dchecked\"", lines[10]);
+				Assert.Equal("10,\"Lee, \"\"Jo\"\"\",\"Item \"\"10\"\",\\x0d\\x0achecked\"", lines[10]);
 
 				using (new FileStream(csv, FileMode.Open, FileAccess.Read, FileShare.None))
 					ExportFromPreview(bar, OntoOpenFile(csv));

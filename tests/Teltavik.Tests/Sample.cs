@@ -66,15 +66,15 @@ namespace Teltavik.Tests
 
 		public static ArrayList FieldNames()
 		{
-			return new ArrayList { "No.", "Description" };
+			return new ArrayList { "No.", "Name", "Description" };
 		}
 
-		/// <summary>The records behind the data file; the tenth spans two lines.</summary>
+		/// <summary>The records of the export; the tenth has commas and quotes and spans two lines.</summary>
 		public static ArrayList Records(int rows)
 		{
 			ArrayList records = new ArrayList();
 			for (int i = 1; i <= rows; i++)
-				records.Add(new ArrayList { i, i == 10 ? "Item 10,\r\nchecked" : "Item " + i });
+				records.Add(new ArrayList { i, i == 10 ? "Lee, \"Jo\"" : "Name " + i, i == 10 ? "Item \"10\",\r\nchecked" : "Item " + i });
 			return records;
 		}
 

@@ -439,7 +439,7 @@ namespace Teltavik.Slp.SlpClientTools
 					// one wins.
 					if(fieldNames[colIndex].ToString().Trim() == "Description")
 						desCol = colIndex;
-					colNames += fieldNames[colIndex].ToString()+",";
+					colNames += CsvField(fieldNames[colIndex].ToString())+",";
 				}
 				// This drops the trailing comma. An empty field list makes the length -1 and
 				// Substring throws; the catch then shows the error, with the file already created.
@@ -452,10 +452,10 @@ namespace Teltavik.Slp.SlpClientTools
 					{
 						if(colIndex==desCol)
 						{
-							dataToSave += "\""+rec[colIndex].ToString().Replace("\r\n", "\\x0d\\x0d")+"\",";
+							dataToSave += "\""+rec[colIndex].ToString().Replace("\r\n", "\\x0d\\x0a").Replace("\"", "\"\"")+"\",";
 						}
 						else
-							dataToSave +=rec[colIndex].ToString()+",";
+							dataToSave +=CsvField(rec[colIndex].ToString())+",";
 					}
 					sw.WriteLine(dataToSave.Substring(0, dataToSave.Length-1));
 				}
@@ -472,6 +472,17 @@ namespace Teltavik.Slp.SlpClientTools
 					fs.Close();
 			}
 		} //buttonExport
+
+		/// <summary>
+		/// A value as a CSV field: quoted, with its quotes doubled, where it holds a comma, a quote or
+		/// a line break, so that it stays one column.
+		/// </summary>
+		internal static string CsvField(string value)
+		{
+			if(value.IndexOfAny(new char[]{',', '"', '\r', '\n'}) < 0)
+				return value;
+			return "\""+value.Replace("\"", "\"\"")+"\"";
+		}
 
 		private void buttonPrint_Click(object sender, System.EventArgs e)
 		{

@@ -393,10 +393,10 @@ namespace Teltavik.Slp.SlpClientTools
                 {
                     if (fieldNames[i].ToString().Trim() == "Description")//不加引会换行
                     {
-                        // If several columns are titled Description, only the last one is quoted.
+                        // If several columns are titled Description, only the last one is always quoted.
                         ind = i;
                     }
-                    title = title + fieldNames[i].ToString() + ",";
+                    title = title + PreviewControl.CsvField(fieldNames[i].ToString()) + ",";
                 }
                 // An empty fieldNames list makes this Substring throw. The catch then shows the
                 // error and leaves an empty file.
@@ -411,10 +411,10 @@ namespace Teltavik.Slp.SlpClientTools
                         {
                             // Line breaks are replaced by literal text so that each record stays
                             // on one CSV line.
-                            content = content + "\"" + aList[i].ToString().Replace("\r\n","\\x0d\\x0d") + "\",";
+                            content = content + "\"" + aList[i].ToString().Replace("\r\n","\\x0d\\x0a").Replace("\"", "\"\"") + "\",";
                         }
                         else
-                            content = content + aList[i].ToString() + ",";
+                            content = content + PreviewControl.CsvField(aList[i].ToString()) + ",";
                     }
                     // An empty record makes this throw; the error is shown and the remaining
                     // records are not written.
