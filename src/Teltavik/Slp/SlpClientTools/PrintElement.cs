@@ -158,7 +158,9 @@ namespace Teltavik.Slp.SlpClientTools
 			try
 			{
 				ms = new MemoryStream(bytes);
-				return Image.FromStream(ms);
+				// An image read from a stream needs the stream while it lives; the copy does not.
+				using(Image image = Image.FromStream(ms))
+					return new Bitmap(image);
 			}
 			catch
 			{
@@ -441,6 +443,7 @@ namespace Teltavik.Slp.SlpClientTools
 					{
 						rect = new RectangleF(x+(width-image.Width/4)/2,y+(height-image.Height/4)/2,image.Width/4,image.Height/4);
 						g.DrawImage (image, rect);
+						image.Dispose();
 					}
 				}
 				else
