@@ -8,7 +8,7 @@ namespace Teltavik.Slp.SlpClientTools
 	public abstract partial class PrintElement
 	{
 		/// <summary>
-		/// 构造方法。paper_size以1/100英寸给出，paperSize存为毫米(与页脚的换算相同)。
+		/// 构造方法。paper_size以1/100英寸给出，paperSize存为毫米(按整英寸换算)。
 		/// </summary>
 		protected PrintElement(XmlNode xml_node, PaperSize paper_size)
 		{
