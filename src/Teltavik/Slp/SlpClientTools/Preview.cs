@@ -287,11 +287,10 @@ namespace Teltavik.Slp.SlpClientTools
 					12);
 				Brush drawBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
 
-				// This converts hundredths of an inch to millimetres. nHeight/100 is integer
-				// division, so 1169 gives 11 * 25.4 = 279.4, rounded to 279; less 5, the footer
-				// sits at 274 mm.
-				g.DrawString("Page: "+pagePreview.ToString()+"/Total: "+element.totalPage.ToString(), drawFont, drawBrush, 10, Convert.ToInt32(nHeight/100*25.4)-5);
-				g.DrawString("Printed: "+DateTime.Now.ToShortDateString(), drawFont, drawBrush, Convert.ToInt32(nWidth/100*25.4)-50, Convert.ToInt32(nHeight/100*25.4)-5);
+				// This converts hundredths of an inch to millimetres: A4's 1169 gives 296.9, rounded
+				// to 297; less 5, the footer sits at 292 mm.
+				g.DrawString("Page: "+pagePreview.ToString()+"/Total: "+element.totalPage.ToString(), drawFont, drawBrush, 10, Convert.ToInt32(nHeight/100.0*25.4)-5);
+				g.DrawString("Printed: "+DateTime.Now.ToShortDateString(), drawFont, drawBrush, Convert.ToInt32(nWidth/100.0*25.4)-50, Convert.ToInt32(nHeight/100.0*25.4)-5);
 
 				if(IsMorePages)
 				{
@@ -356,8 +355,8 @@ namespace Teltavik.Slp.SlpClientTools
 				Font drawFont = new System.Drawing.Font(SystemInformation.MenuFont.Name, 12);
 				Brush drawBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
 
-				g.DrawString("Page: "+pagePrint.ToString()+"/Total: "+element.totalPage.ToString(), drawFont, drawBrush, 10, Convert.ToInt32(nHeight/100*25.4)-5);
-				g.DrawString("Printed: "+DateTime.Now.ToShortDateString(), drawFont, drawBrush, Convert.ToInt32(nWidth/100*25.4)-50, Convert.ToInt32(nHeight/100*25.4)-5);
+				g.DrawString("Page: "+pagePrint.ToString()+"/Total: "+element.totalPage.ToString(), drawFont, drawBrush, 10, Convert.ToInt32(nHeight/100.0*25.4)-5);
+				g.DrawString("Printed: "+DateTime.Now.ToShortDateString(), drawFont, drawBrush, Convert.ToInt32(nWidth/100.0*25.4)-50, Convert.ToInt32(nHeight/100.0*25.4)-5);
 
 				if(IsMorePages)
 					pagePrint += 1;
@@ -439,11 +438,10 @@ namespace Teltavik.Slp.SlpClientTools
 					// one wins.
 					if(fieldNames[colIndex].ToString().Trim() == "Description")
 						desCol = colIndex;
-					colNames += fieldNames[colIndex].ToString()+",";
+					colNames += CsvField(fieldNames[colIndex].ToString())+",";
 				}
 				// This drops the trailing comma. An empty field list makes the length -1 and
-				// Substring throws; the empty catch then ends the export with the file already
-				// created.
+				// Substring throws; the catch then shows the error, with the file already created.
 				sw.WriteLine(colNames.Substring(0, colNames.Length-1));
 						
 				foreach(ArrayList rec in records)
@@ -453,16 +451,18 @@ namespace Teltavik.Slp.SlpClientTools
 					{
 						if(colIndex==desCol)
 						{
-							dataToSave += "\""+rec[colIndex].ToString().Replace("\r\n", "\\x0d\\x0d")+"\",";
+							dataToSave += "\""+rec[colIndex].ToString().Replace("\r\n", "\\x0d\\x0a").Replace("\"", "\"\"")+"\",";
 						}
 						else
-							dataToSave +=rec[colIndex].ToString()+",";
+							dataToSave +=CsvField(rec[colIndex].ToString())+",";
 					}
 					sw.WriteLine(dataToSave.Substring(0, dataToSave.Length-1));
 				}
 			}
-			catch
-			{}
+			catch(Exception ex)
+			{
+				MessageBox.Show(ex.Message, ResourceManage.GetString("Export"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 			finally
 			{
 				if(sw!=null)
@@ -471,6 +471,17 @@ namespace Teltavik.Slp.SlpClientTools
 					fs.Close();
 			}
 		} //buttonExport
+
+		/// <summary>
+		/// A value as a CSV field: quoted, with its quotes doubled, where it holds a comma, a quote or
+		/// a line break, so that it stays one column.
+		/// </summary>
+		internal static string CsvField(string value)
+		{
+			if(value.IndexOfAny(new char[]{',', '"', '\r', '\n'}) < 0)
+				return value;
+			return "\""+value.Replace("\"", "\"\"")+"\"";
+		}
 
 		private void buttonPrint_Click(object sender, System.EventArgs e)
 		{

@@ -78,6 +78,7 @@ namespace Teltavik.Slp.SlpClientTools
 		{
 			InitializeComponent();
             printPreviewDialog.Load += new EventHandler(printPreviewDialog_Load);	
+            printDocument.BeginPrint += new PrintEventHandler(printDocument_BeginPrint);
 		}
 
         public void Preview()
@@ -291,9 +292,9 @@ namespace Teltavik.Slp.SlpClientTools
 				// If root has no child nodes, pe stays null. The exception falls into the empty
 				// catch, so that page gets no footer and no further pages are requested.
 				g.DrawString("Page: " + (pageCounter).ToString() + "/Total: " + pe.totalPage.ToString(),
-					fn,bs,10,Convert.ToInt32(printWidth/100 * 25.4)-5);
+					fn,bs,10,Convert.ToInt32(printWidth/100.0 * 25.4)-5);
 				g.DrawString("Printed: " + DateTime.Now.ToShortDateString(),fn,bs,
-					Convert.ToInt32(printHeight/100 * 25.4)-50,Convert.ToInt32(printWidth/100 * 25.4)-5);
+					Convert.ToInt32(printHeight/100.0 * 25.4)-50,Convert.ToInt32(printWidth/100.0 * 25.4)-5);
                 
 				if(nextPage == true)
 				{
@@ -324,6 +325,12 @@ namespace Teltavik.Slp.SlpClientTools
         private void PrintControl_Load(object sender, System.EventArgs e)
 		{
 		}
+
+        private void printDocument_BeginPrint(object sender, PrintEventArgs e)
+        {
+            // Every job starts at page 1, the preview dialog's own print button included.
+            pageCounter = 1;
+        }
 
         private void printPreviewDialog_Load(object sender, EventArgs e)
         {
@@ -386,13 +393,13 @@ namespace Teltavik.Slp.SlpClientTools
                 {
                     if (fieldNames[i].ToString().Trim() == "Description")//不加引会换行
                     {
-                        // If several columns are titled Description, only the last one is quoted.
+                        // If several columns are titled Description, only the last one is always quoted.
                         ind = i;
                     }
-                    title = title + fieldNames[i].ToString() + ",";
+                    title = title + PreviewControl.CsvField(fieldNames[i].ToString()) + ",";
                 }
-                // An empty fieldNames list makes this Substring throw. The catch then leaves an
-                // empty file.
+                // An empty fieldNames list makes this Substring throw. The catch then shows the
+                // error and leaves an empty file.
                 sw.WriteLine(title.Substring(0, title.Length - 1));
                 
                 foreach (ArrayList aList in records)
@@ -404,17 +411,19 @@ namespace Teltavik.Slp.SlpClientTools
                         {
                             // Line breaks are replaced by literal text so that each record stays
                             // on one CSV line.
-                            content = content + "\"" + aList[i].ToString().Replace("\r\n","\\x0d\\x0d") + "\",";
+                            content = content + "\"" + aList[i].ToString().Replace("\r\n","\\x0d\\x0a").Replace("\"", "\"\"") + "\",";
                         }
                         else
-                            content = content + aList[i].ToString() + ",";
+                            content = content + PreviewControl.CsvField(aList[i].ToString()) + ",";
                     }
-                    // An empty record makes this throw, and the remaining records are not written.
+                    // An empty record makes this throw; the error is shown and the remaining
+                    // records are not written.
                     sw.WriteLine(content.Substring(0, content.Length - 1));
                 }               
             }
-            catch 
-            {                
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, ResourceManage.GetString("Export"), MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             finally
             {
