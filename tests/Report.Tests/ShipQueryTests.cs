@@ -63,8 +63,8 @@ namespace Report.Tests
 				lock (database.Requests)
 					sql = database.Requests.Single(request => request.Sql.StartsWith("select e.sEnterpriseName")).Sql;
 				DateTime today = DateTime.Today;
-				string month = "s.dsavedate>='" + today.Year + "-" + today.Month + "-1' and s.dsavedate<='" + today.Year + "-" + today.Month + "-" + DateTime.DaysInMonth(today.Year, today.Month) + "' and s.nmanagelevel=1)";
-				Assert.Contains("s.nshipstate=3 and s.dsavedate<='" + (today.Year - 1) + "-12-31' and s.nmanagelevel=1) as nbegincount", sql);
+				string month = "s.dsavedate>='" + today.Year + "-" + today.Month + "-1' and s.dsavedate<dateadd(day,1,'" + today.Year + "-" + today.Month + "-" + DateTime.DaysInMonth(today.Year, today.Month) + "') and s.nmanagelevel=1)";
+				Assert.Contains("s.nshipstate=3 and s.dsavedate<dateadd(day,1,'" + (today.Year - 1) + "-12-31') and s.nmanagelevel=1) as nbegincount", sql);
 				Assert.Contains(month + " as nincreasecount", sql);
 				Assert.Contains(month + " as nincreaseweight", sql);
 			}
