@@ -37,7 +37,7 @@ namespace Report.Tests
 			return Convert.ToDouble(sheet.get_Range(cell, cell).Value2);
 		}
 
-		private static List<string> Sql(TdsServer server)
+		internal static List<string> Sql(TdsServer server)
 		{
 			lock (server.Requests)
 				return server.Requests.Select(r => r.Sql).ToList();
@@ -49,6 +49,10 @@ namespace Report.Tests
 			string sql = request.Sql;
 			if (sql.StartsWith("select count(*)"))
 				return Table("n:i", new object[] { 0 });
+			if (sql.StartsWith("select e.sEnterpriseName"))
+				return ShipSaveTests.Enterprises();
+			if (sql.Contains("as sowneraddress"))
+				return ShipSaveTests.LoggedOffShips(2);
 			if (sql.Contains("as sentlicence"))
 				return Table("a,b,c,d,e,f,g,h,i,j", new object[] { "L1", "地址", "S1", "船1", "所有人", "经营人", "货船", "100", "50", "" },
 					new object[] { "L2", "地址", "S2", "船2", "所有人", "经营人", "货船", "200", "80", "" });
@@ -167,6 +171,9 @@ namespace Report.Tests
 		}
 
 		[Theory]
+		[InlineData("EntChange")]
+		[InlineData("EntShipChange")]
+		[InlineData("LoginOffShips")]
 		[InlineData("NewLicence")]
 		[InlineData("ShipCollectionByAge")]
 		[InlineData("ShipCollectionByArea")]

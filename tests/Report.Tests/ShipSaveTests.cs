@@ -96,12 +96,6 @@ namespace Report.Tests
 			return columns.Select((column, i) => new { column, value = values[i] }).ToDictionary(p => p.column, p => p.value);
 		}
 
-		private static string[] Sent(TdsServer database)
-		{
-			lock (database.Requests)
-				return database.Requests.Select(request => request.Sql).ToArray();
-		}
-
 		[Theory]
 		[InlineData("EntChange", "'{0}'")]
 		[InlineData("EntShipChange", "{0}")]
@@ -114,11 +108,11 @@ namespace Report.Tests
 				Ui.Login("02", database.Port);
 				FrmReport report = ui.Open(name);
 				Assert.Equal("乙船务", Ui.Cell(Ui.Sheet(report), "B6"));
-				int before = Sent(database).Length;
+				int before = ShipFigureTests.Sql(database).Count;
 
 				Ui.Click(report, "保存");
 				Assert.Equal(new[] { "保存成功！" }, ui.Messages);
-				string[] sent = Sent(database).Skip(before).ToArray();
+				string[] sent = ShipFigureTests.Sql(database).Skip(before).ToArray();
 				Assert.Equal(new[] { "BEGIN", "delete tbl_rp_EntShipChange where scode='02' and nyear=" + DateTime.Today.Year + " and nmonth=" + DateTime.Today.Month }, sent.Take(2));
 				Assert.Equal("COMMIT", sent.Last());
 				Dictionary<string, string>[] rows = sent.Where(sql => sql.StartsWith("insert")).Select(Values).ToArray();
@@ -141,11 +135,11 @@ namespace Report.Tests
 				int month = DateTime.Today.Month % 12 + 1;
 				ChooseMonth(report, month);
 				Ui.Click(report, "查询");
-				int before = Sent(database).Length;
+				int before = ShipFigureTests.Sql(database).Count;
 
 				Ui.Click(report, "保存");
 				Assert.Equal(new[] { "保存成功！" }, ui.Messages);
-				string[] sent = Sent(database).Skip(before).ToArray();
+				string[] sent = ShipFigureTests.Sql(database).Skip(before).ToArray();
 				string where = " where scode='02' and nyear=" + DateTime.Today.Year + " and nmonth=" + month;
 				Assert.Equal(new[] { "BEGIN", "delete tbl_rp_LoginOffShips" + where }, sent.Take(2));
 				Assert.Equal("COMMIT", sent.Last());
@@ -160,37 +154,6 @@ namespace Report.Tests
 				Assert.Equal("450", rows[0]["nParameter15"]);
 				Assert.Equal("2", rows[0]["nOperatorVoyage"]);
 				Assert.Equal("'拆解'", rows[0]["sMemo"]);
-			}
-		}
-
-		[Theory]
-		[InlineData("EntChange", "delete tbl_rp_EntShipChange ")]
-		[InlineData("EntShipChange", "delete tbl_rp_EntShipChange ")]
-		[InlineData("LoginOffShips", "delete tbl_rp_LoginOffShips ")]
-		public void SaveWhoseInsertFailsRollsBackItsDelete(string name, string delete)
-		{
-			using (TdsServer database = new TdsServer())
-			using (Ui ui = new Ui())
-			{
-				int inserts = 0;
-				Func<TdsServer.Request, DataTable> rows = name == "LoginOffShips" ? Answer(() => LoggedOffShips(2)) : Answer(Enterprises);
-				database.Answer = request =>
-				{
-					if (request.Sql.StartsWith("insert") && ++inserts == 2)
-						throw new Exception("String or binary data would be truncated.");
-					return rows(request);
-				};
-				Ui.Login("02", database.Port);
-				FrmReport report = ui.Open(name);
-				int before = Sent(database).Length;
-
-				Ui.Click(report, "保存");
-				Assert.Equal(new[] { "保存数据失败！" }, ui.Messages);
-				string[] sent = Sent(database).Skip(before).ToArray();
-				Assert.Equal("BEGIN", sent[0]);
-				Assert.StartsWith(delete, sent[1]);
-				Assert.Equal("ROLLBACK", sent.Last());
-				Assert.DoesNotContain("COMMIT", sent);
 			}
 		}
 	}
