@@ -289,8 +289,8 @@ namespace Teltavik.Slp.SlpClientTools
 
 				// This converts hundredths of an inch to millimetres: A4's 1169 gives 296.9, rounded
 				// to 297; less 5, the footer sits at 292 mm.
-				g.DrawString("Page: "+pagePreview.ToString()+"/Total: "+element.totalPage.ToString(), drawFont, drawBrush, 10, Convert.ToInt32(nHeight/100.0*25.4)-5);
-				g.DrawString("Printed: "+DateTime.Now.ToShortDateString(), drawFont, drawBrush, Convert.ToInt32(nWidth/100.0*25.4)-50, Convert.ToInt32(nHeight/100.0*25.4)-5);
+				g.DrawString("Page: "+pagePreview.ToString()+"/Total: "+element.totalPage.ToString(), drawFont, drawBrush, 10, Convert.ToInt32(nHeight/100.0*PrintElement.INCH_MM)-5);
+				g.DrawString("Printed: "+DateTime.Now.ToShortDateString(), drawFont, drawBrush, Convert.ToInt32(nWidth/100.0*PrintElement.INCH_MM)-50, Convert.ToInt32(nHeight/100.0*PrintElement.INCH_MM)-5);
 
 				if(IsMorePages)
 				{
@@ -355,8 +355,8 @@ namespace Teltavik.Slp.SlpClientTools
 				Font drawFont = new System.Drawing.Font(SystemInformation.MenuFont.Name, 12);
 				Brush drawBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
 
-				g.DrawString("Page: "+pagePrint.ToString()+"/Total: "+element.totalPage.ToString(), drawFont, drawBrush, 10, Convert.ToInt32(nHeight/100.0*25.4)-5);
-				g.DrawString("Printed: "+DateTime.Now.ToShortDateString(), drawFont, drawBrush, Convert.ToInt32(nWidth/100.0*25.4)-50, Convert.ToInt32(nHeight/100.0*25.4)-5);
+				g.DrawString("Page: "+pagePrint.ToString()+"/Total: "+element.totalPage.ToString(), drawFont, drawBrush, 10, Convert.ToInt32(nHeight/100.0*PrintElement.INCH_MM)-5);
+				g.DrawString("Printed: "+DateTime.Now.ToShortDateString(), drawFont, drawBrush, Convert.ToInt32(nWidth/100.0*PrintElement.INCH_MM)-50, Convert.ToInt32(nHeight/100.0*PrintElement.INCH_MM)-5);
 
 				if(IsMorePages)
 					pagePrint += 1;

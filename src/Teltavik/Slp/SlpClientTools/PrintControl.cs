@@ -292,9 +292,9 @@ namespace Teltavik.Slp.SlpClientTools
 				// If root has no child nodes, pe stays null. The exception falls into the empty
 				// catch, so that page gets no footer and no further pages are requested.
 				g.DrawString("Page: " + (pageCounter).ToString() + "/Total: " + pe.totalPage.ToString(),
-					fn,bs,10,Convert.ToInt32(printWidth/100.0 * 25.4)-5);
+					fn,bs,10,Convert.ToInt32(printWidth/100.0 * PrintElement.INCH_MM)-5);
 				g.DrawString("Printed: " + DateTime.Now.ToShortDateString(),fn,bs,
-					Convert.ToInt32(printHeight/100.0 * 25.4)-50,Convert.ToInt32(printWidth/100.0 * 25.4)-5);
+					Convert.ToInt32(printHeight/100.0 * PrintElement.INCH_MM)-50,Convert.ToInt32(printWidth/100.0 * PrintElement.INCH_MM)-5);
                 
 				if(nextPage == true)
 				{
