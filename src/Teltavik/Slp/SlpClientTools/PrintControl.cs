@@ -262,27 +262,26 @@ namespace Teltavik.Slp.SlpClientTools
 
                 int printWidth;//宽度
 				int	printHeight;//高度
-				// printWidth always ends up holding the page's vertical extent and printHeight the
-				// horizontal one, both in hundredths of an inch. The footer placement below
-				// depends on that.
+				// printHeight holds the page's vertical extent and printWidth the horizontal one,
+				// both in hundredths of an inch, whichever the orientation. The footer placement
+				// below depends on that.
 				if(!printDocument.DefaultPageSettings.Landscape)
 				{
-					printWidth = printDocument.DefaultPageSettings.PaperSize.Height;
-					printHeight = printDocument.DefaultPageSettings.PaperSize.Width;
+					printHeight = printDocument.DefaultPageSettings.PaperSize.Height;
+					printWidth = printDocument.DefaultPageSettings.PaperSize.Width;
 				}
 				else
 				{
-					printWidth = printDocument.DefaultPageSettings.PaperSize.Width;
-					printHeight = printDocument.DefaultPageSettings.PaperSize.Height;
+					printHeight = printDocument.DefaultPageSettings.PaperSize.Width;
+					printWidth = printDocument.DefaultPageSettings.PaperSize.Height;
 				}
-				foreach(XmlNode newsNode in dataXml["root"].ChildNodes)
+				foreach(XmlNode nodeElement in dataXml["root"].ChildNodes)
 				{
-					// The swap is undone here, so each element gets a paper size with the
-					// horizontal extent as width.
-					pe = Parser.CreateElement(newsNode,new PaperSize("",printHeight,printWidth),xmlFormat);
+					// Each element gets a paper size with the horizontal extent as width.
+					pe = Parser.CreateElement(nodeElement,new PaperSize("",printWidth,printHeight),xmlFormat);
 					pe.imageData = imageData;
 					// The table's row counter is shared with every other preview, so the first page starts at row 0.
-					if(pageCounter == 1 && newsNode.Name == "table")
+					if(pageCounter == 1 && nodeElement.Name == "table")
 						((Table)pe).MyCount = 0;
 					// Only the last element's Draw result decides whether another page follows.
 					nextPage = pe.Draw(g);
@@ -292,9 +291,9 @@ namespace Teltavik.Slp.SlpClientTools
 				// If root has no child nodes, pe stays null. The exception falls into the empty
 				// catch, so that page gets no footer and no further pages are requested.
 				g.DrawString("Page: " + (pageCounter).ToString() + "/Total: " + pe.totalPage.ToString(),
-					fn,bs,10,Convert.ToInt32(printWidth/100.0 * PrintElement.INCH_MM)-5);
+					fn,bs,10,Convert.ToInt32(printHeight/100.0 * PrintElement.INCH_MM)-5);
 				g.DrawString("Printed: " + DateTime.Now.ToShortDateString(),fn,bs,
-					Convert.ToInt32(printHeight/100.0 * PrintElement.INCH_MM)-50,Convert.ToInt32(printWidth/100.0 * PrintElement.INCH_MM)-5);
+					Convert.ToInt32(printWidth/100.0 * PrintElement.INCH_MM)-50,Convert.ToInt32(printHeight/100.0 * PrintElement.INCH_MM)-5);
                 
 				if(nextPage == true)
 				{
