@@ -70,9 +70,9 @@ namespace Teltavik.Slp.SlpClientTools
 				case "table":
 					// Create instance of Table.
 					_element = new Table(element, paper_size);
-					((Table)_element).PrintFont = GetFont("tablebody");
+					_element.PrintFont = GetFont("tablebody");
 					((Table)_element).HeadFont = GetFont("tablehead");
-					((Table)_element).ForeColor = GetColor("tablebody");
+					_element.ForeColor = GetColor("tablebody");
 					((Table)_element).HeadColor = GetColor("tablehead");
 					((Table)_element).BodyAlign = GetAlign("tablebody");
 					((Table)_element).HeadAlign = GetAlign("tablehead");
@@ -98,7 +98,7 @@ namespace Teltavik.Slp.SlpClientTools
 			{
 				foreach(XmlNode f_node in xmlDoc["root"][FORMAT].ChildNodes)
 				{
-					if(((string)f_node.Name)==node_name)
+					if(f_node.Name==node_name)
 					{
 						// Any missing attribute, including i, b and u, throws a
 						// NullReferenceException that is caught below. The whole font then falls
@@ -114,8 +114,7 @@ namespace Teltavik.Slp.SlpClientTools
 							f_style |= FontStyle.Bold;
 						if(f_node.Attributes[U].InnerText==TRUE)
 							f_style |= FontStyle.Underline;
-						Font font_ret = new Font(f_name, f_size, f_style);
-						return font_ret;
+						return new Font(f_name, f_size, f_style);
 					}
 				}
 				// With no matching style node, the menu font's face is used at 12 points.
@@ -136,10 +135,9 @@ namespace Teltavik.Slp.SlpClientTools
 			{
 				foreach(XmlNode f_node in xmlDoc["root"][FORMAT].ChildNodes)
 				{
-					if(((string)f_node.Name)==node_name)
+					if(f_node.Name==node_name)
 					{
-						Color color_ret = Color.FromName(f_node.Attributes[FONT_COLOR].InnerText);
-						return color_ret;
+						return Color.FromName(f_node.Attributes[FONT_COLOR].InnerText);
 					}
 				}
 				return Color.Black;
@@ -159,7 +157,7 @@ namespace Teltavik.Slp.SlpClientTools
 			{
 				foreach(XmlNode f_node in xmlDoc["root"][FORMAT].ChildNodes)
 				{
-					if(((string)f_node.Name)==node_name)
+					if(f_node.Name==node_name)
 					{
 						// Values are compared case-sensitively, so "Left" falls to the default,
 						// Near.
