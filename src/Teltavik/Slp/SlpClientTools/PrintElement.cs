@@ -262,15 +262,15 @@ namespace Teltavik.Slp.SlpClientTools
 				return;
 			}
 			
-		    int dateTableHeight = 0; //所有数据区域的高度
+		    int dataTableHeight = 0; //所有数据区域的高度
 			
 			//---获得所有数据区域的高度
 			foreach(XmlNode data_tr in xmlNode[TABLE_BODY].ChildNodes)
 			{
-				dateTableHeight += int.Parse(data_tr.Attributes[HEIGHT].InnerText);
+				dataTableHeight += int.Parse(data_tr.Attributes[HEIGHT].InnerText);
 			}
 
-			totalPage = dateTableHeight /(paperSize.Height - PAGE_FOOTER*2 - PAGE_FOOTER )+ 1;
+			totalPage = dataTableHeight /(paperSize.Height - PAGE_FOOTER*2 - PAGE_FOOTER )+ 1;
 		}
 
 		/// <summary>
@@ -285,7 +285,7 @@ namespace Teltavik.Slp.SlpClientTools
 			int yPos = int.Parse(xmlNode.Attributes["y"].InnerText);
 
 			int xTemp = xPos;
-			int yTemp = yPos;
+			int rowY = yPos;
 
 			int trH = 0; //每行的高度
 
@@ -296,14 +296,14 @@ namespace Teltavik.Slp.SlpClientTools
 				trH = int.Parse(thnode.Attributes[HEIGHT].InnerText);
 
 				//--画表格的根
-				DrawTR(xTemp,yTemp, thnode,headColor,headFont,headAlign,g);
+				DrawTR(xTemp,rowY, thnode,headColor,headFont,headAlign,g);
 
 				//--记录绘图位置
-				yTemp += trH;
+				rowY += trH;
 			}
 
 			//---开始画表的主体
-			while(yTemp <= paperSize.Height - PAGE_FOOTER) //---可以继续打印首先必须保证页面有空间用于打印
+			while(rowY <= paperSize.Height - PAGE_FOOTER) //---可以继续打印首先必须保证页面有空间用于打印
 			{
 				//--已经打印到最后一条记录时退出循环
 				if(xmlNode[TABLE_BODY].ChildNodes.Count == 0)
@@ -317,17 +317,17 @@ namespace Teltavik.Slp.SlpClientTools
 				trH  = int.Parse(tbnode.Attributes[HEIGHT].InnerText);
 				
 				//--计算出如果继续打印本行的话画图的高度，如果超出页面的范围，那么不继续打印本行，而是到页脚部分打印能够打印的部分
-				if(yTemp + trH >= paperSize.Height - PAGE_FOOTER )
+				if(rowY + trH >= paperSize.Height - PAGE_FOOTER )
 				{
 					break;
 				}
 
 				//--画表格的根
-				DrawTR(xTemp,yTemp, tbnode,foreColor,printFont,bodyAlign,g);
+				DrawTR(xTemp,rowY, tbnode,foreColor,printFont,bodyAlign,g);
 
 				//--记录画表数据的位置
 				myCount ++; //已经画完第N行
-				yTemp += trH; //下行的绘图位置
+				rowY += trH; //下行的绘图位置
 
 				//--当表数据的行数到达last之后画表数据到页脚之前的数据时退出循环
 				if(myCount == xmlNode[TABLE_BODY].ChildNodes.Count) //只有一页，并且画表格完毕的情况下跳出循环，以便避免空出的纸张<只有一页的情况，还没有画页脚呢>
@@ -365,7 +365,7 @@ namespace Teltavik.Slp.SlpClientTools
 		/// <param name="g">画图对象</param>
 		private void DrawTR(int x,int y ,XmlNode tr,Color color,Font font,StringAlignment align,Graphics g)
 		{
-			int heigh = int.Parse(tr.Attributes[HEIGHT].InnerText);
+			int height = int.Parse(tr.Attributes[HEIGHT].InnerText);
 
 			int width;
 
@@ -394,7 +394,7 @@ namespace Teltavik.Slp.SlpClientTools
 				}
 
 				//--画单元格
-				DrawTD(x, y,width,heigh,td,color,font,strAlign,g);
+				DrawTD(x, y,width,height,td,color,font,strAlign,g);
 				x+=width;
 				//--记录下一个单元格的起始位置
 				
@@ -434,8 +434,8 @@ namespace Teltavik.Slp.SlpClientTools
 			{
 				if(td.InnerText.Substring(0,3) == IMAGE_FLAG)
 				{
-					int ss = Convert.ToInt32(td.InnerText.Substring(3,td.InnerText.Length-3));
-					ArrayList value = (ArrayList)imageData[ss];
+					int imageIndex = Convert.ToInt32(td.InnerText.Substring(3,td.InnerText.Length-3));
+					ArrayList value = (ArrayList)imageData[imageIndex];
 					byte[] bb = (byte[])value[0];
 					Image image = GetImageFromBytes(bb);
 
@@ -486,12 +486,12 @@ namespace Teltavik.Slp.SlpClientTools
 
 			Brush brush = new SolidBrush(foreColor);
 
-			foreach(XmlNode title_str in xmlNode.ChildNodes)
+			foreach(XmlNode text_node in xmlNode.ChildNodes)
 			{
-				x = int.Parse(title_str.Attributes["x"].InnerText);
-				y = int.Parse(title_str.Attributes["y"].InnerText);
+				x = int.Parse(text_node.Attributes["x"].InnerText);
+				y = int.Parse(text_node.Attributes["y"].InnerText);
 
-				g.DrawString(title_str.InnerText,printFont,brush,x,y);
+				g.DrawString(text_node.InnerText,printFont,brush,x,y);
 			}
 			brush.Dispose();
 			return true;
