@@ -284,7 +284,6 @@ namespace Teltavik.Slp.SlpClientTools
 			int xPos = int.Parse(xmlNode.Attributes["x"].InnerText);
 			int yPos = int.Parse(xmlNode.Attributes["y"].InnerText);
 
-			int xTemp = xPos;
 			int rowY = yPos;
 
 			int trH = 0; //每行的高度
@@ -296,7 +295,7 @@ namespace Teltavik.Slp.SlpClientTools
 				trH = int.Parse(thnode.Attributes[HEIGHT].InnerText);
 
 				//--画表格的根
-				DrawTR(xTemp,rowY, thnode,headColor,headFont,headAlign,g);
+				DrawTR(xPos,rowY, thnode,headColor,headFont,headAlign,g);
 
 				//--记录绘图位置
 				rowY += trH;
@@ -323,7 +322,7 @@ namespace Teltavik.Slp.SlpClientTools
 				}
 
 				//--画表格的根
-				DrawTR(xTemp,rowY, tbnode,foreColor,printFont,bodyAlign,g);
+				DrawTR(xPos,rowY, tbnode,foreColor,printFont,bodyAlign,g);
 
 				//--记录画表数据的位置
 				myCount ++; //已经画完第N行
@@ -335,7 +334,6 @@ namespace Teltavik.Slp.SlpClientTools
 					break;
 				}
 			}
-			xTemp = xPos;
 			pageCounter ++;
 
 			//--表示没有画完。
@@ -436,8 +434,7 @@ namespace Teltavik.Slp.SlpClientTools
 				{
 					int imageIndex = Convert.ToInt32(td.InnerText.Substring(3,td.InnerText.Length-3));
 					ArrayList value = (ArrayList)imageData[imageIndex];
-					byte[] bb = (byte[])value[0];
-					Image image = GetImageFromBytes(bb);
+					Image image = GetImageFromBytes((byte[])value[0]);
 
 					if(image != null)
 					{
