@@ -281,8 +281,8 @@ namespace Teltavik.Slp.SlpClientTools
 		public override bool Draw(Graphics g)
 		{
 			//计算其实坐标
-			int xPos = int.Parse(xmlNode.Attributes["x"].InnerText);
-			int yPos = int.Parse(xmlNode.Attributes["y"].InnerText);
+			int xPos = int.Parse(xmlNode.Attributes[X].InnerText);
+			int yPos = int.Parse(xmlNode.Attributes[Y].InnerText);
 
 			int rowY = yPos;
 
@@ -485,8 +485,8 @@ namespace Teltavik.Slp.SlpClientTools
 
 			foreach(XmlNode text_node in xmlNode.ChildNodes)
 			{
-				x = int.Parse(text_node.Attributes["x"].InnerText);
-				y = int.Parse(text_node.Attributes["y"].InnerText);
+				x = int.Parse(text_node.Attributes[X].InnerText);
+				y = int.Parse(text_node.Attributes[Y].InnerText);
 
 				g.DrawString(text_node.InnerText,printFont,brush,x,y);
 			}
