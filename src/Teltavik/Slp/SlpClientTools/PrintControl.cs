@@ -99,8 +99,7 @@ namespace Teltavik.Slp.SlpClientTools
                             {
                                 // Every toolbar drop-down needs at least six items. Otherwise the
                                 // outer catch ends Preview without showing anything.
-                                MenuItem mbtFirst = button.DropDownMenu.MenuItems[5];
-                                mbtFirst.PerformClick();
+                                button.DropDownMenu.MenuItems[5].PerformClick();
                             }
                         }
                     }
@@ -121,13 +120,11 @@ namespace Teltavik.Slp.SlpClientTools
                     // shown.
                     if (settings.PaperSources.Count <= 2)
                     {
-                        StandardPrintController cp = new StandardPrintController();
-                        printDocument.PrintController = new PrintControllerWithStatusDialog(cp);
+                        printDocument.PrintController = new PrintControllerWithStatusDialog(new StandardPrintController());
                     }
                     else
                     {
-                        MyPrintController cp = new MyPrintController();
-                        printDocument.PrintController = new PrintControllerWithStatusDialog(cp);
+                        printDocument.PrintController = new PrintControllerWithStatusDialog(new MyPrintController());
                     }
                 }
                 catch
