@@ -376,7 +376,7 @@ namespace Teltavik.Slp.SlpClientTools
             StreamWriter sw = null;
 
             string title = "",content = "";
-            int ind = -1;
+            int desCol = -1;
             int i = 0;
 
             try
@@ -390,7 +390,7 @@ namespace Teltavik.Slp.SlpClientTools
                     if (fieldNames[i].ToString().Trim() == "Description")//不加引会换行
                     {
                         // If several columns are titled Description, only the last one is always quoted.
-                        ind = i;
+                        desCol = i;
                     }
                     title = title + PreviewControl.CsvField(fieldNames[i].ToString()) + ",";
                 }
@@ -398,19 +398,19 @@ namespace Teltavik.Slp.SlpClientTools
                 // error and leaves an empty file.
                 sw.WriteLine(title.Substring(0, title.Length - 1));
                 
-                foreach (ArrayList aList in records)
+                foreach (ArrayList rec in records)
                 {
                     content = "";
-                    for (i = 0; i < aList.Count; i++)
+                    for (i = 0; i < rec.Count; i++)
                     {
-                        if (i == ind)
+                        if (i == desCol)
                         {
                             // Line breaks are replaced by literal text so that each record stays
                             // on one CSV line.
-                            content = content + "\"" + aList[i].ToString().Replace("\r\n","\\x0d\\x0a").Replace("\"", "\"\"") + "\",";
+                            content = content + "\"" + rec[i].ToString().Replace("\r\n","\\x0d\\x0a").Replace("\"", "\"\"") + "\",";
                         }
                         else
-                            content = content + PreviewControl.CsvField(aList[i].ToString()) + ",";
+                            content = content + PreviewControl.CsvField(rec[i].ToString()) + ",";
                     }
                     // An empty record makes this throw; the error is shown and the remaining
                     // records are not written.
