@@ -283,13 +283,13 @@ namespace Teltavik.Slp.SlpClientTools
 					// Only the last element's Draw result decides whether another page follows.
 					nextPage = pe.Draw(g);
 				}
-				Font fn = new Font(SystemInformation.MenuFont.Name,12);
-				Brush bs = new SolidBrush(Color.Black);
+				Font drawFont = new Font(SystemInformation.MenuFont.Name,12);
+				Brush drawBrush = new SolidBrush(Color.Black);
 				// If root has no child nodes, pe stays null. The exception falls into the empty
 				// catch, so that page gets no footer and no further pages are requested.
 				g.DrawString("Page: " + (pageCounter).ToString() + "/Total: " + pe.totalPage.ToString(),
-					fn,bs,10,Convert.ToInt32(printHeight/100.0 * PrintElement.INCH_MM)-5);
-				g.DrawString("Printed: " + DateTime.Now.ToShortDateString(),fn,bs,
+					drawFont,drawBrush,10,Convert.ToInt32(printHeight/100.0 * PrintElement.INCH_MM)-5);
+				g.DrawString("Printed: " + DateTime.Now.ToShortDateString(),drawFont,drawBrush,
 					Convert.ToInt32(printWidth/100.0 * PrintElement.INCH_MM)-50,Convert.ToInt32(printHeight/100.0 * PrintElement.INCH_MM)-5);
                 
 				if(nextPage == true)
