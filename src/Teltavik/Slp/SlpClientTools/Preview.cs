@@ -422,7 +422,6 @@ namespace Teltavik.Slp.SlpClientTools
 			string colNames = "";
 			string dataToSave = "";
 			int desCol = -1;
-			int rowCount = 0;
 
 			try
 			{
