@@ -99,8 +99,7 @@ namespace Teltavik.Slp.SlpClientTools
                             {
                                 // Every toolbar drop-down needs at least six items. Otherwise the
                                 // outer catch ends Preview without showing anything.
-                                MenuItem mbtFirst = button.DropDownMenu.MenuItems[5];
-                                mbtFirst.PerformClick();
+                                button.DropDownMenu.MenuItems[5].PerformClick();
                             }
                         }
                     }
@@ -121,13 +120,11 @@ namespace Teltavik.Slp.SlpClientTools
                     // shown.
                     if (settings.PaperSources.Count <= 2)
                     {
-                        StandardPrintController cp = new StandardPrintController();
-                        printDocument.PrintController = new PrintControllerWithStatusDialog(cp);
+                        printDocument.PrintController = new PrintControllerWithStatusDialog(new StandardPrintController());
                     }
                     else
                     {
-                        MyPrintController cp = new MyPrintController();
-                        printDocument.PrintController = new PrintControllerWithStatusDialog(cp);
+                        printDocument.PrintController = new PrintControllerWithStatusDialog(new MyPrintController());
                     }
                 }
                 catch
@@ -262,39 +259,38 @@ namespace Teltavik.Slp.SlpClientTools
 
                 int printWidth;//宽度
 				int	printHeight;//高度
-				// printWidth always ends up holding the page's vertical extent and printHeight the
-				// horizontal one, both in hundredths of an inch. The footer placement below
-				// depends on that.
+				// printHeight holds the page's vertical extent and printWidth the horizontal one,
+				// both in hundredths of an inch, whichever the orientation. The footer placement
+				// below depends on that.
 				if(!printDocument.DefaultPageSettings.Landscape)
 				{
-					printWidth = printDocument.DefaultPageSettings.PaperSize.Height;
-					printHeight = printDocument.DefaultPageSettings.PaperSize.Width;
+					printHeight = printDocument.DefaultPageSettings.PaperSize.Height;
+					printWidth = printDocument.DefaultPageSettings.PaperSize.Width;
 				}
 				else
 				{
-					printWidth = printDocument.DefaultPageSettings.PaperSize.Width;
-					printHeight = printDocument.DefaultPageSettings.PaperSize.Height;
+					printHeight = printDocument.DefaultPageSettings.PaperSize.Width;
+					printWidth = printDocument.DefaultPageSettings.PaperSize.Height;
 				}
-				foreach(XmlNode newsNode in dataXml["root"].ChildNodes)
+				foreach(XmlNode nodeElement in dataXml["root"].ChildNodes)
 				{
-					// The swap is undone here, so each element gets a paper size with the
-					// horizontal extent as width.
-					pe = Parser.CreateElement(newsNode,new PaperSize("",printHeight,printWidth),xmlFormat);
+					// Each element gets a paper size with the horizontal extent as width.
+					pe = Parser.CreateElement(nodeElement,new PaperSize("",printWidth,printHeight),xmlFormat);
 					pe.imageData = imageData;
 					// The table's row counter is shared with every other preview, so the first page starts at row 0.
-					if(pageCounter == 1 && newsNode.Name == "table")
+					if(pageCounter == 1 && nodeElement.Name == "table")
 						((Table)pe).MyCount = 0;
 					// Only the last element's Draw result decides whether another page follows.
 					nextPage = pe.Draw(g);
 				}
-				Font fn = new Font(SystemInformation.MenuFont.Name,12);
-				Brush bs = new SolidBrush(Color.Black);
+				Font drawFont = new Font(SystemInformation.MenuFont.Name,12);
+				Brush drawBrush = new SolidBrush(Color.Black);
 				// If root has no child nodes, pe stays null. The exception falls into the empty
 				// catch, so that page gets no footer and no further pages are requested.
 				g.DrawString("Page: " + (pageCounter).ToString() + "/Total: " + pe.totalPage.ToString(),
-					fn,bs,10,Convert.ToInt32(printWidth/100.0 * 25.4)-5);
-				g.DrawString("Printed: " + DateTime.Now.ToShortDateString(),fn,bs,
-					Convert.ToInt32(printHeight/100.0 * 25.4)-50,Convert.ToInt32(printWidth/100.0 * 25.4)-5);
+					drawFont,drawBrush,10,Convert.ToInt32(printHeight/100.0 * PrintElement.INCH_MM)-5);
+				g.DrawString("Printed: " + DateTime.Now.ToShortDateString(),drawFont,drawBrush,
+					Convert.ToInt32(printWidth/100.0 * PrintElement.INCH_MM)-50,Convert.ToInt32(printHeight/100.0 * PrintElement.INCH_MM)-5);
                 
 				if(nextPage == true)
 				{
@@ -380,7 +376,7 @@ namespace Teltavik.Slp.SlpClientTools
             StreamWriter sw = null;
 
             string title = "",content = "";
-            int ind = -1;
+            int desCol = -1;
             int i = 0;
 
             try
@@ -394,7 +390,7 @@ namespace Teltavik.Slp.SlpClientTools
                     if (fieldNames[i].ToString().Trim() == "Description")//不加引会换行
                     {
                         // If several columns are titled Description, only the last one is always quoted.
-                        ind = i;
+                        desCol = i;
                     }
                     title = title + PreviewControl.CsvField(fieldNames[i].ToString()) + ",";
                 }
@@ -402,19 +398,19 @@ namespace Teltavik.Slp.SlpClientTools
                 // error and leaves an empty file.
                 sw.WriteLine(title.Substring(0, title.Length - 1));
                 
-                foreach (ArrayList aList in records)
+                foreach (ArrayList rec in records)
                 {
                     content = "";
-                    for (i = 0; i < aList.Count; i++)
+                    for (i = 0; i < rec.Count; i++)
                     {
-                        if (i == ind)
+                        if (i == desCol)
                         {
                             // Line breaks are replaced by literal text so that each record stays
                             // on one CSV line.
-                            content = content + "\"" + aList[i].ToString().Replace("\r\n","\\x0d\\x0a").Replace("\"", "\"\"") + "\",";
+                            content = content + "\"" + rec[i].ToString().Replace("\r\n","\\x0d\\x0a").Replace("\"", "\"\"") + "\",";
                         }
                         else
-                            content = content + PreviewControl.CsvField(aList[i].ToString()) + ",";
+                            content = content + PreviewControl.CsvField(rec[i].ToString()) + ",";
                     }
                     // An empty record makes this throw; the error is shown and the remaining
                     // records are not written.
