@@ -200,16 +200,16 @@ namespace wellavio.Report
 		private void vOK_Click(object sender, System.EventArgs e)
 		{
 			//查询记录集
-			string rst1="";
-			string rst2="";
+			string headXml="";
+			string dataXml="";
 			System.Xml.XmlDocument doc=new System.Xml.XmlDocument();
 			doc.Load(wellavio.Environment.Path.getReportPath()+this.ReportName+".xml");
 			XmlNode head=doc.SelectSingleNode("Report/Form/Head");
 			if(head==null)
-				rst1="<Table/>";
+				headXml="<Table/>";
 			else
 			{
-				XmlAttribute attr1=head.Attributes["Engine"];
+				XmlAttribute headEngine=head.Attributes["Engine"];
 				
 				string select=head.InnerXml;
 				foreach(string Name in this.Input.Keys)
@@ -228,17 +228,17 @@ namespace wellavio.Report
 						break;
 				}
 				
-				if(attr1==null)
-					rst1="<Table>"+select+"</Table>";
+				if(headEngine==null)
+					headXml="<Table>"+select+"</Table>";
 				else
-					rst1=wellavio.Rmi.Service.run(attr1.Value,"<PARAM>"+select+"</PARAM>");
+					headXml=wellavio.Rmi.Service.run(headEngine.Value,"<PARAM>"+select+"</PARAM>");
 			}
 			head=doc.SelectSingleNode("Report/Form/Sub");
 			if(head==null)
-				rst2="<Table/>";
+				dataXml="<Table/>";
 			else
 			{
-				XmlAttribute attr2=head.Attributes["Engine"];
+				XmlAttribute dataEngine=head.Attributes["Engine"];
 				string select=head.InnerXml;
 				foreach(string Name in this.Input.Keys)
 				{
@@ -255,15 +255,15 @@ namespace wellavio.Report
 					else
 						break;
 				}
-				if(attr2==null)
-					rst2="<Table>"+select+"</Table>";
+				if(dataEngine==null)
+					dataXml="<Table>"+select+"</Table>";
 				else
-					rst2=wellavio.Rmi.Service.run(attr2.Value,"<PARAM>"+select+"</PARAM>");
+					dataXml=wellavio.Rmi.Service.run(dataEngine.Value,"<PARAM>"+select+"</PARAM>");
 			}
-			if(rst2!=null && rst1!=null)
+			if(dataXml!=null && headXml!=null)
 			{
 				FrmReport rpt=new FrmReport();
-				rpt.InitReport(doc, new wellavio.Xml.xmlrst(rst2,"Table"), new wellavio.Xml.xmlrst(rst1,"Table"),false);
+				rpt.InitReport(doc, new wellavio.Xml.xmlrst(dataXml,"Table"), new wellavio.Xml.xmlrst(headXml,"Table"),false);
 				if(!rpt.IsDisposed)rpt.Show();
 			}
 		}
