@@ -834,12 +834,12 @@ namespace wellavio.Report{
 
                 //制作图表
                 private void ReplaceChartNode(XmlDocument vxml){
-                    XmlNodeList GridList = vxml.SelectNodes("//Chart");
-                    for(int i = 0 ; i<GridList.Count;i++){
+                    XmlNodeList ChartList = vxml.SelectNodes("//Chart");
+                    for(int i = 0 ; i<ChartList.Count;i++){
 
-                        XmlAttribute HighAttr = GridList[i].Attributes["Height"];
-                        XmlAttribute WidthAttr = GridList[i].Attributes["Width"];
-                        XmlAttribute NameAttr = GridList[i].Attributes["Name"];
+                        XmlAttribute HighAttr = ChartList[i].Attributes["Height"];
+                        XmlAttribute WidthAttr = ChartList[i].Attributes["Width"];
+                        XmlAttribute NameAttr = ChartList[i].Attributes["Name"];
                         
                             // A chart needs Height, Width and Name, even if its content is empty;
                             // missing attributes throw.
@@ -873,12 +873,12 @@ namespace wellavio.Report{
                             bm.Save(file,ImageFormat.Jpeg);
                             bm.Dispose();
 
-                            XmlNode BarNode = vxml.CreateElement("img");
+                            XmlNode ImgNode = vxml.CreateElement("img");
                             HighAttr = vxml.CreateAttribute("src");
                             HighAttr.Value = file;
-                            BarNode.Attributes.Append(HighAttr);
+                            ImgNode.Attributes.Append(HighAttr);
 
-                            GridList[i].ParentNode.ReplaceChild(BarNode,GridList[i]);
+                            ChartList[i].ParentNode.ReplaceChild(ImgNode,ChartList[i]);
                     }
                 }
 
