@@ -83,7 +83,7 @@ namespace wellavio.Report{
                 /// <summary>
                 /// Order matters: LoadBaseData removes the Base node and creates pa, which
                 /// FormatGroup needs for InitGroupBy; FormatSection and FormatGroup register sums
-                /// before any page is built; the data head must exist before BulidReport emits it.
+                /// before any page is built; the data head must exist before BuildReport emits it.
                 /// </summary>
                 public void InitReport(XmlDocument xmlStock,xmlrst xmlData,xmlrst xmlSection){
                     // The section cursor is advanced once here, so RptHead is already positioned
@@ -100,7 +100,7 @@ namespace wellavio.Report{
                     FormatGroup();
                     DataHeadString = FormatDataHead();
                     FormatData();
-                    BulidReport();
+                    BuildReport();
                 }
 
                 private void FormatSysConst(){
@@ -403,7 +403,7 @@ namespace wellavio.Report{
                     for(int i = 0;i<SumNode.Count;i++)RptSum.AddGroupField(SumNode[i].InnerText,vtype);
                 }
 
-                private void BulidReport(){
+                private void BuildReport(){
                     //判断RptData是否也定义为Null了
                     if(RptData==null){
                         // With no data source the report is one page: begin sections, the data
@@ -990,7 +990,7 @@ namespace wellavio.Report{
                 }
 
                 /// <summary>
-                /// These page values are only valid after initialisation has run BulidReport.
+                /// These page values are only valid after initialisation has run BuildReport.
                 /// </summary>
                 public int getPageCount(){return pa.getPageCount();}
                 public String getPageFile(int Index){return pa.getPageFile(Index);}
