@@ -342,10 +342,10 @@ namespace wellavio.Report
 				
 					rk.SetValue("header","");
 					rk.SetValue("footer","");
-					rk.SetValue("margin_bottom",((double)p.Bottom/(double)100).ToString());
-					rk.SetValue("margin_left",((double)p.Left/(double)100).ToString());
-					rk.SetValue("margin_right",((double)p.Right/(double)100).ToString());
-					rk.SetValue("margin_top",((double)p.Top/(double)100).ToString());
+					rk.SetValue("margin_bottom",((double)p.Bottom/100).ToString());
+					rk.SetValue("margin_left",((double)p.Left/100).ToString());
+					rk.SetValue("margin_right",((double)p.Right/100).ToString());
+					rk.SetValue("margin_top",((double)p.Top/100).ToString());
 					rk.Close();
 				}
 				// 注册表不允许更改时抛出异常

@@ -283,8 +283,7 @@ namespace wellavio.Report{
                                 try{
                                     Fields[FieldCount] = new ReportField();
                                     NodeAttr = FNode.Attributes["Width"];
-                                    String FieldWsidth = NodeAttr.Value;
-                                    Fields[FieldCount].Width = int.Parse(FieldWsidth);
+                                    Fields[FieldCount].Width = int.Parse(NodeAttr.Value);
 
                                     NodeAttr = FNode.Attributes["Align"];   //处理字段内容的
                                     if(NodeAttr!=null){
@@ -845,7 +844,7 @@ namespace wellavio.Report{
                             // missing attributes throw.
                             int High = int.Parse(HighAttr.Value);
                             int Width = int.Parse(WidthAttr.Value);
-                            String ChartName = NameAttr.Value.ToString();
+                            String ChartName = NameAttr.Value;
 
                             Bitmap bm = new Bitmap(Width,High);
 
