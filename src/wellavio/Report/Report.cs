@@ -171,11 +171,11 @@ namespace wellavio.Report
 		{
 			add
 			{
-				printHandler = (ReportSectionEventHandler)Delegate.Combine(printHandler, value);
+				printHandler += value;
 			}
 			remove
 			{
-				printHandler = (ReportSectionEventHandler)Delegate.Remove(printHandler, value);
+				printHandler -= value;
 			}
 		}
 		protected virtual void Print(ReportSectionArgs e)
