@@ -299,24 +299,24 @@ namespace wellavio.Report
 		}
 		private bool TestSubDataAndReport(XmlDocument xmlData)
 		{
-			bool t = false;
-			XmlNodeList n = xmlData.SelectNodes("//SubReport");
-			for (int i = 0; i < n.Count; i++)
+			bool hasSub = false;
+			XmlNodeList subReportNodes = xmlData.SelectNodes("//SubReport");
+			for (int i = 0; i < subReportNodes.Count; i++)
 			{
-				t = true;
+				hasSub = true;
 				ReportSectionArgs e = new ReportSectionArgs("SubReport");
-				e.Memo = n[i].InnerText;
+				e.Memo = subReportNodes[i].InnerText;
 				Print(e);
 			}
-			XmlNodeList n1 = xmlData.SelectNodes("//SubData");
-			for (int i = 0; i < n1.Count; i++)
+			XmlNodeList subDataNodes = xmlData.SelectNodes("//SubData");
+			for (int i = 0; i < subDataNodes.Count; i++)
 			{
-				t = true;
+				hasSub = true;
 				ReportSectionArgs e = new ReportSectionArgs("SubData");
-				e.Memo = n1[i].InnerText;
+				e.Memo = subDataNodes[i].InnerText;
 				Print(e);
 			}
-			return t;
+			return hasSub;
 		}
 		public void TestGroup(Hashtable Data)
 		{
@@ -337,13 +337,13 @@ namespace wellavio.Report
 				return;
 			}
 			//计数非空字段数
-			int n = 0;
-			// n counts the keys that were set before this row. When n is zero there is no open
+			int openKeys = 0;
+			// openKeys counts the keys that were set before this row. When it is zero there is no open
 			// group, so no GroupFoot is raised.
-			for (int i = 0; i < ThisGroupFields.Length; i++) if (ThisGroupKeys[i] != null) n++;
+			for (int i = 0; i < ThisGroupFields.Length; i++) if (ThisGroupKeys[i] != null) openKeys++;
 
 			//判断是否分组
-			int c = 0;
+			int changed = 0;
 			for (int i = 0; i < ThisGroupFields.Length; i++)
 			{
 				// A missing group value resets that key to null, and this counts as a group
@@ -356,7 +356,7 @@ namespace wellavio.Report
 				{
 					if (ThisGroupKeys[i] != null)
 					{
-						c++;
+						changed++;
 						ThisGroupKeys[i] = null;
 					}
 				}
@@ -364,21 +364,21 @@ namespace wellavio.Report
 					//第一次分组，
 					if (ThisGroupKeys[i] == null)
 					{
-						c++;
+						changed++;
 						ThisGroupKeys[i] = v;
 					}
 					else
 						if (!v.Equals(ThisGroupKeys[i]))
 						{
-							c++;
+							changed++;
 							ThisGroupKeys[i] = v;
 						}
 			}
 			//如果分组，发生事情    
-			if (c > 0)
+			if (changed > 0)
 			{
 				//结束以前的，     
-				if (n > 0)
+				if (openKeys > 0)
 				{
 					ReportSectionArgs e = new ReportSectionArgs("GroupFoot");
 					Print(e);
@@ -629,7 +629,7 @@ namespace wellavio.Report
 	public class ReportSection2
 	{
 		private XmlDocument vxml;
-		private XmlDocument vxml1;
+		private XmlDocument vxmlCopy;
 		private int pHigh;
 		private string pType;
 		public ReportSection2(XmlNode node)
@@ -647,9 +647,9 @@ namespace wellavio.Report
 			XmlAttribute atttmp = node.Attributes["Align"];
 			if (atttmp != null)
 			{
-				string k = atttmp.Value;
+				string align = atttmp.Value;
 				atttmp = vxml.CreateAttribute("Align");
-				atttmp.Value = k;
+				atttmp.Value = align;
 				n.Attributes.Append(atttmp);
 			}
 
@@ -667,12 +667,12 @@ namespace wellavio.Report
 		/// </summary>
 		public void New()
 		{
-			vxml1 = new XmlDocument();
-			vxml1.LoadXml(vxml.OuterXml);
+			vxmlCopy = new XmlDocument();
+			vxmlCopy.LoadXml(vxml.OuterXml);
 		}
 		public XmlDocument getXml()
 		{
-			return vxml1;
+			return vxmlCopy;
 		}
 		public int getHigh()
 		{
@@ -684,7 +684,7 @@ namespace wellavio.Report
 		}
 		public string getString()
 		{
-			XmlNode n = vxml1.SelectSingleNode("tr");
+			XmlNode n = vxmlCopy.SelectSingleNode("tr");
 			return n.OuterXml;
 		}
 
