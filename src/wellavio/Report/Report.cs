@@ -531,9 +531,9 @@ namespace wellavio.Report
 		}
 		public string getFieldValue(string field)
 		{
-			object obj = hFields[field];
-			if (obj == null) return null;
-			else return obj.ToString();
+			object value = hFields[field];
+			if (value == null) return null;
+			else return value.ToString();
 		}
 		public string getName()
 		{
@@ -572,9 +572,9 @@ namespace wellavio.Report
 		}
 		public string getFieldValue(string field)
 		{
-			object obj = hFields[field];
-			if (obj == null) return null;
-			else return obj.ToString();
+			object value = hFields[field];
+			if (value == null) return null;
+			else return value.ToString();
 		}
 		public object getVarValue(string var)
 		{
@@ -586,8 +586,8 @@ namespace wellavio.Report
 		/// </summary>
 		public void setVarValue(string var, object varvalue)
 		{
-			object obj = hVars[var];
-			if (obj == null) hVars.Add(var, varvalue);
+			object current = hVars[var];
+			if (current == null) hVars.Add(var, varvalue);
 			else
 			{
 				hVars.Remove(var);
@@ -607,9 +607,9 @@ namespace wellavio.Report
 		}
 		public string getFieldValue(string field)
 		{
-			object obj = hFields[field];
-			if (obj == null) return null;
-			else return obj.ToString();
+			object value = hFields[field];
+			if (value == null) return null;
+			else return value.ToString();
 		}
 		public object getVarValue(string var)
 		{
@@ -617,8 +617,8 @@ namespace wellavio.Report
 		}
 		public void setVarValue(string var, object varvalue)
 		{
-			object obj = hVars[var];
-			if (obj == null) hVars.Add(var, varvalue);
+			object current = hVars[var];
+			if (current == null) hVars.Add(var, varvalue);
 			else
 			{
 				hVars.Remove(var);
