@@ -92,24 +92,24 @@ namespace VELSANOR.Report
 			grid1[0,4].ColumnSpan = 2;
 			#endregion
 			#region Hash表
-			DataTable hashtable = new DataTable();
-			hashtable = Database.ExecuteSqlQueryDB("select * from T_JD_EXP");
+			DataTable captionTable = new DataTable();
+			captionTable = Database.ExecuteSqlQueryDB("select * from T_JD_EXP");
 			Hashtable ht = new Hashtable();
 
 			// Names are stored upper-cased so lookups ignore case; a repeated F_NAME makes
 			// Hashtable.Add throw.
-			for(int i = 0;i<hashtable.Rows.Count;i++)
+			for(int i = 0;i<captionTable.Rows.Count;i++)
 			{
-				ht.Add(hashtable.Rows[i]["F_NAME"].ToString().ToUpper(),hashtable.Rows[i]["F_CNAME"].ToString());
+				ht.Add(captionTable.Rows[i]["F_NAME"].ToString().ToUpper(),captionTable.Rows[i]["F_CNAME"].ToString());
 			}
 			#endregion
 			#region 标题行
 			// This order fixes column positions: index 4 and 5 must stay the two coordinate
 			// columns for the header branches below.
-			string sstr = "F_ID,F_MCH,F_SHFXSH,F_YHID,F_X,F_Y";
-			string[] stringSplit;
-			stringSplit = sstr.Split(',');
-			for(int i = 0;i<stringSplit.Length ;i++)
+			string fieldList = "F_ID,F_MCH,F_SHFXSH,F_YHID,F_X,F_Y";
+			string[] fields;
+			fields = fieldList.Split(',');
+			for(int i = 0;i<fields.Length ;i++)
 			{
 				// Columns 4 and 5 share one caption in row 1 spanning both, with their own
 				// captions in row 2.
@@ -119,15 +119,15 @@ namespace VELSANOR.Report
 					grid1[1,i].ColumnSpan = 2;
 					// A column name missing from T_JD_EXP yields null from the Hashtable, and
 					// ToString then throws.
-					grid1[2,i] = new Header(ht[stringSplit[i].ToUpper()].ToString());
+					grid1[2,i] = new Header(ht[fields[i].ToUpper()].ToString());
 				}
 				else if(i == 5)
 				{
-					grid1[2,i] = new Header(ht[stringSplit[i].ToUpper()].ToString());
+					grid1[2,i] = new Header(ht[fields[i].ToUpper()].ToString());
 				}
 				else
 				{
-					grid1[1,i] = new Header(ht[stringSplit[i].ToUpper()].ToString());
+					grid1[1,i] = new Header(ht[fields[i].ToUpper()].ToString());
 					// The other captions span rows 1 and 2, so the header stays three rows tall.
 					grid1[1,i].RowSpan = 2;
 				}
