@@ -458,9 +458,9 @@ namespace wellavio.Report
 				System.IO.Stream stream=new System.IO.FileStream(page, System.IO.FileMode.Open);
 				int length=(int)stream.Seek(0,System.IO.SeekOrigin.End);
 				stream.Seek(0,System.IO.SeekOrigin.Begin);
-				byte[] tmp=new byte[length];
-				stream.Read(tmp,0,length);
-				rpts[i]=System.Text.Encoding.Default.GetString(tmp);
+				byte[] bytes=new byte[length];
+				stream.Read(bytes,0,length);
+				rpts[i]=System.Text.Encoding.Default.GetString(bytes);
 				stream.Close();
 			}
 			wellavio.excel.Exp.ReportToExcel(rpts,this.HeadHigh,this.ReportName);

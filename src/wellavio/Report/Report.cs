@@ -106,8 +106,8 @@ namespace wellavio.Report
 				System.IO.FileStream file = new System.IO.FileStream(BaseFileHtml, System.IO.FileMode.Create);
 				// Encoding.Default is the system ANSI code page, so the HTML bytes depend on the
 				// machine's locale.
-				byte[] bytarySource = Encoding.Default.GetBytes(PaperText);
-				file.Write(bytarySource, 0, bytarySource.Length);
+				byte[] bytes = Encoding.Default.GetBytes(PaperText);
+				file.Write(bytes, 0, bytes.Length);
 				file.Close();
 
 				PaperFile = BaseFileHtml;
