@@ -812,8 +812,8 @@ namespace wellavio.Report{
                             int Width = int.Parse(WidthAttr.Value);
 
                             Bitmap bm = new Bitmap(Width,High);
-                            BarCodetoBmp QueryBarcode = new BarCodetoBmp();
-                            QueryBarcode.ImportBarCode(bm,BarCode,false);
+                            BarCodetoBmp BarPainter = new BarCodetoBmp();
+                            BarPainter.ImportBarCode(bm,BarCode,false);
 
                             // Each image is saved to a new file from File.GetFileName, and the img
                             // src is that file name.
@@ -895,8 +895,8 @@ namespace wellavio.Report{
                             int Width = int.Parse(WidthAttr.Value);
 
                             Bitmap bm = new Bitmap(Width,High);
-                            BarCodetoBmp QueryBarcode = new BarCodetoBmp();
-                            QueryBarcode.ImportBarCode(bm,GridValue,false);
+                            BarCodetoBmp BarPainter = new BarCodetoBmp();
+                            BarPainter.ImportBarCode(bm,GridValue,false);
 
                             String file = File.GetFileName("gif");
                             bm.Save(file,ImageFormat.Gif);
