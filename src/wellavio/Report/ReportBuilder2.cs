@@ -83,7 +83,7 @@ namespace wellavio.Report{
                 /// <summary>
                 /// Order matters: LoadBaseData removes the Base node and creates pa, which
                 /// FormatGroup needs for InitGroupBy; FormatSection and FormatGroup register sums
-                /// before any page is built; the data head must exist before BulidReport emits it.
+                /// before any page is built; the data head must exist before BuildReport emits it.
                 /// </summary>
                 public void InitReport(XmlDocument xmlStock,xmlrst xmlData,xmlrst xmlSection){
                     // The section cursor is advanced once here, so RptHead is already positioned
@@ -100,7 +100,7 @@ namespace wellavio.Report{
                     FormatGroup();
                     DataHeadString = FormatDataHead();
                     FormatData();
-                    BulidReport();
+                    BuildReport();
                 }
 
                 private void FormatSysConst(){
@@ -283,8 +283,7 @@ namespace wellavio.Report{
                                 try{
                                     Fields[FieldCount] = new ReportField();
                                     NodeAttr = FNode.Attributes["Width"];
-                                    String FieldWsidth = NodeAttr.Value;
-                                    Fields[FieldCount].Width = int.Parse(FieldWsidth);
+                                    Fields[FieldCount].Width = int.Parse(NodeAttr.Value);
 
                                     NodeAttr = FNode.Attributes["Align"];   //处理字段内容的
                                     if(NodeAttr!=null){
@@ -403,7 +402,7 @@ namespace wellavio.Report{
                     for(int i = 0;i<SumNode.Count;i++)RptSum.AddGroupField(SumNode[i].InnerText,vtype);
                 }
 
-                private void BulidReport(){
+                private void BuildReport(){
                     //判断RptData是否也定义为Null了
                     if(RptData==null){
                         // With no data source the report is one page: begin sections, the data
@@ -813,8 +812,8 @@ namespace wellavio.Report{
                             int Width = int.Parse(WidthAttr.Value);
 
                             Bitmap bm = new Bitmap(Width,High);
-                            BarCodetoBmp QueryBarcode = new BarCodetoBmp();
-                            QueryBarcode.ImportBarCode(bm,BarCode,false);
+                            BarCodetoBmp BarPainter = new BarCodetoBmp();
+                            BarPainter.ImportBarCode(bm,BarCode,false);
 
                             // Each image is saved to a new file from File.GetFileName, and the img
                             // src is that file name.
@@ -834,18 +833,18 @@ namespace wellavio.Report{
 
                 //制作图表
                 private void ReplaceChartNode(XmlDocument vxml){
-                    XmlNodeList GridList = vxml.SelectNodes("//Chart");
-                    for(int i = 0 ; i<GridList.Count;i++){
+                    XmlNodeList ChartList = vxml.SelectNodes("//Chart");
+                    for(int i = 0 ; i<ChartList.Count;i++){
 
-                        XmlAttribute HighAttr = GridList[i].Attributes["Height"];
-                        XmlAttribute WidthAttr = GridList[i].Attributes["Width"];
-                        XmlAttribute NameAttr = GridList[i].Attributes["Name"];
+                        XmlAttribute HighAttr = ChartList[i].Attributes["Height"];
+                        XmlAttribute WidthAttr = ChartList[i].Attributes["Width"];
+                        XmlAttribute NameAttr = ChartList[i].Attributes["Name"];
                         
                             // A chart needs Height, Width and Name, even if its content is empty;
                             // missing attributes throw.
                             int High = int.Parse(HighAttr.Value);
                             int Width = int.Parse(WidthAttr.Value);
-                            String ChartName = NameAttr.Value.ToString();
+                            String ChartName = NameAttr.Value;
 
                             Bitmap bm = new Bitmap(Width,High);
 
@@ -873,12 +872,12 @@ namespace wellavio.Report{
                             bm.Save(file,ImageFormat.Jpeg);
                             bm.Dispose();
 
-                            XmlNode BarNode = vxml.CreateElement("img");
+                            XmlNode ImgNode = vxml.CreateElement("img");
                             HighAttr = vxml.CreateAttribute("src");
                             HighAttr.Value = file;
-                            BarNode.Attributes.Append(HighAttr);
+                            ImgNode.Attributes.Append(HighAttr);
 
-                            GridList[i].ParentNode.ReplaceChild(BarNode,GridList[i]);
+                            ChartList[i].ParentNode.ReplaceChild(ImgNode,ChartList[i]);
                     }
                 }
 
@@ -896,8 +895,8 @@ namespace wellavio.Report{
                             int Width = int.Parse(WidthAttr.Value);
 
                             Bitmap bm = new Bitmap(Width,High);
-                            BarCodetoBmp QueryBarcode = new BarCodetoBmp();
-                            QueryBarcode.ImportBarCode(bm,GridValue,false);
+                            BarCodetoBmp BarPainter = new BarCodetoBmp();
+                            BarPainter.ImportBarCode(bm,GridValue,false);
 
                             String file = File.GetFileName("gif");
                             bm.Save(file,ImageFormat.Gif);
@@ -990,7 +989,7 @@ namespace wellavio.Report{
                 }
 
                 /// <summary>
-                /// These page values are only valid after initialisation has run BulidReport.
+                /// These page values are only valid after initialisation has run BuildReport.
                 /// </summary>
                 public int getPageCount(){return pa.getPageCount();}
                 public String getPageFile(int Index){return pa.getPageFile(Index);}
