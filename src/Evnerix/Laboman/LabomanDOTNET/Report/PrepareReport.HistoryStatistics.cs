@@ -176,12 +176,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					if (PageID!="") PageID=GetPagePath(PageID);
 					else GetPrinterAndReport(-6,out prtName,out rptName,out PageID);
 					rptName=ReportPath+rptName;
-					string UseLogo="";
-					string Watermark="";
-					string PageHeader="";
-					string PageFooter="";
-					GetPageInfo(PageID,out UseLogo,out PageHeader,out Watermark,out PageFooter);
-					Ret=pc.previewReport(rptName,ds,prtName,UseLogo,"","",PageFooter,ShowEnable);
+					string PageSize="";
+					string PageHeight="";
+					string PageWidth="";
+					string PageOrientation="";
+					GetPageInfo(PageID,out PageSize,out PageWidth,out PageHeight,out PageOrientation);
+					Ret=pc.previewReport(rptName,ds,prtName,PageSize,"","",PageOrientation,ShowEnable);
 					// previewReport returns "0" on success; any other code is passed back to the
 					// caller unchanged.
 					if (Ret!="0") return Ret;
@@ -466,12 +466,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 				if (File.Exists(rptName))
 				{
 					Report pc=new Report();
-                    string useLogo = "";
-					string watermark="";
-					string pageHeader="";
-					string pageFooter="";
-					GetPageInfo(PageID,out useLogo,out pageHeader,out watermark,out pageFooter);
-					Ret=pc.previewReport(rptName,dsStatistic,prtName,useLogo,"","",pageFooter,0);
+                    string pageSize = "";
+					string pageHeight="";
+					string pageWidth="";
+					string pageOrientation="";
+					GetPageInfo(PageID,out pageSize,out pageWidth,out pageHeight,out pageOrientation);
+					Ret=pc.previewReport(rptName,dsStatistic,prtName,pageSize,"","",pageOrientation,0);
 					return Ret;
 				}
 				else return "81001";
@@ -653,12 +653,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 				if (File.Exists(rptName))
 				{
 					Report pc=new Report();
-                    string useLogo = "";
-					string watermark="";
-					string pageHeader="";
-					string pageFooter="";
-					GetPageInfo(pageID, out useLogo, out pageHeader, out watermark, out pageFooter); 
-					Ret=pc.previewReport(rptName,dsStatistic,prtName,useLogo,"","",pageFooter,0);
+                    string pageSize = "";
+					string pageHeight="";
+					string pageWidth="";
+					string pageOrientation="";
+					GetPageInfo(pageID, out pageSize, out pageWidth, out pageHeight, out pageOrientation); 
+					Ret=pc.previewReport(rptName,dsStatistic,prtName,pageSize,"","",pageOrientation,0);
 					return Ret;
 				}
 				else return "81001";
@@ -702,14 +702,14 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					else GetPrinterAndReport(-3,out prtName,out rptName,out PageID);
 					rptName=ReportPath+rptName;
 					Report pc=new Report();
-					string UseLogo;
-					string Watermark;
-					string PageHeader;
-					string PageFooter;
-					GetPageInfo(PageID,out UseLogo,out PageHeader,out Watermark,out PageFooter);
-					// Unlike the other reports, QC also passes the watermark and page header, and
+					string PageSize;
+					string PageHeight;
+					string PageWidth;
+					string PageOrientation;
+					GetPageInfo(PageID,out PageSize,out PageWidth,out PageHeight,out PageOrientation);
+					// Unlike the other reports, QC also passes the page height and width, and
 					// any error becomes false.
-					if(pc.previewReport(rptName,dsCQC,prtName,UseLogo,Watermark,PageHeader,PageFooter,ShowEnable)!="0") return false;
+					if(pc.previewReport(rptName,dsCQC,prtName,PageSize,PageHeight,PageWidth,PageOrientation,ShowEnable)!="0") return false;
 					return true;
 				}
 				else return false;

@@ -167,12 +167,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                                     // Unlike the history preview, the template here comes from the
                                     // page table and is placed under ReportPath.
                                     strPagePath = ReportPath + GetPagePath(PageID);
-                                    string FileName = "";
-                                    string MicroFileName = "";
-                                    string prnFileName = "";
-                                    string prinName = "";
-                                    GetPageInfo(PageID, out FileName, out MicroFileName, out prnFileName, out prinName);
-                                    string ReportFlg = myReport.previewReport(strPagePath, BioMicroDS, "", FileName, prnFileName, MicroFileName, prinName, 0); //预览
+                                    string PageSize = "";
+                                    string PageWidth = "";
+                                    string PageHeight = "";
+                                    string PageOrientation = "";
+                                    GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
+                                    string ReportFlg = myReport.previewReport(strPagePath, BioMicroDS, "", PageSize, PageHeight, PageWidth, PageOrientation, 0); //预览
                                     return ReportFlg;
                                 }
                             }
@@ -198,12 +198,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                                 {
                                     Report myReport = new Report();
                                     strPagePath = ReportPath + GetPagePath(PageID);
-                                    string FileName = "";
-                                    string MicroFileName = "";
-                                    string prnFileName = "";
-                                    string prinName = "";
-                                    GetPageInfo(PageID, out FileName, out MicroFileName, out prnFileName, out prinName);
-                                    string ReportFlg = myReport.previewReport(strPagePath, BioMicroDS, "", FileName, prnFileName, MicroFileName, prinName, 0); //预览
+                                    string PageSize = "";
+                                    string PageWidth = "";
+                                    string PageHeight = "";
+                                    string PageOrientation = "";
+                                    GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
+                                    string ReportFlg = myReport.previewReport(strPagePath, BioMicroDS, "", PageSize, PageHeight, PageWidth, PageOrientation, 0); //预览
                                     return ReportFlg; //细菌报告单  药敏报告单
                                 }
                             }
@@ -409,12 +409,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 if (System.IO.File.Exists(ReportPath))
                 {
                     Report report = new Report();
-                    string FileName = "";
-                    string MicroFileName = "";
-                    string prnFileName = "";
-                    string prinName = "";
-                    GetPageInfo(PageID, out FileName, out MicroFileName, out prnFileName, out prinName);
-                    strResult = report.previewReport(ReportPath, myds, printerName, FileName, "", "", prinName, 0);
+                    string PageSize = "";
+                    string PageWidth = "";
+                    string PageHeight = "";
+                    string PageOrientation = "";
+                    GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
+                    strResult = report.previewReport(ReportPath, myds, printerName, PageSize, "", "", PageOrientation, 0);
                     return strResult;
                 }
                 else return "81001";
@@ -465,12 +465,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 if (System.IO.File.Exists(ReportPath))
                 {
                     Report report = new Report();
-                    string FileName = "";
-                    string MicroFileName = "";
-                    string prnFileName = "";
-                    string prinName = "";
-                    GetPageInfo(PageID, out FileName, out MicroFileName, out prnFileName, out prinName);
-                   strResult = report.previewReport(ReportPath, myds, printerName, FileName, "", "", prinName,ISShow);
+                    string PageSize = "";
+                    string PageWidth = "";
+                    string PageHeight = "";
+                    string PageOrientation = "";
+                    GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
+                   strResult = report.previewReport(ReportPath, myds, printerName, PageSize, "", "", PageOrientation,ISShow);
                     return strResult;
                 }
                 else
@@ -635,12 +635,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 else if (inFlg == 2) ReportName = ReportName.Replace(".rpt", @"_Store.rpt");
             }
             ReportName = @".\ReportSource\" + ReportName;
-            string FileName = "";
-            string MicroFileName = "";
-            string prnFileName = "";
-            string prinName = "";  //样本报告单
-            GetPageInfo(PageID, out FileName, out MicroFileName, out prnFileName, out prinName);
-            returnStr = myReport.previewReport(ReportName, worklist_DS, PrinterName, FileName, "", "", prinName, 0);  //预览报告单  
+            string PageSize = "";
+            string PageWidth = "";
+            string PageHeight = "";
+            string PageOrientation = "";  //样本报告单
+            GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
+            returnStr = myReport.previewReport(ReportName, worklist_DS, PrinterName, PageSize, "", "", PageOrientation, 0);  //预览报告单  
 
             return returnStr;
         }
@@ -654,12 +654,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             string PageID = "";
             ReportName = "Report_WorkList_List.rpt";
             ReportName = @".\ReportSource\" + ReportName;
-            string FileName = "";
-            string MicroFileName = "";
-            string prnFileName = "";
-            string prinName = "";
-            GetPageInfo(PageID, out FileName, out MicroFileName, out prnFileName, out prinName);
-            returnStr = myReport.previewReport(ReportName, sqlDS, PrinterName, FileName, "", "", prinName, 0);
+            string PageSize = "";
+            string PageWidth = "";
+            string PageHeight = "";
+            string PageOrientation = "";
+            GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
+            returnStr = myReport.previewReport(ReportName, sqlDS, PrinterName, PageSize, "", "", PageOrientation, 0);
             return returnStr;
         }
     }

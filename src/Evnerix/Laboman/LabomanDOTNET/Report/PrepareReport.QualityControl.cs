@@ -444,15 +444,15 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					if (File.Exists(sReportPath))
 					{
 						//获得页面纸张参数
+						string sPageSize="";
 						string sPageWidth="";
 						string sPageHeight="";
-						string sCrosspage="";
-						string sLandscape="";
-						GetPageInfo(iItemType,out sPageWidth,out sPageHeight,out sCrosspage,out sLandscape);
+						string sPageOrientation="";
+						GetPageInfo(iItemType,out sPageSize,out sPageWidth,out sPageHeight,out sPageOrientation);
 						
 						//打印加载成功
 						Report report=new Report();
-						RetErrNo=report.previewReport(sReportPath,reportdt,sDefaultPrinter,sPageWidth,sCrosspage,sPageHeight,sLandscape,inShowEnable);
+						RetErrNo=report.previewReport(sReportPath,reportdt,sDefaultPrinter,sPageSize,sPageHeight,sPageWidth,sPageOrientation,inShowEnable);
 						report.Dispose();
 					}
 					else
@@ -597,12 +597,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 
                     Report report = new Report();	
 					//获得页面纸张参数
+					string PageSize;
 					string PageWidth;
 					string PageHeight;
-					string sCrosspage;
-					string sLandscape;
-					GetPageInfo(iReportType,out PageWidth,out PageHeight,out sCrosspage,out sLandscape);
-					string RetErrNO=report.previewReport(sReportPath,DTSet,Printer,PageWidth,sCrosspage,PageHeight,sLandscape,ShowEnable);
+					string PageOrientation;
+					GetPageInfo(iReportType,out PageSize,out PageWidth,out PageHeight,out PageOrientation);
+					string RetErrNO=report.previewReport(sReportPath,DTSet,Printer,PageSize,PageHeight,PageWidth,PageOrientation,ShowEnable);
 					// Anything other than "0" from previewReport counts as failure.
 					if (RetErrNO!="0")
 					{

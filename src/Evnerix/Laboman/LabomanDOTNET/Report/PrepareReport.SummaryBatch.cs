@@ -139,11 +139,11 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 // so this must stay after the branch above.
                 strprinterName = ReportPath + strprinterName;
                 string strPageSize = "";
-                string strBottomMargin = "";
-                string strTopMargin = "";
-                string strPageType = "";
-                GetPageInfo(PageID, out strPageSize, out strBottomMargin, out strTopMargin, out strPageType);
-                strRuslt = prt.previewReport(strprinterName, dstReport, strReportSource, strPageSize, "", "", strPageType, ShowEnable);
+                string strPageWidth = "";
+                string strPageHeight = "";
+                string strPageOrientation = "";
+                GetPageInfo(PageID, out strPageSize, out strPageWidth, out strPageHeight, out strPageOrientation);
+                strRuslt = prt.previewReport(strprinterName, dstReport, strReportSource, strPageSize, "", "", strPageOrientation, ShowEnable);
                 return strRuslt;
             }
         }
@@ -362,12 +362,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                     if (System.IO.File.Exists(strprinterName))
                     {
                         string strPageSize = "";
-                        string strBottomMargin = "";
-                        string strTopMargin = "";
-                        string strPageType = "";
-                        GetPageInfo(strPageID, out strPageSize, out strBottomMargin, out strTopMargin, out strPageType);
+                        string strPageWidth = "";
+                        string strPageHeight = "";
+                        string strPageOrientation = "";
+                        GetPageInfo(strPageID, out strPageSize, out strPageWidth, out strPageHeight, out strPageOrientation);
                         Report prt = new Report();
-                        ret = prt.previewReport(strprinterName, dtSet, strReportSource, strPageSize, strTopMargin, strBottomMargin, strPageType, inShowEnable);
+                        ret = prt.previewReport(strprinterName, dtSet, strReportSource, strPageSize, strPageHeight, strPageWidth, strPageOrientation, inShowEnable);
                         prt.Dispose();
                     }
                     else
@@ -614,12 +614,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 string strSource = Convert.ToString(Page_ID[i]);
                 strSource = ReportPath + strSource;
                 string strPageSize = "";
-                string strBottomMergin = "";
-                string strTopMergin = "";
-                string strPageType = "";
-                GetPageInfo(Convert.ToString(Page_Array[i]), out strPageSize, out strBottomMergin, out strTopMergin, out strPageType);
+                string strPageWidth = "";
+                string strPageHeight = "";
+                string strPageOrientation = "";
+                GetPageInfo(Convert.ToString(Page_Array[i]), out strPageSize, out strPageWidth, out strPageHeight, out strPageOrientation);
                 // Only the last previewReport result is returned. Earlier results are overwritten.
-                strTestInfo = prt.previewReport(strSource, dtTable, Convert.ToString(Report_Array[i]), strPageSize, strTopMergin, strBottomMergin, strPageType, intShow);
+                strTestInfo = prt.previewReport(strSource, dtTable, Convert.ToString(Report_Array[i]), strPageSize, strPageHeight, strPageWidth, strPageOrientation, intShow);
             }
 
             return strTestInfo;

@@ -217,9 +217,8 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			string PageHeight = "";
 			string PageWidth = "";
 			string PageOrientation = "";
-			// The out parameters are passed as Height then Width, but GetPageInfo declares them as
-			// Width then Height. Only PageSize and PageOrientation are used below.
-			GetPageInfo(PageID, out PageSize, out PageHeight, out PageWidth, out PageOrientation);
+			// Only PageSize and PageOrientation are used below.
+			GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
 
 			// resultSource is null when no rows matched, and it is passed on as it is.
 			resultStatus = reports.previewReport(PageSource, resultSource, Printer, PageSize, "", "", PageOrientation, 0);
