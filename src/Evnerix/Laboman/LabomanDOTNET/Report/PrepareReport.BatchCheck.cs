@@ -280,13 +280,13 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
         {
 
             Printer = "";
-            int I_InstrumentType;
+            int InstrumentCount;
             string InstrumentName;
-            string PaperName;
-            byte PrintFlag;
+            string ReportSource;
+            byte PageID;
 
             //根据样本ID，样本号，检验日期和组ID获取仪器型号
-            InstrumentName = GetInstrument(SampleID, SampleCode, TestDate, TestGroup, out I_InstrumentType);
+            InstrumentName = GetInstrument(SampleID, SampleCode, TestDate, TestGroup, out InstrumentCount);
 
             // Both null and empty count as no instrument.
             if ((InstrumentName == null) || (InstrumentName.Equals("")))
@@ -296,7 +296,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             }
 
             //根据组ID获取打印机名称、纸张名称
-            GetPrinterAndReport(TestGroup, InstrumentName, out Printer, out PaperName, out PrintFlag, I_InstrumentType);
+            GetPrinterAndReport(TestGroup, InstrumentName, out Printer, out ReportSource, out PageID, InstrumentCount);
 
             // "0" is returned without checking whether Printer came back empty.
             return "0";

@@ -249,8 +249,8 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             // The four input arrays are read at the same index, so they must all hold at least
             // SampleIDs.Length entries.
             string[] strRPath = new string[SampleIDs.Length];
-            string[] strPrinter = new string[SampleIDs.Length];
             string[] strRPageID = new string[SampleIDs.Length];
+            string[] strPrinter = new string[SampleIDs.Length];
             for (int i = 0; i < SampleIDs.Length; i++)
             {
                 int instcnt;
@@ -268,10 +268,10 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 if (TestGroups[i] == "FS" && SampleIDs[i].Substring(0, 1) == "A")
                     strReportPath = strReportPath.Replace(".rpt", "_zskt.rpt");
                 strRPath[i] = strReportPath;
-                // strPrinter holds the page ID and strRPageID holds the printer name; the grouping
+                // strRPageID holds the page ID and strPrinter holds the printer name; the grouping
                 // loops below rely on these two arrays exactly as filled here.
-                strPrinter[i] = bPageID.ToString();
-                strRPageID[i] = strPrinterName;
+                strRPageID[i] = bPageID.ToString();
+                strPrinter[i] = strPrinterName;
             }
 
             ArrayList alPageID = new ArrayList();
@@ -282,13 +282,13 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             // Keeps only the first occurrence of each page ID, together with the report path and
             // printer name of that first sample. A later sample with the same page ID but a
             // different template or printer is printed with the first one's.
-            for (int i = 0; i < strPrinter.Length; i++)
+            for (int i = 0; i < strRPageID.Length; i++)
             {
-                if (!alPageID.Contains(strPrinter[i]))
+                if (!alPageID.Contains(strRPageID[i]))
                 {
-                    alPageID.Add(strPrinter[i]);
+                    alPageID.Add(strRPageID[i]);
                     alRPath.Add(strRPath[i]);
-                    alPrinter.Add(strRPageID[i]);
+                    alPrinter.Add(strPrinter[i]);
                 }
             }
 
@@ -299,9 +299,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 // Every sample whose page ID equals this group's ID is filled and merged into one
                 // DataSet, so one report run covers all of them; a sample that fills nothing
                 // (null) is skipped.
-                for (int j = 0; j < strPrinter.Length; j++)
+                for (int j = 0; j < strRPageID.Length; j++)
                 {
-                    if (strPrinter[j] == Convert.ToString(alPageID[i]))
+                    if (strRPageID[j] == Convert.ToString(alPageID[i]))
                     {
                         DataSet rds = new DataSet();
                         rds = this.FillReport(SampleIDs[j], SampleCodes[j], TestDates[j], TestGroups[j], PrintCon);

@@ -125,25 +125,23 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             else
             {
                 Report prt = new Report();
-                string strprinterName = "SumDataReport.rpt";
-                string strReportSource = "";
+                string strReportSource = "SumDataReport.rpt";
+                string strprinterName = "";
                 // An explicit page ID selects the report file directly. When it is empty, the
                 // settings for group -1 supply the report source, printer and page ID instead.
-                // Note that the out arguments here are in a different order than in
-                // PrintOrderReport.
                 if (PageID != "")
-                    strprinterName = GetPagePath(PageID);
+                    strReportSource = GetPagePath(PageID);
                 else
-                    GetPrinterAndReport(-1, out strReportSource, out strprinterName, out PageID);
+                    GetPrinterAndReport(-1, out strprinterName, out strReportSource, out PageID);
                 // Page info is looked up with PageID after the else branch may have filled it in,
                 // so this must stay after the branch above.
-                strprinterName = ReportPath + strprinterName;
+                strReportSource = ReportPath + strReportSource;
                 string strPageSize = "";
                 string strPageWidth = "";
                 string strPageHeight = "";
                 string strPageOrientation = "";
                 GetPageInfo(PageID, out strPageSize, out strPageWidth, out strPageHeight, out strPageOrientation);
-                strRuslt = prt.previewReport(strprinterName, dstReport, strReportSource, strPageSize, "", "", strPageOrientation, ShowEnable);
+                strRuslt = prt.previewReport(strReportSource, dstReport, strprinterName, strPageSize, "", "", strPageOrientation, ShowEnable);
                 return strRuslt;
             }
         }
@@ -309,8 +307,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 string strprinterName = "";
                 string strReportSource = "";
                 string strPageID = "";
-                // The out order here is printer, report source, then page ID. This differs from
-                // other calls of the same overload.
+                // The out order here is printer, report source, then page ID.
                 GetPrinterAndReport(-4, out strprinterName, out strReportSource, out strPageID);
                 Report prt = new Report();
                 strReportSource = ReportPath + strReportSource;
@@ -355,11 +352,11 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                     // Page group -15 selects the printer and report settings for the validate
                     // list. The initial file name is overwritten by GetPrinterAndReport.
                     string strPageID = "-15";
-                    string strprinterName = "ValidateListReport.rpt";
-                    string strReportSource = "";
-                    GetPrinterAndReport(Convert.ToInt32(strPageID), out strReportSource, out strprinterName, out strPageID);
-                    strprinterName = ReportPath + strprinterName;
-                    if (System.IO.File.Exists(strprinterName))
+                    string strReportSource = "ValidateListReport.rpt";
+                    string strprinterName = "";
+                    GetPrinterAndReport(Convert.ToInt32(strPageID), out strprinterName, out strReportSource, out strPageID);
+                    strReportSource = ReportPath + strReportSource;
+                    if (System.IO.File.Exists(strReportSource))
                     {
                         string strPageSize = "";
                         string strPageWidth = "";
@@ -367,7 +364,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                         string strPageOrientation = "";
                         GetPageInfo(strPageID, out strPageSize, out strPageWidth, out strPageHeight, out strPageOrientation);
                         Report prt = new Report();
-                        ret = prt.previewReport(strprinterName, dtSet, strReportSource, strPageSize, strPageHeight, strPageWidth, strPageOrientation, inShowEnable);
+                        ret = prt.previewReport(strReportSource, dtSet, strprinterName, strPageSize, strPageHeight, strPageWidth, strPageOrientation, inShowEnable);
                         prt.Dispose();
                     }
                     else
@@ -555,25 +552,25 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             //通过检验小组名称、报表文件存放根目录和检验小组与报表的设定规则，确定打印机名称和报表文件名
             //保证预览模式只显示相同的样式（报表文件名）的表格
             DataRow[] Row_Array = dtTable.Tables["TB_TEST_INFO"].Select();
-            string[] strPageName_Array = new string[Row_Array.Length];
+            string[] strPagePath_Array = new string[Row_Array.Length];
             string[] strPageID_Array = new string[Row_Array.Length];
-            string[] strReport_Array = new string[Row_Array.Length];
+            string[] strPrinter_Array = new string[Row_Array.Length];
             for (int i = 0; i < Row_Array.Length; i++)
             {
                 string strInstrument;
-                string strInsCode;
-                byte strPageID;
-                string strPageId;
+                string strPrinter;
+                byte bPageID;
+                string strPagePath;
                 int flgType;
                 strInstrument = GetInstrument(Row_Array[i]["SAMPLE_ID"].ToString(), Row_Array[i]["SAMPLE_CODE"].ToString(), Row_Array[i]["TEST_DATE"].ToString(), Row_Array[i]["TEST_GROUP"].ToString(), out flgType);
                 // With no instrument found, flgType is forced to 2 before choosing the printer and
                 // report.
                 if (strInstrument == null || strInstrument.Equals(""))
                     flgType = 2;
-                GetPrinterAndReport(Row_Array[i]["TEST_GROUP"].ToString(), strInstrument, out strInsCode, out strPageId, out strPageID, flgType);
-                strPageName_Array[i] = strPageId;
-                strPageID_Array[i] = strPageID.ToString();
-                strReport_Array[i] = strInsCode;
+                GetPrinterAndReport(Row_Array[i]["TEST_GROUP"].ToString(), strInstrument, out strPrinter, out strPagePath, out bPageID, flgType);
+                strPagePath_Array[i] = strPagePath;
+                strPageID_Array[i] = bPageID.ToString();
+                strPrinter_Array[i] = strPrinter;
                 string strSql = "";
                 // Each sample is flagged as printed by osp_Sample_Set_PrintFlg with '1' while the
                 // loop runs. This happens before any preview or print, so a failed print still
@@ -588,21 +585,21 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             }
             //将相同的报表文件区分出来......
             System.Collections.ArrayList Page_Array = new System.Collections.ArrayList();//样式名(仅名称)
-            System.Collections.ArrayList Report_Array = new System.Collections.ArrayList();//报表文件名(仅名称)
-            System.Collections.ArrayList Page_ID = new System.Collections.ArrayList();//样式名(附路径信息)
+            System.Collections.ArrayList Printer_Array = new System.Collections.ArrayList();//打印机名称
+            System.Collections.ArrayList Page_Path = new System.Collections.ArrayList();//样式名(附路径信息)
             //过滤相同的报表文件并保存......
             for (int i = 0; i < strPageID_Array.Length; i++)
             {
-                // Entries are de-duplicated by page ID, keeping the first sample's page name and
-                // report for each. Each distinct layout is then previewed once, over the full
+                // Entries are de-duplicated by page ID, keeping the first sample's page path and
+                // printer for each. Each distinct layout is then previewed once, over the full
                 // dataset.
                 if (Page_Array.Contains(strPageID_Array[i]))
                 { }
                 else
                 {
                     Page_Array.Add(strPageID_Array[i]);
-                    Page_ID.Add(strPageName_Array[i]);
-                    Report_Array.Add(strReport_Array[i]);
+                    Page_Path.Add(strPagePath_Array[i]);
+                    Printer_Array.Add(strPrinter_Array[i]);
                 }
             }
 
@@ -611,7 +608,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             {
                 //设置打印机名称和报表文件名
                 Report prt = new Report();
-                string strSource = Convert.ToString(Page_ID[i]);
+                string strSource = Convert.ToString(Page_Path[i]);
                 strSource = ReportPath + strSource;
                 string strPageSize = "";
                 string strPageWidth = "";
@@ -619,7 +616,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 string strPageOrientation = "";
                 GetPageInfo(Convert.ToString(Page_Array[i]), out strPageSize, out strPageWidth, out strPageHeight, out strPageOrientation);
                 // Only the last previewReport result is returned. Earlier results are overwritten.
-                strTestInfo = prt.previewReport(strSource, dtTable, Convert.ToString(Report_Array[i]), strPageSize, strPageHeight, strPageWidth, strPageOrientation, intShow);
+                strTestInfo = prt.previewReport(strSource, dtTable, Convert.ToString(Printer_Array[i]), strPageSize, strPageHeight, strPageWidth, strPageOrientation, intShow);
             }
 
             return strTestInfo;
