@@ -125,7 +125,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 
                             // The history preview always uses this fixed template and the data set
                             // as it is at this point, which holds only the PageInfo table.
-                            strPagePath = @".\ReportSource\HistoryData.rpt";
+                            strPagePath = ReportPath + "HistoryData.rpt";
                             string ReportFlg = myReport.previewReport(strPagePath, myds, "", "", "", "", "", 0);
                             return ReportFlg;
                         }
@@ -377,16 +377,16 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             {
                 DataSet myds = new DataSet();
                 string printerName = "";
-                string ReportPath = "";
+                string ReportName = "";
                 // An empty PageID means the report, printer and page are taken from the -10
                 // setting, and PageID is overwritten with what that lookup returns.
                 if (PageID != "")
                 {
-                    ReportPath = GetPagePath(PageID);
+                    ReportName = GetPagePath(PageID);
                 }
                 else
                 {
-                    GetPrinterAndReport(-10, out printerName, out ReportPath, out PageID);
+                    GetPrinterAndReport(-10, out printerName, out ReportName, out PageID);
                 }
                 myds.Tables.Add(MakeTB_SampleRESULT_LIST(SampleDataSet));  //样本查询
 
@@ -405,8 +405,8 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 table1.Dispose();
                 // Report names are stored relative to the ReportSource folder under the working
                 // directory.
-                ReportPath = @".\ReportSource\" + ReportPath;
-                if (System.IO.File.Exists(ReportPath))
+                ReportName = ReportPath + ReportName;
+                if (System.IO.File.Exists(ReportName))
                 {
                     Report report = new Report();
                     string PageSize = "";
@@ -414,7 +414,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                     string PageHeight = "";
                     string PageOrientation = "";
                     GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
-                    strResult = report.previewReport(ReportPath, myds, printerName, PageSize, "", "", PageOrientation, 0);
+                    strResult = report.previewReport(ReportName, myds, printerName, PageSize, "", "", PageOrientation, 0);
                     return strResult;
                 }
                 else return "81001";
@@ -447,7 +447,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             string strResult = "0";
 
             string printerName = "";
-            string ReportPath = "";
+            string ReportName = "";
 
             try
             {
@@ -458,11 +458,11 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 // A page passed in by the caller gives the template; without one, the template,
                 // printer and page come from the -5 setting.
                 if (PageID != "")
-                    ReportPath = GetPagePath(PageID);
+                    ReportName = GetPagePath(PageID);
                 else
-                    GetPrinterAndReport(-5, out printerName, out ReportPath, out PageID);//获取Report
-                ReportPath = @".\ReportSource\" + ReportPath;
-                if (System.IO.File.Exists(ReportPath))
+                    GetPrinterAndReport(-5, out printerName, out ReportName, out PageID);//获取Report
+                ReportName = ReportPath + ReportName;
+                if (System.IO.File.Exists(ReportName))
                 {
                     Report report = new Report();
                     string PageSize = "";
@@ -470,7 +470,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                     string PageHeight = "";
                     string PageOrientation = "";
                     GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
-                   strResult = report.previewReport(ReportPath, myds, printerName, PageSize, "", "", PageOrientation,ISShow);
+                   strResult = report.previewReport(ReportName, myds, printerName, PageSize, "", "", PageOrientation,ISShow);
                     return strResult;
                 }
                 else
@@ -634,7 +634,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 if (inFlg == 3) ReportName = ReportName.Replace(".rpt", @"_Order.rpt");  //订单用不同格式
                 else if (inFlg == 2) ReportName = ReportName.Replace(".rpt", @"_Store.rpt");
             }
-            ReportName = @".\ReportSource\" + ReportName;
+            ReportName = ReportPath + ReportName;
             string PageSize = "";
             string PageWidth = "";
             string PageHeight = "";
@@ -653,7 +653,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             string PrinterName = "";
             string PageID = "";
             ReportName = "Report_WorkList_List.rpt";
-            ReportName = @".\ReportSource\" + ReportName;
+            ReportName = ReportPath + ReportName;
             string PageSize = "";
             string PageWidth = "";
             string PageHeight = "";
