@@ -433,12 +433,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 				reportdt=FillData_QC_Losectl(inTEST_GROUP,inSAMPLE_ID,inTestDate,inTEST_TIME,inInstrument,inItemCodes);
 				if (reportdt!=null)
 				{
-					string iItemType="-13";  
+					string sPageID="-13";  
 					string sReportPath="Report_LoseQC.rpt";
 					string sDefaultPrinter="";
-                    // The type code comes back through iItemType and then picks the page settings
+                    // The page ID comes back through sPageID and then picks the page settings
                     // below; the literal path set above is overwritten by this call.
-                    GetPrinterAndReport(Convert.ToInt32(iItemType), out sDefaultPrinter, out sReportPath, out iItemType);
+                    GetPrinterAndReport(Convert.ToInt32(sPageID), out sDefaultPrinter, out sReportPath, out sPageID);
 
 					sReportPath=ReportPath+sReportPath;
 					if (File.Exists(sReportPath))
@@ -448,7 +448,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 						string sPageWidth="";
 						string sPageHeight="";
 						string sPageOrientation="";
-						GetPageInfo(iItemType,out sPageSize,out sPageWidth,out sPageHeight,out sPageOrientation);
+						GetPageInfo(sPageID,out sPageSize,out sPageWidth,out sPageHeight,out sPageOrientation);
 						
 						//打印加载成功
 						Report report=new Report();
@@ -589,10 +589,10 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					//取得报表路径
 					string sReportPath="";
 					string Printer="";				
-					string iReportType="";
-                    // Report type -3 selects the control chart template and printer; the type code
+					string sPageID="";
+                    // Report type -3 selects the control chart template and printer; the page ID
                     // returned picks the page settings.
-                    GetPrinterAndReport(-3, out Printer, out sReportPath, out iReportType);
+                    GetPrinterAndReport(-3, out Printer, out sReportPath, out sPageID);
 					sReportPath=ReportPath+sReportPath;
 
                     Report report = new Report();	
@@ -601,7 +601,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					string PageWidth;
 					string PageHeight;
 					string PageOrientation;
-					GetPageInfo(iReportType,out PageSize,out PageWidth,out PageHeight,out PageOrientation);
+					GetPageInfo(sPageID,out PageSize,out PageWidth,out PageHeight,out PageOrientation);
 					string RetErrNO=report.previewReport(sReportPath,DTSet,Printer,PageSize,PageHeight,PageWidth,PageOrientation,ShowEnable);
 					// Anything other than "0" from previewReport counts as failure.
 					if (RetErrNO!="0")
