@@ -416,7 +416,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 
 			bool bToday = true;
 
-			// FlagFlow: 获取检验信息，是否初次检验
+			//获取检验信息，是否初次检验
 			string sqlCmd = "select LEN(SAMPLE_ID) AS REPORT_FLG,TB_GENERAL_ITEM_PROPERTY.NAME AS ORDER_ITEM,TB_TODAY_TEST_INFO.* "
 				          +" from TB_TODAY_TEST_INFO "
 				          +" LEFT JOIN TB_GENERAL_ITEM_PROPERTY ON TB_GENERAL_ITEM_PROPERTY.ITEM_CODE=TB_TODAY_TEST_INFO.ORDER_ITEM "
@@ -457,7 +457,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 				return null;
 			}
 
-			// FlagFlow:所有年龄真实化
+			//所有年龄真实化
 			foreach (DataRow drData in data.Tables["TB_TODAY_TEST_INFO"].Rows)
 				drData["REC_AGE"] = RealAge(drData["REC_AGE"].ToString());
 
@@ -503,7 +503,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			sda.SelectCommand.CommandText=sqlCmd;
 			ExecuteSQL( sda, data, "TB_BIO_BACT_RESULT");
 
-			// FlagFlow: 药敏结果查询：
+			//药敏结果查询：
 				sqlCmd = "SELECT RESULT.NAME AS ADDT_RESULT,ANTI.*,TB_BIO_BACTERIA_ITEM.NAME AS BACT_NAME, " +
 				" TB_BIO_BACTERIA_ITEM.SHORTNAME AS BACT_SHORTNAME, TB_BIO_ANTIBIOTICS_ITEM.SHORTNAME AS ANTI_SHORTNAME, " +
 				" TB_BIO_ANTIBIOTICS_ITEM.ENGLISHNAME,TB_BIO_ANTIBIOTICS_ITEM.DOSAGE1, " +
@@ -526,7 +526,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			sda.SelectCommand.CommandText=sqlCmd;
 			ExecuteSQL( sda, data, "TB_BIO_ANTIBIOTICS_RESULT");
 
-			// FlagFlow: 为用于做check的阳性菌CODE设置Flag
+			//为用于做check的阳性菌CODE设置Flag
 			foreach (DataRow drBact in data.Tables["TB_BIO_BACT_RESULT"].Rows)
 			{
 				DataRow[] drIsChkAntiBiotic = data.Tables["TB_BIO_ANTIBIOTICS_RESULT"].Select("BACT_CODE='"+drBact["BACT_CODE"].ToString()+"'");
@@ -536,7 +536,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					drBact["SPARE_FLG"]="0";
 			}
 
-			// FlagFlow: 对阳性菌的CODE 进行排序，要求细菌CODE为1的序号提前
+			//对阳性菌的CODE 进行排序，要求细菌CODE为1的序号提前
 			DataTable dataBacts = data.Tables["TB_BIO_BACT_RESULT"].Clone();
 			// An empty filter keeps all rows, and the sort "SPARE_FLG DESC" puts bacteria that
 			// have antibiotic rows ("1") before those without ("0"). This depends on SPARE_FLG
