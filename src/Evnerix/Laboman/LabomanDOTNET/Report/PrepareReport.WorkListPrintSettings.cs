@@ -552,75 +552,75 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			string resultAge="";
 			if(Age !="")
 			{
-				int Age1;
-				int Age2;
-				int Age3;
-				int Age4;
-				int Age5;
+				int Years;
+				int Months;
+				int Days;
+				int Hours;
+				int Minutes;
 				try
 				{
-					Age1 =Convert.ToInt16(Age.Substring(0,3));
+					Years =Convert.ToInt16(Age.Substring(0,3));
 				}
 				catch
 				{
-					Age1 =0;
+					Years =0;
 				}
 
 				try
 				{
-					Age2 =Convert.ToInt16(Age.Substring(3,2));
+					Months =Convert.ToInt16(Age.Substring(3,2));
 				}
 				catch
 				{
-					Age2 =0;
+					Months =0;
 				}
 				try
 				{
-					Age3 =Convert.ToInt16(Age.Substring(5,2));
+					Days =Convert.ToInt16(Age.Substring(5,2));
 				}
 				catch
 				{
-					Age3 =0;
+					Days =0;
 				}
 				try
 				{
-					Age4 =Convert.ToInt16(Age.Substring(7,2));
+					Hours =Convert.ToInt16(Age.Substring(7,2));
 				}
 				catch
 				{
-					Age4 =0;
+					Hours =0;
 				}
 				try
 				{
-					Age5 =Convert.ToInt16(Age.Substring(9,2));
+					Minutes =Convert.ToInt16(Age.Substring(9,2));
 				}
 				catch
 				{
-					Age5 =0;
+					Minutes =0;
 				}
-				if(Age1!=0)
+				if(Years!=0)
 				{
-					resultAge = Age1 + "岁";
+					resultAge = Years + "岁";
 					return resultAge;
 				}
-				if(Age2!=0)
+				if(Months!=0)
 				{
-					resultAge = Age2 + "月";
+					resultAge = Months + "月";
 					return resultAge;
 				}
-				if(Age3!=0)
+				if(Days!=0)
 				{
-					resultAge = Age3 + "天";
+					resultAge = Days + "天";
 					return resultAge;
 				}
-				if(Age4!=0)
+				if(Hours!=0)
 				{
-					resultAge = Age4 + "小时";
+					resultAge = Hours + "小时";
 					return resultAge;
 				}
-				if(Age5!=0)
+				if(Minutes!=0)
 				{
-					resultAge = Age5 + "分钟";
+					resultAge = Minutes + "分钟";
 					return resultAge;
 				}
 			}
