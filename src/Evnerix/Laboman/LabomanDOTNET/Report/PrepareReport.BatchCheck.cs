@@ -21,7 +21,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
         /// <param name="dsResult">要检查的结果数据集</param>
         /// <param name="strGroupID">组ID</param>
         /// <returns>成功返回true，失败返回false</returns>
-        private bool void_Check_Print(ref DataSet dsResult, string strGroupID, string strNameChk,
+        private bool bool_Check_Print(ref DataSet dsResult, string strGroupID, string strNameChk,
                         ref ArrayList S_No, ref ArrayList T_No, ref ArrayList Null_No)
         {
             // Removes samples from dsResult according to the group rule. IntState[k] == 1 turns a
@@ -43,17 +43,17 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 {
                     // The confirmation check runs only when strNameChk is "1" and the first rule
                     // flag is not set. Select never returns rows already marked Deleted.
-                    DataRow[] firstSql = dsResult.Tables["TB_TODAY_TEST_STATUS"].Select("INPUT_FLG<>'1'");
-                    for (int i = 0; i < firstSql.Length; i++)
+                    DataRow[] drUnconfirmed = dsResult.Tables["TB_TODAY_TEST_STATUS"].Select("INPUT_FLG<>'1'");
+                    for (int i = 0; i < drUnconfirmed.Length; i++)
                     {
                         //保存删除结果，供截取样本信息使用
-                        S_No.Add(firstSql[i]["TEST_GROUP"].ToString() + "|" + firstSql[i]["TEST_DATE"].ToString() + "|" +
-                                        firstSql[i]["SAMPLE_CODE"].ToString() + "|" + firstSql[i]["SAMPLE_ID"].ToString());
+                        S_No.Add(drUnconfirmed[i]["TEST_GROUP"].ToString() + "|" + drUnconfirmed[i]["TEST_DATE"].ToString() + "|" +
+                                        drUnconfirmed[i]["SAMPLE_CODE"].ToString() + "|" + drUnconfirmed[i]["SAMPLE_ID"].ToString());
 
                         //删除TestInfo
-                        DataRow[] tbTestInfo = dsResult.Tables["TB_TEST_INFO"].Select("SAMPLE_CODE='" + firstSql[i]["SAMPLE_CODE"].ToString() +
-                            "' AND TEST_GROUP='" + firstSql[i]["TEST_GROUP"].ToString() + "' AND SAMPLE_ID='" + firstSql[i]["SAMPLE_ID"].ToString() +
-                            "' AND TEST_DATE='" + firstSql[i]["TEST_DATE"].ToString() + "'");
+                        DataRow[] tbTestInfo = dsResult.Tables["TB_TEST_INFO"].Select("SAMPLE_CODE='" + drUnconfirmed[i]["SAMPLE_CODE"].ToString() +
+                            "' AND TEST_GROUP='" + drUnconfirmed[i]["TEST_GROUP"].ToString() + "' AND SAMPLE_ID='" + drUnconfirmed[i]["SAMPLE_ID"].ToString() +
+                            "' AND TEST_DATE='" + drUnconfirmed[i]["TEST_DATE"].ToString() + "'");
                         // TB_TEST_INFO and TB_UF_ITEM_RESULT rows are matched on the four-part key
                         // SAMPLE_CODE, TEST_GROUP, SAMPLE_ID and TEST_DATE. The status row is
                         // deleted last, after its dependents.
@@ -67,9 +67,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                         }
 
                         //删除ItemInfo
-                        DataRow[] tbItemInfo = dsResult.Tables["TB_UF_ITEM_RESULT"].Select("SAMPLE_CODE='" + firstSql[i]["SAMPLE_CODE"].ToString() +
-                            "' AND TEST_GROUP='" + firstSql[i]["TEST_GROUP"].ToString() + "' AND SAMPLE_ID='" + firstSql[i]["SAMPLE_ID"].ToString() +
-                            "' AND TEST_DATE='" + firstSql[i]["TEST_DATE"].ToString() + "'");
+                        DataRow[] tbItemInfo = dsResult.Tables["TB_UF_ITEM_RESULT"].Select("SAMPLE_CODE='" + drUnconfirmed[i]["SAMPLE_CODE"].ToString() +
+                            "' AND TEST_GROUP='" + drUnconfirmed[i]["TEST_GROUP"].ToString() + "' AND SAMPLE_ID='" + drUnconfirmed[i]["SAMPLE_ID"].ToString() +
+                            "' AND TEST_DATE='" + drUnconfirmed[i]["TEST_DATE"].ToString() + "'");
                         // Item rows with the same four-part key are removed so no results are
                         // printed for a dropped sample.
                         for (int j = 0; j < tbItemInfo.Length; j++)
@@ -80,11 +80,11 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                         }
 
                         //删除TodayTestStatus
-                        firstSql[i].BeginEdit();
+                        drUnconfirmed[i].BeginEdit();
                         // The row must stay readable until its key has been added to S_No and used
                         // in the selects above.
-                        firstSql[i].Delete();
-                        firstSql[i].EndEdit();
+                        drUnconfirmed[i].Delete();
+                        drUnconfirmed[i].EndEdit();
                     }
                 }
                 //筛选传入数据集中审核状态为0的记录
@@ -92,17 +92,17 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 {
                     // Rows already deleted by the first check are skipped here, so a sample is
                     // recorded in S_No or T_No but not both.
-                    DataRow[] secSql = dsResult.Tables["TB_TODAY_TEST_STATUS"].Select("TEST_FLG<>'1'");
-                    for (int i = 0; i < secSql.Length; i++)
+                    DataRow[] drUnverified = dsResult.Tables["TB_TODAY_TEST_STATUS"].Select("TEST_FLG<>'1'");
+                    for (int i = 0; i < drUnverified.Length; i++)
                     {
                         //保存删除结果，供截取样本信息使用
-                        T_No.Add(secSql[i]["TEST_GROUP"].ToString() + "|" + secSql[i]["TEST_DATE"].ToString() + "|" +
-                                        secSql[i]["SAMPLE_CODE"].ToString() + "|" + secSql[i]["SAMPLE_ID"].ToString());
+                        T_No.Add(drUnverified[i]["TEST_GROUP"].ToString() + "|" + drUnverified[i]["TEST_DATE"].ToString() + "|" +
+                                        drUnverified[i]["SAMPLE_CODE"].ToString() + "|" + drUnverified[i]["SAMPLE_ID"].ToString());
 
                         //删除TestInfo
-                        DataRow[] tbTestInfo = dsResult.Tables["TB_TEST_INFO"].Select("SAMPLE_CODE='" + secSql[i]["SAMPLE_CODE"].ToString() +
-                            "' AND TEST_GROUP='" + secSql[i]["TEST_GROUP"].ToString() + "' AND SAMPLE_ID='" + secSql[i]["SAMPLE_ID"].ToString() +
-                            "' AND TEST_DATE='" + secSql[i]["TEST_DATE"].ToString() + "'");
+                        DataRow[] tbTestInfo = dsResult.Tables["TB_TEST_INFO"].Select("SAMPLE_CODE='" + drUnverified[i]["SAMPLE_CODE"].ToString() +
+                            "' AND TEST_GROUP='" + drUnverified[i]["TEST_GROUP"].ToString() + "' AND SAMPLE_ID='" + drUnverified[i]["SAMPLE_ID"].ToString() +
+                            "' AND TEST_DATE='" + drUnverified[i]["TEST_DATE"].ToString() + "'");
                         // Same four-part key cascade as in the confirmation check.
                         for (int j = 0; j < tbTestInfo.Length; j++)
                         {
@@ -112,9 +112,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                         }
 
                         //删除ItemInfo
-                        DataRow[] tbItemInfo = dsResult.Tables["TB_UF_ITEM_RESULT"].Select("SAMPLE_CODE='" + secSql[i]["SAMPLE_CODE"].ToString() +
-                            "' AND TEST_GROUP='" + secSql[i]["TEST_GROUP"].ToString() + "' AND SAMPLE_ID='" + secSql[i]["SAMPLE_ID"].ToString() +
-                            "' AND TEST_DATE='" + secSql[i]["TEST_DATE"].ToString() + "'");
+                        DataRow[] tbItemInfo = dsResult.Tables["TB_UF_ITEM_RESULT"].Select("SAMPLE_CODE='" + drUnverified[i]["SAMPLE_CODE"].ToString() +
+                            "' AND TEST_GROUP='" + drUnverified[i]["TEST_GROUP"].ToString() + "' AND SAMPLE_ID='" + drUnverified[i]["SAMPLE_ID"].ToString() +
+                            "' AND TEST_DATE='" + drUnverified[i]["TEST_DATE"].ToString() + "'");
                         // Item rows for the unverified sample are removed as well.
                         for (int j = 0; j < tbItemInfo.Length; j++)
                         {
@@ -124,11 +124,11 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                         }
 
                         //删除TodayTestStatus
-                        secSql[i].BeginEdit();
-                        // The status row goes last because secSql[i] supplies the key for the
+                        drUnverified[i].BeginEdit();
+                        // The status row goes last because drUnverified[i] supplies the key for the
                         // selects above.
-                        secSql[i].Delete();
-                        secSql[i].EndEdit();
+                        drUnverified[i].Delete();
+                        drUnverified[i].EndEdit();
                     }
                 }
                 //筛选结果为空的记录
@@ -136,16 +136,16 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 {
                     // Only an empty string matches. A DBNull CURRENT_RESULT does not match and is
                     // kept.
-                    DataRow[] thirdSql = dsResult.Tables["TB_UF_ITEM_RESULT"].Select("CURRENT_RESULT=''");
+                    DataRow[] drEmptyResult = dsResult.Tables["TB_UF_ITEM_RESULT"].Select("CURRENT_RESULT=''");
                     // One empty item removes the whole sample, including its non-empty items.
                     // Later empty items of the same sample are still visited.
-                    for (int i = 0; i < thirdSql.Length; i++)
+                    for (int i = 0; i < drEmptyResult.Length; i++)
                     {
 
                         //删除TestInfo
-                        DataRow[] tbTestInfo = dsResult.Tables["TB_TEST_INFO"].Select("SAMPLE_CODE='" + thirdSql[i]["SAMPLE_CODE"].ToString() +
-                            "' AND TEST_GROUP='" + thirdSql[i]["TEST_GROUP"].ToString() + "' AND SAMPLE_ID='" + thirdSql[i]["SAMPLE_ID"].ToString() +
-                            "' AND TEST_DATE='" + thirdSql[i]["TEST_DATE"].ToString() + "'");
+                        DataRow[] tbTestInfo = dsResult.Tables["TB_TEST_INFO"].Select("SAMPLE_CODE='" + drEmptyResult[i]["SAMPLE_CODE"].ToString() +
+                            "' AND TEST_GROUP='" + drEmptyResult[i]["TEST_GROUP"].ToString() + "' AND SAMPLE_ID='" + drEmptyResult[i]["SAMPLE_ID"].ToString() +
+                            "' AND TEST_DATE='" + drEmptyResult[i]["TEST_DATE"].ToString() + "'");
                         // Null_No gets one entry per matching TEST_INFO row. A sample with no
                         // TEST_INFO row is never recorded, and repeated empty items add duplicate
                         // keys.
@@ -156,27 +156,26 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                             tbTestInfo[j].EndEdit();
 
                             //保存删除结果，供截取样本信息使用
-                            Null_No.Add(thirdSql[i]["TEST_GROUP"].ToString() + "|" + thirdSql[i]["TEST_DATE"].ToString() + "|" +
-                                            thirdSql[i]["SAMPLE_CODE"].ToString() + "|" + thirdSql[i]["SAMPLE_ID"].ToString());
+                            Null_No.Add(drEmptyResult[i]["TEST_GROUP"].ToString() + "|" + drEmptyResult[i]["TEST_DATE"].ToString() + "|" +
+                                            drEmptyResult[i]["SAMPLE_CODE"].ToString() + "|" + drEmptyResult[i]["SAMPLE_ID"].ToString());
                         }
 
                         //删除TodayTestStatus
-                        DataRow[] tbItemInfo = dsResult.Tables["TB_TODAY_TEST_STATUS"].Select("SAMPLE_CODE='" + thirdSql[i]["SAMPLE_CODE"].ToString() +
-                            "' AND TEST_GROUP='" + thirdSql[i]["TEST_GROUP"].ToString() + "' AND SAMPLE_ID='" + thirdSql[i]["SAMPLE_ID"].ToString() +
-                            "' AND TEST_DATE='" + thirdSql[i]["TEST_DATE"].ToString() + "'");
-                        // The local is named tbItemInfo, but it holds TB_TODAY_TEST_STATUS rows.
-                        for (int j = 0; j < tbItemInfo.Length; j++)
+                        DataRow[] tbTestStatus = dsResult.Tables["TB_TODAY_TEST_STATUS"].Select("SAMPLE_CODE='" + drEmptyResult[i]["SAMPLE_CODE"].ToString() +
+                            "' AND TEST_GROUP='" + drEmptyResult[i]["TEST_GROUP"].ToString() + "' AND SAMPLE_ID='" + drEmptyResult[i]["SAMPLE_ID"].ToString() +
+                            "' AND TEST_DATE='" + drEmptyResult[i]["TEST_DATE"].ToString() + "'");
+                        for (int j = 0; j < tbTestStatus.Length; j++)
                         {
-                            tbItemInfo[j].BeginEdit();
-                            tbItemInfo[j].Delete();
-                            tbItemInfo[j].EndEdit();
+                            tbTestStatus[j].BeginEdit();
+                            tbTestStatus[j].Delete();
+                            tbTestStatus[j].EndEdit();
                         }
 
                         //删除ItemInfo
-                        thirdSql[i].BeginEdit();
+                        drEmptyResult[i].BeginEdit();
                         // The empty item row itself is deleted after its key has been read.
-                        thirdSql[i].Delete();
-                        thirdSql[i].EndEdit();
+                        drEmptyResult[i].Delete();
+                        drEmptyResult[i].EndEdit();
                     }
                 }
 

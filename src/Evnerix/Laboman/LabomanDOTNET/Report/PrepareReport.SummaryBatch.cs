@@ -545,9 +545,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             if (dtTable == null)
                 return "82004";
 
-            // strPrintCons[2] and [6] are passed to void_Check_Print along with the three lists.
+            // strPrintCons[2] and [6] are passed to bool_Check_Print along with the three lists.
             // Those lists are ref parameters and may be filled for the caller.
-            void_Check_Print(ref dtTable, strPrintCons[2], strPrintCons[6], ref S_No, ref T_No, ref Null_No);
+            bool_Check_Print(ref dtTable, strPrintCons[2], strPrintCons[6], ref S_No, ref T_No, ref Null_No);
 
             //通过检验小组名称、报表文件存放根目录和检验小组与报表的设定规则，确定打印机名称和报表文件名
             //保证预览模式只显示相同的样式（报表文件名）的表格
