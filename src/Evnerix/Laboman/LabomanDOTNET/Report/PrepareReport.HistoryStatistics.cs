@@ -42,13 +42,13 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			{
 				foreach(DataRow dr in ds.Tables[0].Rows)
 				{
-					string aa;
-					aa=dr["RESULT_MES1"].ToString();
-					if(! aa.Equals(string.Empty))
+					string strMessage;
+					strMessage=dr["RESULT_MES1"].ToString();
+					if(! strMessage.Equals(string.Empty))
 					{
 						// Each '^' splits the remark into separate report lines; "a^b" gives two
 						// rows with the same RESULT_NAME, and "a^" gives "a" plus an empty line.
-						string []strArray=aa.Split('^');
+						string []strArray=strMessage.Split('^');
 						for(int j=0;j<strArray.Length;j++)
 						{
 							DataRow dr1;
@@ -60,10 +60,10 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					}
 					// RESULT_MES2 lines follow the RESULT_MES1 lines of the same row, so the
 					// remark reads in that order.
-					aa=dr["RESULT_MES2"].ToString();
-					if(! aa.Equals(string.Empty))
+					strMessage=dr["RESULT_MES2"].ToString();
+					if(! strMessage.Equals(string.Empty))
 					{
-						string []strArray=aa.Split('^');
+						string []strArray=strMessage.Split('^');
 						for(int j=0;j<strArray.Length;j++)
 						{
 							DataRow dr1;

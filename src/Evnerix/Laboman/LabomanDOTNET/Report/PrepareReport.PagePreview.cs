@@ -85,12 +85,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                                 // Convert.ToDateTime parses the text with the current culture, so
                                 // the date format must round-trip through ToString on the same
                                 // machine.
-                                DateTime date1 = Convert.ToDateTime(myds.Tables["QC"].Rows[0]["Test_Date"].ToString());
+                                DateTime startDate = Convert.ToDateTime(myds.Tables["QC"].Rows[0]["Test_Date"].ToString());
                                 // The QC preview covers three months from the midnight of the
                                 // first result's test date, e.g. a test on 2023-01-15 14:30 gives
                                 // a range up to 2023-04-15 00:00.
-                                DateTime date2 = date1.Date.AddMonths(3);
-                                if (PrintHQCReport(myds.Tables["QC"].Rows[0]["lot_no"].ToString(), myds.Tables["QC"].Rows[0]["creator"].ToString(), date1.ToString(), date2.ToString(), null, PageID, 0))
+                                DateTime endDate = startDate.Date.AddMonths(3);
+                                if (PrintHQCReport(myds.Tables["QC"].Rows[0]["lot_no"].ToString(), myds.Tables["QC"].Rows[0]["creator"].ToString(), startDate.ToString(), endDate.ToString(), null, PageID, 0))
                                 { return "0"; }
                                 else
                                 { return "无法预览！"; }
@@ -106,8 +106,8 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                             {
                                 // SERIAL_NO of the first order row is the only key the barcode
                                 // preview needs.
-                                string InportantId = myds.Tables["code"].Rows[0]["SERIAL_NO"].ToString();
-                                if (PrintCodeReport(InportantId, PageID))
+                                string SerialNo = myds.Tables["code"].Rows[0]["SERIAL_NO"].ToString();
+                                if (PrintCodeReport(SerialNo, PageID))
                                 { return "0"; }
                                 else
                                 { return "预览条形码出错！"; }
@@ -224,11 +224,11 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                                 // Columns are read by position, so they depend on the column order
                                 // sample_code, sample_id, test_date, test_group in the query
                                 // above.
-                                string WSID = myds.Tables["PreViewTable"].Rows[0][1].ToString();
+                                string sampleID = myds.Tables["PreViewTable"].Rows[0][1].ToString();
                                 string sampleCode = myds.Tables["PreViewTable"].Rows[0][0].ToString();
                                 string testDate = myds.Tables["PreViewTable"].Rows[0][2].ToString();
                                 string testGroup = myds.Tables["PreViewTable"].Rows[0][3].ToString();
-                                previewDS = FillReport(WSID, sampleCode, testDate, testGroup);
+                                previewDS = FillReport(sampleID, sampleCode, testDate, testGroup);
                                 Report myReport = new Report();
                                 // The default preview passes the page's size, height, width and
                                 // orientation as trimmed text straight from the page row.

@@ -492,12 +492,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             // F/P is the item 70011 result divided by the item 70017 result, rounded to 2 places,
             // only when the divisor lies from 4 to 20 inclusive. For example 12 / 5 gives "2.4".
             // With several matching rows the last pair that qualifies wins.
-            DataRow[] rows1 = testReport.Tables["TB_UF_ITEM_RESULT"].Select("ITEM_CODE='70011'");
-            foreach (DataRow curTestResult in rows1)
+            DataRow[] proportionRows = testReport.Tables["TB_UF_ITEM_RESULT"].Select("ITEM_CODE='70011'");
+            foreach (DataRow curTestResult in proportionRows)
             {
                 string proportionStr = curTestResult["CURRENT_RESULT"].ToString();
-                DataRow[] rows2 = testReport.Tables["TB_UF_ITEM_RESULT"].Select("ITEM_CODE='70017'");
-                foreach (DataRow curTestResult2 in rows2)
+                DataRow[] dilutionRows = testReport.Tables["TB_UF_ITEM_RESULT"].Select("ITEM_CODE='70017'");
+                foreach (DataRow curTestResult2 in dilutionRows)
                 {
                     string dilution = "";
                     if (curTestResult2["CURRENT_RESULT"] != null)

@@ -20,17 +20,17 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             // null never counts as a number.
             try
             {
-                System.Text.RegularExpressions.Regex reg1 = new System.Text.RegularExpressions.Regex(@"[^0-9.-]");
-                System.Text.RegularExpressions.Regex reg2 = new System.Text.RegularExpressions.Regex(@"[0-9]*[.][0-9]*[.][0-9]*");
-                System.Text.RegularExpressions.Regex reg3 = new System.Text.RegularExpressions.Regex(@"[0-9]*[-][0-9]*[-][0-9]*");
-                string rg11 = @"^([-]|[.]|[-.]|[0-9])[0-9]*[.]*[0-9]+$";//包括正负小数
-                string rg2 = @"^([-]|[0-9])[0-9]*$";               //包括正负整数
-                System.Text.RegularExpressions.Regex reg4 = new System.Text.RegularExpressions.Regex("(" + rg11 + ")|(" + rg2 + ")");
+                System.Text.RegularExpressions.Regex regInvalidChar = new System.Text.RegularExpressions.Regex(@"[^0-9.-]");
+                System.Text.RegularExpressions.Regex regTwoDots = new System.Text.RegularExpressions.Regex(@"[0-9]*[.][0-9]*[.][0-9]*");
+                System.Text.RegularExpressions.Regex regTwoDashes = new System.Text.RegularExpressions.Regex(@"[0-9]*[-][0-9]*[-][0-9]*");
+                string strDecimal = @"^([-]|[.]|[-.]|[0-9])[0-9]*[.]*[0-9]+$";//包括正负小数
+                string strInteger = @"^([-]|[0-9])[0-9]*$";               //包括正负整数
+                System.Text.RegularExpressions.Regex regNumber = new System.Text.RegularExpressions.Regex("(" + strDecimal + ")|(" + strInteger + ")");
                 // Rejects any character other than digits, '.' or '-', two or more dots, or two or
                 // more dashes, then requires the whole string to match a signed decimal or signed
                 // integer pattern. "-3.5" and "12" pass, while "1.2.3", "3-4-5" and "1e5" fail. An
                 // empty string fails the final pattern.
-                if (reg1.IsMatch(strNumber) || reg2.IsMatch(strNumber) || reg3.IsMatch(strNumber) || !(reg4.IsMatch(strNumber)))
+                if (regInvalidChar.IsMatch(strNumber) || regTwoDots.IsMatch(strNumber) || regTwoDashes.IsMatch(strNumber) || !(regNumber.IsMatch(strNumber)))
                     return false;
                 else
                     return true;
@@ -63,7 +63,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
         /// </summary>
         private string GetTerminalCode()
         {
-            string strTestInfo = "";
+            string strTerminalCode = "";
             string strMachineName = Environment.MachineName;
             // Gives the first matching ID for this machine's name, or "" when the machine is not
             // registered. GetString assumes the ID column is a string type; any other type makes
@@ -71,11 +71,11 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             sda.SelectCommand.CommandText = "SELECT ID,NAME FROM TB_SYSTEM_TERMINAL WHERE NAME='" + EscapeSqlString(strMachineName) + "'";
             System.Data.SqlClient.SqlDataReader sqlReader = sda.SelectCommand.ExecuteReader();
             if (sqlReader.Read())
-                strTestInfo = sqlReader.GetString(0);
+                strTerminalCode = sqlReader.GetString(0);
             // The reader must be closed before sda's command runs again. The shared command and
             // its connection cannot run a second reader while one is open.
             sqlReader.Close();
-            return strTestInfo;
+            return strTerminalCode;
         }
 
         /// <summary>
@@ -92,9 +92,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             {
                 // A DBNull value is not null, so a NULL parameter comes back as DBNull.ToString(),
                 // which is "". A missing code also returns "".
-                object obj = sqlreader.GetValue(0);
-                if (obj != null)
-                    strValue = obj.ToString();
+                object value = sqlreader.GetValue(0);
+                if (value != null)
+                    strValue = value.ToString();
             }
             sqlreader.Close();
             return strValue;
@@ -540,7 +540,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
         {
             //创建临时DataSet
             DataSet dtTable = new DataSet();
-            string strTestInfo = "0";
+            string strResult = "0";
             dtTable = data_GetBatchPrintData(strPrintCons);
             if (dtTable == null)
                 return "82004";
@@ -616,10 +616,10 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 string strPageOrientation = "";
                 GetPageInfo(Convert.ToString(Page_Array[i]), out strPageSize, out strPageWidth, out strPageHeight, out strPageOrientation);
                 // Only the last previewReport result is returned. Earlier results are overwritten.
-                strTestInfo = prt.previewReport(strSource, dtTable, Convert.ToString(Printer_Array[i]), strPageSize, strPageHeight, strPageWidth, strPageOrientation, intShow);
+                strResult = prt.previewReport(strSource, dtTable, Convert.ToString(Printer_Array[i]), strPageSize, strPageHeight, strPageWidth, strPageOrientation, intShow);
             }
 
-            return strTestInfo;
+            return strResult;
         }
 
         /// <summary>
