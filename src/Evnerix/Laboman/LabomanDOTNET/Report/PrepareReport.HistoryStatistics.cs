@@ -278,11 +278,11 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			}
 			// The limit columns are added after the merge so that today's rows get them too, and
 			// before the item filter so every row is looked up once.
-			DataTable dt1=ds.Tables["TB_RESULT"];
-			MakeTB_RESULT(ref dt1);
+			DataTable dtResult=ds.Tables["TB_RESULT"];
+			MakeTB_RESULT(ref dtResult);
 			// An empty ItemCode keeps every item; any other value keeps only that item's rows.
 			if(ItemCode!="")
-				SelectItemCode(ItemCode,dt1);
+				SelectItemCode(ItemCode,dtResult);
 			da.SelectCommand.Parameters.Clear();
 			da.SelectCommand.CommandText="select PATIENT_ID,NAME PATIENT_NAME,REC_AGE,GENDER from TB_PATIENT where PATIENT_ID=@PatientID";
 			da.SelectCommand.Parameters.AddWithValue("@PatientID",PatientID??"");
@@ -301,7 +301,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             ds.Tables.Add(MakeHospitalInfoTable());
 			ds.Tables.Add(dt);
 			da.Dispose();
-			dt1.Dispose();
+			dtResult.Dispose();
 			return ds;
 		}
 
