@@ -277,20 +277,20 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			string RetErrNo = "0";
             try
             {
-                DataSet reportdt = new DataSet();
+                DataSet dsReport = new DataSet();
                 string sReportPath = "";
                 string DefaultPrinter = "";
                 sReportPath = "Report_TodayQC.rpt";
                 //建立报表表头数据
-                reportdt.Tables.Add(MakeTodayQC(StatisticDataTable));
+                dsReport.Tables.Add(MakeTodayQC(StatisticDataTable));
                 // Both tables go into one DataSet, so their names TodayQC and TodayQCHead must be
                 // different.
-                reportdt.Tables.Add(MakeTodayQCHead(values));
+                dsReport.Tables.Add(MakeTodayQCHead(values));
                 sReportPath = ReportPath + sReportPath;
                 if (File.Exists(sReportPath))
                 {
                     Report report = new Report();
-                    RetErrNo = report.previewReport(sReportPath, reportdt, DefaultPrinter, "", "", "", "", 0);
+                    RetErrNo = report.previewReport(sReportPath, dsReport, DefaultPrinter, "", "", "", "", 0);
                 }
                 else
                 {
@@ -429,9 +429,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			try
 			{
 				//建立报表
-				DataSet reportdt=new DataSet();
-				reportdt=FillData_QC_Losectl(inTEST_GROUP,inSAMPLE_ID,inTestDate,inTEST_TIME,inInstrument,inItemCodes);
-				if (reportdt!=null)
+				DataSet dsReport=new DataSet();
+				dsReport=FillData_QC_Losectl(inTEST_GROUP,inSAMPLE_ID,inTestDate,inTEST_TIME,inInstrument,inItemCodes);
+				if (dsReport!=null)
 				{
 					string sPageID="-13";  
 					string sReportPath="Report_LoseQC.rpt";
@@ -452,7 +452,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 						
 						//打印加载成功
 						Report report=new Report();
-						RetErrNo=report.previewReport(sReportPath,reportdt,sDefaultPrinter,sPageSize,sPageHeight,sPageWidth,sPageOrientation,inShowEnable);
+						RetErrNo=report.previewReport(sReportPath,dsReport,sDefaultPrinter,sPageSize,sPageHeight,sPageWidth,sPageOrientation,inShowEnable);
 						report.Dispose();
 					}
 					else
@@ -467,9 +467,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					RetErrNo="82002";
 				}
 
-				// If reportdt were null the 82002 branch would be reached and this call would
+				// If dsReport were null the 82002 branch would be reached and this call would
 				// throw, so the caller would get an exception message instead of "82002".
-				reportdt.Dispose();
+				dsReport.Dispose();
 				return RetErrNo;
 			}
 			catch(Exception myException)

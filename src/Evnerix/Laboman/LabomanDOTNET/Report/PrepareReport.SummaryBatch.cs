@@ -539,19 +539,19 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
         public string str_PrintBatchReport(string[] strPrintCons, ref System.Collections.ArrayList S_No, ref System.Collections.ArrayList T_No, ref System.Collections.ArrayList Null_No, int intShow)
         {
             //创建临时DataSet
-            DataSet dtTable = new DataSet();
+            DataSet dsResult = new DataSet();
             string strResult = "0";
-            dtTable = data_GetBatchPrintData(strPrintCons);
-            if (dtTable == null)
+            dsResult = data_GetBatchPrintData(strPrintCons);
+            if (dsResult == null)
                 return "82004";
 
             // strPrintCons[2] and [6] are passed to bool_Check_Print along with the three lists.
             // Those lists are ref parameters and may be filled for the caller.
-            bool_Check_Print(ref dtTable, strPrintCons[2], strPrintCons[6], ref S_No, ref T_No, ref Null_No);
+            bool_Check_Print(ref dsResult, strPrintCons[2], strPrintCons[6], ref S_No, ref T_No, ref Null_No);
 
             //通过检验小组名称、报表文件存放根目录和检验小组与报表的设定规则，确定打印机名称和报表文件名
             //保证预览模式只显示相同的样式（报表文件名）的表格
-            DataRow[] Row_Array = dtTable.Tables["TB_TEST_INFO"].Select();
+            DataRow[] Row_Array = dsResult.Tables["TB_TEST_INFO"].Select();
             string[] strPagePath_Array = new string[Row_Array.Length];
             string[] strPageID_Array = new string[Row_Array.Length];
             string[] strPrinter_Array = new string[Row_Array.Length];
@@ -616,7 +616,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 string strPageOrientation = "";
                 GetPageInfo(Convert.ToString(Page_Array[i]), out strPageSize, out strPageWidth, out strPageHeight, out strPageOrientation);
                 // Only the last previewReport result is returned. Earlier results are overwritten.
-                strResult = prt.previewReport(strSource, dtTable, Convert.ToString(Printer_Array[i]), strPageSize, strPageHeight, strPageWidth, strPageOrientation, intShow);
+                strResult = prt.previewReport(strSource, dsResult, Convert.ToString(Printer_Array[i]), strPageSize, strPageHeight, strPageWidth, strPageOrientation, intShow);
             }
 
             return strResult;
@@ -630,7 +630,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
         private DataSet data_GetBatchPrintData(string[] strPrintCons)
         {
             //创建临时DataSet
-            DataSet dtTable = new DataSet();
+            DataSet dsResult = new DataSet();
 
             //SQL语句
             string strs = "";
@@ -658,12 +658,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             sda.SelectCommand.CommandText = strs;
             // These batch queries are allowed 300 seconds instead of the default 30.
             sda.SelectCommand.CommandTimeout = 300;
-            sda.Fill(dtTable, "TB_TEST_INFO");
+            sda.Fill(dsResult, "TB_TEST_INFO");
             //数据样本数检验
-            if (dtTable.Tables["TB_TEST_INFO"].Rows.Count == 0)
+            if (dsResult.Tables["TB_TEST_INFO"].Rows.Count == 0)
                 return null;
             //转换年龄
-            foreach (System.Data.DataRow dr in dtTable.Tables["TB_TEST_INFO"].Rows)
+            foreach (System.Data.DataRow dr in dsResult.Tables["TB_TEST_INFO"].Rows)
                 dr["REC_AGE"] = RealAge(dr["REC_AGE"].ToString());
 
             //获取检查项目结果
@@ -680,9 +680,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 
             sda.SelectCommand.CommandText = strs;
             sda.SelectCommand.CommandTimeout = 300;
-            sda.Fill(dtTable, "TB_UF_ITEM_RESULT");
+            sda.Fill(dsResult, "TB_UF_ITEM_RESULT");
             //数据样本数检验
-            if (dtTable.Tables["TB_UF_ITEM_RESULT"].Rows.Count == 0)
+            if (dsResult.Tables["TB_UF_ITEM_RESULT"].Rows.Count == 0)
                 return null;
 
             //获取附加说明信息
@@ -699,7 +699,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 
             sda.SelectCommand.CommandText = strs;
             sda.SelectCommand.CommandTimeout = 300;
-            sda.Fill(dtTable, "TB_TODAY_SAMPLE_ADDT_RESULT");
+            sda.Fill(dsResult, "TB_TODAY_SAMPLE_ADDT_RESULT");
 
             //获取样本检验状态
             strs = "osp_GetPrintSampleStatus";
@@ -715,26 +715,26 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 
             sda.SelectCommand.CommandText = strs;
             sda.SelectCommand.CommandTimeout = 300;
-            sda.Fill(dtTable, "TB_TODAY_TEST_STATUS");
+            sda.Fill(dsResult, "TB_TODAY_TEST_STATUS");
 
             //添加报告页需要的医院信息列
             System.Data.DataTable tbHospital;
-            foreach (System.Data.DataRow dr in dtTable.Tables["TB_TEST_INFO"].Rows)
+            foreach (System.Data.DataRow dr in dsResult.Tables["TB_TEST_INFO"].Rows)
             {
                 string id = dr["SAMPLE_ID"].ToString();
                 string sampleCode = dr["SAMPLE_CODE"].ToString();
                 // TEST_DATE is normalised to "yyyy-MM-dd HH:mm:ss" before building the header
                 // table. A value that cannot be parsed throws here.
-                string dt = Convert.ToDateTime(dr["TEST_DATE"].ToString()).ToString("yyyy-MM-dd HH:mm:ss");
+                string testDate = Convert.ToDateTime(dr["TEST_DATE"].ToString()).ToString("yyyy-MM-dd HH:mm:ss");
                 string testGroup = dr["TEST_GROUP"].ToString();
 
-                tbHospital = MakeHospitalInfoTable(id, sampleCode, dt, testGroup);
+                tbHospital = MakeHospitalInfoTable(id, sampleCode, testDate, testGroup);
 
                 // Merge folds each sample's hospital info table into the dataset. Tables with the
                 // same name accumulate rows, giving one header row per sample.
-                dtTable.Merge(tbHospital);
+                dsResult.Merge(tbHospital);
             }
-            return dtTable;
+            return dsResult;
         }
         #endregion
     }

@@ -179,9 +179,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			da.SelectCommand.Parameters.AddRange(parameters.ToArray());
 
 			// Dataset
-			DataSet dt = new DataSet();
-			da.Fill(dt, "TB_SAMPLE_LIST");
-			return dt;
+			DataSet ds = new DataSet();
+			da.Fill(ds, "TB_SAMPLE_LIST");
+			return ds;
 		}
 
 		/// <summary> 打印工作单。 </summary>
@@ -294,7 +294,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 				" FROM TB_ORDER_TEST LEFT JOIN TB_GENERAL_ITEM_PROPERTY " +
 				"ON TB_ORDER_TEST.SET_ITEM_CODE=TB_GENERAL_ITEM_PROPERTY.ITEM_CODE " + wherestr;
 
-			DataSet dt = new DataSet();
+			DataSet ds = new DataSet();
 			try
 			{
 				sda.SelectCommand.CommandText = sql;
@@ -318,17 +318,17 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 						sda.SelectCommand.Parameters.Add(MakeParameter("@SampleID" + i, SampleIDs[i]));
 				}
 
-				sda.Fill(dt, "TB_SAMPLE_LIST");
+				sda.Fill(ds, "TB_SAMPLE_LIST");
 				// An empty result returns null instead of an empty set, so callers have to check
 				// for null.
-				if (dt.Tables["TB_SAMPLE_LIST"].Rows.Count > 0)
+				if (ds.Tables["TB_SAMPLE_LIST"].Rows.Count > 0)
 				{
-					if (dt.Tables["TB_SAMPLE_LIST"].Rows.Count > 0)
-						this.MakeDisplayValue(dt.Tables["TB_SAMPLE_LIST"]);
+					if (ds.Tables["TB_SAMPLE_LIST"].Rows.Count > 0)
+						this.MakeDisplayValue(ds.Tables["TB_SAMPLE_LIST"]);
 					else
 						return null;
-					dt.Tables.Add(MakeHospitalInfoTable(TestGroup, StartTime, EndTime, DateToday, Tester));
-					return dt;
+					ds.Tables.Add(MakeHospitalInfoTable(TestGroup, StartTime, EndTime, DateToday, Tester));
+					return ds;
 				}
 				else
 					return null;
@@ -906,16 +906,16 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 		/// <returns></returns>
 		private string[] GetTestType(string TestGroup)
 		{
-			DataSet dt = new DataSet();
+			DataSet ds = new DataSet();
 			string sql = "SELECT TEST_TYPE FROM TB_TEST_GROUP WHERE GROUP_ID=@TestGroup";
 			sda.SelectCommand.CommandText = sql;
 			sda.SelectCommand.Parameters.Clear();
 			sda.SelectCommand.Parameters.Add(MakeParameter("@TestGroup", TestGroup));
-			sda.Fill(dt, "temp");
-			int Count = dt.Tables[0].Rows.Count;
+			sda.Fill(ds, "temp");
+			int Count = ds.Tables[0].Rows.Count;
 			if (Count > 0)
 			{
-				string TestType = dt.Tables[0].Rows[0][0].ToString();
+				string TestType = ds.Tables[0].Rows[0][0].ToString();
 				// TEST_TYPE holds several types separated by '|'. Null means the group was not
 				// found.
 				string[] TestTypes = TestType.Split('|');
