@@ -20,17 +20,17 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             // null never counts as a number.
             try
             {
-                System.Text.RegularExpressions.Regex reg1 = new System.Text.RegularExpressions.Regex(@"[^0-9.-]");
-                System.Text.RegularExpressions.Regex reg2 = new System.Text.RegularExpressions.Regex(@"[0-9]*[.][0-9]*[.][0-9]*");
-                System.Text.RegularExpressions.Regex reg3 = new System.Text.RegularExpressions.Regex(@"[0-9]*[-][0-9]*[-][0-9]*");
-                string rg11 = @"^([-]|[.]|[-.]|[0-9])[0-9]*[.]*[0-9]+$";//包括正负小数
-                string rg2 = @"^([-]|[0-9])[0-9]*$";               //包括正负整数
-                System.Text.RegularExpressions.Regex reg4 = new System.Text.RegularExpressions.Regex("(" + rg11 + ")|(" + rg2 + ")");
+                System.Text.RegularExpressions.Regex regInvalidChar = new System.Text.RegularExpressions.Regex(@"[^0-9.-]");
+                System.Text.RegularExpressions.Regex regTwoDots = new System.Text.RegularExpressions.Regex(@"[0-9]*[.][0-9]*[.][0-9]*");
+                System.Text.RegularExpressions.Regex regTwoDashes = new System.Text.RegularExpressions.Regex(@"[0-9]*[-][0-9]*[-][0-9]*");
+                string strDecimal = @"^([-]|[.]|[-.]|[0-9])[0-9]*[.]*[0-9]+$";//包括正负小数
+                string strInteger = @"^([-]|[0-9])[0-9]*$";               //包括正负整数
+                System.Text.RegularExpressions.Regex regNumber = new System.Text.RegularExpressions.Regex("(" + strDecimal + ")|(" + strInteger + ")");
                 // Rejects any character other than digits, '.' or '-', two or more dots, or two or
                 // more dashes, then requires the whole string to match a signed decimal or signed
                 // integer pattern. "-3.5" and "12" pass, while "1.2.3", "3-4-5" and "1e5" fail. An
                 // empty string fails the final pattern.
-                if (reg1.IsMatch(strNumber) || reg2.IsMatch(strNumber) || reg3.IsMatch(strNumber) || !(reg4.IsMatch(strNumber)))
+                if (regInvalidChar.IsMatch(strNumber) || regTwoDots.IsMatch(strNumber) || regTwoDashes.IsMatch(strNumber) || !(regNumber.IsMatch(strNumber)))
                     return false;
                 else
                     return true;
@@ -63,7 +63,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
         /// </summary>
         private string GetTerminalCode()
         {
-            string strTestInfo = "";
+            string strTerminalCode = "";
             string strMachineName = Environment.MachineName;
             // Gives the first matching ID for this machine's name, or "" when the machine is not
             // registered. GetString assumes the ID column is a string type; any other type makes
@@ -71,11 +71,11 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             sda.SelectCommand.CommandText = "SELECT ID,NAME FROM TB_SYSTEM_TERMINAL WHERE NAME='" + EscapeSqlString(strMachineName) + "'";
             System.Data.SqlClient.SqlDataReader sqlReader = sda.SelectCommand.ExecuteReader();
             if (sqlReader.Read())
-                strTestInfo = sqlReader.GetString(0);
+                strTerminalCode = sqlReader.GetString(0);
             // The reader must be closed before sda's command runs again. The shared command and
             // its connection cannot run a second reader while one is open.
             sqlReader.Close();
-            return strTestInfo;
+            return strTerminalCode;
         }
 
         /// <summary>
@@ -92,9 +92,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             {
                 // A DBNull value is not null, so a NULL parameter comes back as DBNull.ToString(),
                 // which is "". A missing code also returns "".
-                object obj = sqlreader.GetValue(0);
-                if (obj != null)
-                    strValue = obj.ToString();
+                object value = sqlreader.GetValue(0);
+                if (value != null)
+                    strValue = value.ToString();
             }
             sqlreader.Close();
             return strValue;
@@ -125,25 +125,23 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             else
             {
                 Report prt = new Report();
-                string strprinterName = "SumDataReport.rpt";
-                string strReportSource = "";
+                string strReportSource = "SumDataReport.rpt";
+                string strprinterName = "";
                 // An explicit page ID selects the report file directly. When it is empty, the
                 // settings for group -1 supply the report source, printer and page ID instead.
-                // Note that the out arguments here are in a different order than in
-                // PrintOrderReport.
                 if (PageID != "")
-                    strprinterName = GetPagePath(PageID);
+                    strReportSource = GetPagePath(PageID);
                 else
-                    GetPrinterAndReport(-1, out strReportSource, out strprinterName, out PageID);
+                    GetPrinterAndReport(-1, out strprinterName, out strReportSource, out PageID);
                 // Page info is looked up with PageID after the else branch may have filled it in,
                 // so this must stay after the branch above.
-                strprinterName = ReportPath + strprinterName;
+                strReportSource = ReportPath + strReportSource;
                 string strPageSize = "";
-                string strBottomMargin = "";
-                string strTopMargin = "";
-                string strPageType = "";
-                GetPageInfo(PageID, out strPageSize, out strBottomMargin, out strTopMargin, out strPageType);
-                strRuslt = prt.previewReport(strprinterName, dstReport, strReportSource, strPageSize, "", "", strPageType, ShowEnable);
+                string strPageWidth = "";
+                string strPageHeight = "";
+                string strPageOrientation = "";
+                GetPageInfo(PageID, out strPageSize, out strPageWidth, out strPageHeight, out strPageOrientation);
+                strRuslt = prt.previewReport(strReportSource, dstReport, strprinterName, strPageSize, "", "", strPageOrientation, ShowEnable);
                 return strRuslt;
             }
         }
@@ -309,8 +307,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 string strprinterName = "";
                 string strReportSource = "";
                 string strPageID = "";
-                // The out order here is printer, report source, then page ID. This differs from
-                // other calls of the same overload.
+                // The out order here is printer, report source, then page ID.
                 GetPrinterAndReport(-4, out strprinterName, out strReportSource, out strPageID);
                 Report prt = new Report();
                 strReportSource = ReportPath + strReportSource;
@@ -355,19 +352,19 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                     // Page group -15 selects the printer and report settings for the validate
                     // list. The initial file name is overwritten by GetPrinterAndReport.
                     string strPageID = "-15";
-                    string strprinterName = "ValidateListReport.rpt";
-                    string strReportSource = "";
-                    GetPrinterAndReport(Convert.ToInt32(strPageID), out strReportSource, out strprinterName, out strPageID);
-                    strprinterName = ReportPath + strprinterName;
-                    if (System.IO.File.Exists(strprinterName))
+                    string strReportSource = "ValidateListReport.rpt";
+                    string strprinterName = "";
+                    GetPrinterAndReport(Convert.ToInt32(strPageID), out strprinterName, out strReportSource, out strPageID);
+                    strReportSource = ReportPath + strReportSource;
+                    if (System.IO.File.Exists(strReportSource))
                     {
                         string strPageSize = "";
-                        string strBottomMargin = "";
-                        string strTopMargin = "";
-                        string strPageType = "";
-                        GetPageInfo(strPageID, out strPageSize, out strBottomMargin, out strTopMargin, out strPageType);
+                        string strPageWidth = "";
+                        string strPageHeight = "";
+                        string strPageOrientation = "";
+                        GetPageInfo(strPageID, out strPageSize, out strPageWidth, out strPageHeight, out strPageOrientation);
                         Report prt = new Report();
-                        ret = prt.previewReport(strprinterName, dtSet, strReportSource, strPageSize, strTopMargin, strBottomMargin, strPageType, inShowEnable);
+                        ret = prt.previewReport(strReportSource, dtSet, strprinterName, strPageSize, strPageHeight, strPageWidth, strPageOrientation, inShowEnable);
                         prt.Dispose();
                     }
                     else
@@ -542,38 +539,38 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
         public string str_PrintBatchReport(string[] strPrintCons, ref System.Collections.ArrayList S_No, ref System.Collections.ArrayList T_No, ref System.Collections.ArrayList Null_No, int intShow)
         {
             //创建临时DataSet
-            DataSet dtTable = new DataSet();
-            string strTestInfo = "0";
-            dtTable = data_GetBatchPrintData(strPrintCons);
-            if (dtTable == null)
+            DataSet dsResult = new DataSet();
+            string strResult = "0";
+            dsResult = data_GetBatchPrintData(strPrintCons);
+            if (dsResult == null)
                 return "82004";
 
-            // strPrintCons[2] and [6] are passed to void_Check_Print along with the three lists.
+            // strPrintCons[2] and [6] are passed to bool_Check_Print along with the three lists.
             // Those lists are ref parameters and may be filled for the caller.
-            void_Check_Print(ref dtTable, strPrintCons[2], strPrintCons[6], ref S_No, ref T_No, ref Null_No);
+            bool_Check_Print(ref dsResult, strPrintCons[2], strPrintCons[6], ref S_No, ref T_No, ref Null_No);
 
             //通过检验小组名称、报表文件存放根目录和检验小组与报表的设定规则，确定打印机名称和报表文件名
             //保证预览模式只显示相同的样式（报表文件名）的表格
-            DataRow[] Row_Array = dtTable.Tables["TB_TEST_INFO"].Select();
-            string[] strPageName_Array = new string[Row_Array.Length];
+            DataRow[] Row_Array = dsResult.Tables["TB_TEST_INFO"].Select();
+            string[] strPagePath_Array = new string[Row_Array.Length];
             string[] strPageID_Array = new string[Row_Array.Length];
-            string[] strReport_Array = new string[Row_Array.Length];
+            string[] strPrinter_Array = new string[Row_Array.Length];
             for (int i = 0; i < Row_Array.Length; i++)
             {
                 string strInstrument;
-                string strInsCode;
-                byte strPageID;
-                string strPageId;
+                string strPrinter;
+                byte bPageID;
+                string strPagePath;
                 int flgType;
                 strInstrument = GetInstrument(Row_Array[i]["SAMPLE_ID"].ToString(), Row_Array[i]["SAMPLE_CODE"].ToString(), Row_Array[i]["TEST_DATE"].ToString(), Row_Array[i]["TEST_GROUP"].ToString(), out flgType);
                 // With no instrument found, flgType is forced to 2 before choosing the printer and
                 // report.
                 if (strInstrument == null || strInstrument.Equals(""))
                     flgType = 2;
-                GetPrinterAndReport(Row_Array[i]["TEST_GROUP"].ToString(), strInstrument, out strInsCode, out strPageId, out strPageID, flgType);
-                strPageName_Array[i] = strPageId;
-                strPageID_Array[i] = strPageID.ToString();
-                strReport_Array[i] = strInsCode;
+                GetPrinterAndReport(Row_Array[i]["TEST_GROUP"].ToString(), strInstrument, out strPrinter, out strPagePath, out bPageID, flgType);
+                strPagePath_Array[i] = strPagePath;
+                strPageID_Array[i] = bPageID.ToString();
+                strPrinter_Array[i] = strPrinter;
                 string strSql = "";
                 // Each sample is flagged as printed by osp_Sample_Set_PrintFlg with '1' while the
                 // loop runs. This happens before any preview or print, so a failed print still
@@ -588,21 +585,21 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             }
             //将相同的报表文件区分出来......
             System.Collections.ArrayList Page_Array = new System.Collections.ArrayList();//样式名(仅名称)
-            System.Collections.ArrayList Report_Array = new System.Collections.ArrayList();//报表文件名(仅名称)
-            System.Collections.ArrayList Page_ID = new System.Collections.ArrayList();//样式名(附路径信息)
+            System.Collections.ArrayList Printer_Array = new System.Collections.ArrayList();//打印机名称
+            System.Collections.ArrayList Page_Path = new System.Collections.ArrayList();//样式名(附路径信息)
             //过滤相同的报表文件并保存......
             for (int i = 0; i < strPageID_Array.Length; i++)
             {
-                // Entries are de-duplicated by page ID, keeping the first sample's page name and
-                // report for each. Each distinct layout is then previewed once, over the full
+                // Entries are de-duplicated by page ID, keeping the first sample's page path and
+                // printer for each. Each distinct layout is then previewed once, over the full
                 // dataset.
                 if (Page_Array.Contains(strPageID_Array[i]))
                 { }
                 else
                 {
                     Page_Array.Add(strPageID_Array[i]);
-                    Page_ID.Add(strPageName_Array[i]);
-                    Report_Array.Add(strReport_Array[i]);
+                    Page_Path.Add(strPagePath_Array[i]);
+                    Printer_Array.Add(strPrinter_Array[i]);
                 }
             }
 
@@ -611,18 +608,18 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             {
                 //设置打印机名称和报表文件名
                 Report prt = new Report();
-                string strSource = Convert.ToString(Page_ID[i]);
+                string strSource = Convert.ToString(Page_Path[i]);
                 strSource = ReportPath + strSource;
                 string strPageSize = "";
-                string strBottomMergin = "";
-                string strTopMergin = "";
-                string strPageType = "";
-                GetPageInfo(Convert.ToString(Page_Array[i]), out strPageSize, out strBottomMergin, out strTopMergin, out strPageType);
+                string strPageWidth = "";
+                string strPageHeight = "";
+                string strPageOrientation = "";
+                GetPageInfo(Convert.ToString(Page_Array[i]), out strPageSize, out strPageWidth, out strPageHeight, out strPageOrientation);
                 // Only the last previewReport result is returned. Earlier results are overwritten.
-                strTestInfo = prt.previewReport(strSource, dtTable, Convert.ToString(Report_Array[i]), strPageSize, strTopMergin, strBottomMergin, strPageType, intShow);
+                strResult = prt.previewReport(strSource, dsResult, Convert.ToString(Printer_Array[i]), strPageSize, strPageHeight, strPageWidth, strPageOrientation, intShow);
             }
 
-            return strTestInfo;
+            return strResult;
         }
 
         /// <summary>
@@ -633,7 +630,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
         private DataSet data_GetBatchPrintData(string[] strPrintCons)
         {
             //创建临时DataSet
-            DataSet dtTable = new DataSet();
+            DataSet dsResult = new DataSet();
 
             //SQL语句
             string strs = "";
@@ -661,12 +658,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             sda.SelectCommand.CommandText = strs;
             // These batch queries are allowed 300 seconds instead of the default 30.
             sda.SelectCommand.CommandTimeout = 300;
-            sda.Fill(dtTable, "TB_TEST_INFO");
+            sda.Fill(dsResult, "TB_TEST_INFO");
             //数据样本数检验
-            if (dtTable.Tables["TB_TEST_INFO"].Rows.Count == 0)
+            if (dsResult.Tables["TB_TEST_INFO"].Rows.Count == 0)
                 return null;
             //转换年龄
-            foreach (System.Data.DataRow dr in dtTable.Tables["TB_TEST_INFO"].Rows)
+            foreach (System.Data.DataRow dr in dsResult.Tables["TB_TEST_INFO"].Rows)
                 dr["REC_AGE"] = RealAge(dr["REC_AGE"].ToString());
 
             //获取检查项目结果
@@ -683,9 +680,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 
             sda.SelectCommand.CommandText = strs;
             sda.SelectCommand.CommandTimeout = 300;
-            sda.Fill(dtTable, "TB_UF_ITEM_RESULT");
+            sda.Fill(dsResult, "TB_UF_ITEM_RESULT");
             //数据样本数检验
-            if (dtTable.Tables["TB_UF_ITEM_RESULT"].Rows.Count == 0)
+            if (dsResult.Tables["TB_UF_ITEM_RESULT"].Rows.Count == 0)
                 return null;
 
             //获取附加说明信息
@@ -702,7 +699,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 
             sda.SelectCommand.CommandText = strs;
             sda.SelectCommand.CommandTimeout = 300;
-            sda.Fill(dtTable, "TB_TODAY_SAMPLE_ADDT_RESULT");
+            sda.Fill(dsResult, "TB_TODAY_SAMPLE_ADDT_RESULT");
 
             //获取样本检验状态
             strs = "osp_GetPrintSampleStatus";
@@ -718,26 +715,26 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 
             sda.SelectCommand.CommandText = strs;
             sda.SelectCommand.CommandTimeout = 300;
-            sda.Fill(dtTable, "TB_TODAY_TEST_STATUS");
+            sda.Fill(dsResult, "TB_TODAY_TEST_STATUS");
 
             //添加报告页需要的医院信息列
             System.Data.DataTable tbHospital;
-            foreach (System.Data.DataRow dr in dtTable.Tables["TB_TEST_INFO"].Rows)
+            foreach (System.Data.DataRow dr in dsResult.Tables["TB_TEST_INFO"].Rows)
             {
                 string id = dr["SAMPLE_ID"].ToString();
                 string sampleCode = dr["SAMPLE_CODE"].ToString();
                 // TEST_DATE is normalised to "yyyy-MM-dd HH:mm:ss" before building the header
                 // table. A value that cannot be parsed throws here.
-                string dt = Convert.ToDateTime(dr["TEST_DATE"].ToString()).ToString("yyyy-MM-dd HH:mm:ss");
+                string testDate = Convert.ToDateTime(dr["TEST_DATE"].ToString()).ToString("yyyy-MM-dd HH:mm:ss");
                 string testGroup = dr["TEST_GROUP"].ToString();
 
-                tbHospital = MakeHospitalInfoTable(id, sampleCode, dt, testGroup);
+                tbHospital = MakeHospitalInfoTable(id, sampleCode, testDate, testGroup);
 
                 // Merge folds each sample's hospital info table into the dataset. Tables with the
                 // same name accumulate rows, giving one header row per sample.
-                dtTable.Merge(tbHospital);
+                dsResult.Merge(tbHospital);
             }
-            return dtTable;
+            return dsResult;
         }
         #endregion
     }

@@ -277,20 +277,20 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			string RetErrNo = "0";
             try
             {
-                DataSet reportdt = new DataSet();
+                DataSet dsReport = new DataSet();
                 string sReportPath = "";
                 string DefaultPrinter = "";
                 sReportPath = "Report_TodayQC.rpt";
                 //建立报表表头数据
-                reportdt.Tables.Add(MakeTodayQC(StatisticDataTable));
+                dsReport.Tables.Add(MakeTodayQC(StatisticDataTable));
                 // Both tables go into one DataSet, so their names TodayQC and TodayQCHead must be
                 // different.
-                reportdt.Tables.Add(MakeTodayQCHead(values));
+                dsReport.Tables.Add(MakeTodayQCHead(values));
                 sReportPath = ReportPath + sReportPath;
                 if (File.Exists(sReportPath))
                 {
                     Report report = new Report();
-                    RetErrNo = report.previewReport(sReportPath, reportdt, DefaultPrinter, "", "", "", "", 0);
+                    RetErrNo = report.previewReport(sReportPath, dsReport, DefaultPrinter, "", "", "", "", 0);
                 }
                 else
                 {
@@ -429,30 +429,30 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			try
 			{
 				//建立报表
-				DataSet reportdt=new DataSet();
-				reportdt=FillData_QC_Losectl(inTEST_GROUP,inSAMPLE_ID,inTestDate,inTEST_TIME,inInstrument,inItemCodes);
-				if (reportdt!=null)
+				DataSet dsReport=new DataSet();
+				dsReport=FillData_QC_Losectl(inTEST_GROUP,inSAMPLE_ID,inTestDate,inTEST_TIME,inInstrument,inItemCodes);
+				if (dsReport!=null)
 				{
-					string iItemType="-13";  
+					string sPageID="-13";  
 					string sReportPath="Report_LoseQC.rpt";
 					string sDefaultPrinter="";
-                    // The type code comes back through iItemType and then picks the page settings
+                    // The page ID comes back through sPageID and then picks the page settings
                     // below; the literal path set above is overwritten by this call.
-                    GetPrinterAndReport(Convert.ToInt32(iItemType), out sDefaultPrinter, out sReportPath, out iItemType);
+                    GetPrinterAndReport(Convert.ToInt32(sPageID), out sDefaultPrinter, out sReportPath, out sPageID);
 
 					sReportPath=ReportPath+sReportPath;
 					if (File.Exists(sReportPath))
 					{
 						//获得页面纸张参数
+						string sPageSize="";
 						string sPageWidth="";
 						string sPageHeight="";
-						string sCrosspage="";
-						string sLandscape="";
-						GetPageInfo(iItemType,out sPageWidth,out sPageHeight,out sCrosspage,out sLandscape);
+						string sPageOrientation="";
+						GetPageInfo(sPageID,out sPageSize,out sPageWidth,out sPageHeight,out sPageOrientation);
 						
 						//打印加载成功
 						Report report=new Report();
-						RetErrNo=report.previewReport(sReportPath,reportdt,sDefaultPrinter,sPageWidth,sCrosspage,sPageHeight,sLandscape,inShowEnable);
+						RetErrNo=report.previewReport(sReportPath,dsReport,sDefaultPrinter,sPageSize,sPageHeight,sPageWidth,sPageOrientation,inShowEnable);
 						report.Dispose();
 					}
 					else
@@ -467,9 +467,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					RetErrNo="82002";
 				}
 
-				// If reportdt were null the 82002 branch would be reached and this call would
+				// If dsReport were null the 82002 branch would be reached and this call would
 				// throw, so the caller would get an exception message instead of "82002".
-				reportdt.Dispose();
+				dsReport.Dispose();
 				return RetErrNo;
 			}
 			catch(Exception myException)
@@ -589,20 +589,20 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					//取得报表路径
 					string sReportPath="";
 					string Printer="";				
-					string iReportType="";
-                    // Report type -3 selects the control chart template and printer; the type code
+					string sPageID="";
+                    // Report type -3 selects the control chart template and printer; the page ID
                     // returned picks the page settings.
-                    GetPrinterAndReport(-3, out Printer, out sReportPath, out iReportType);
+                    GetPrinterAndReport(-3, out Printer, out sReportPath, out sPageID);
 					sReportPath=ReportPath+sReportPath;
 
                     Report report = new Report();	
 					//获得页面纸张参数
+					string PageSize;
 					string PageWidth;
 					string PageHeight;
-					string sCrosspage;
-					string sLandscape;
-					GetPageInfo(iReportType,out PageWidth,out PageHeight,out sCrosspage,out sLandscape);
-					string RetErrNO=report.previewReport(sReportPath,DTSet,Printer,PageWidth,sCrosspage,PageHeight,sLandscape,ShowEnable);
+					string PageOrientation;
+					GetPageInfo(sPageID,out PageSize,out PageWidth,out PageHeight,out PageOrientation);
+					string RetErrNO=report.previewReport(sReportPath,DTSet,Printer,PageSize,PageHeight,PageWidth,PageOrientation,ShowEnable);
 					// Anything other than "0" from previewReport counts as failure.
 					if (RetErrNO!="0")
 					{

@@ -42,13 +42,13 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			{
 				foreach(DataRow dr in ds.Tables[0].Rows)
 				{
-					string aa;
-					aa=dr["RESULT_MES1"].ToString();
-					if(! aa.Equals(string.Empty))
+					string strMessage;
+					strMessage=dr["RESULT_MES1"].ToString();
+					if(! strMessage.Equals(string.Empty))
 					{
 						// Each '^' splits the remark into separate report lines; "a^b" gives two
 						// rows with the same RESULT_NAME, and "a^" gives "a" plus an empty line.
-						string []strArray=aa.Split('^');
+						string []strArray=strMessage.Split('^');
 						for(int j=0;j<strArray.Length;j++)
 						{
 							DataRow dr1;
@@ -60,10 +60,10 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					}
 					// RESULT_MES2 lines follow the RESULT_MES1 lines of the same row, so the
 					// remark reads in that order.
-					aa=dr["RESULT_MES2"].ToString();
-					if(! aa.Equals(string.Empty))
+					strMessage=dr["RESULT_MES2"].ToString();
+					if(! strMessage.Equals(string.Empty))
 					{
-						string []strArray=aa.Split('^');
+						string []strArray=strMessage.Split('^');
 						for(int j=0;j<strArray.Length;j++)
 						{
 							DataRow dr1;
@@ -176,12 +176,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					if (PageID!="") PageID=GetPagePath(PageID);
 					else GetPrinterAndReport(-6,out prtName,out rptName,out PageID);
 					rptName=ReportPath+rptName;
-					string UseLogo="";
-					string Watermark="";
-					string PageHeader="";
-					string PageFooter="";
-					GetPageInfo(PageID,out UseLogo,out PageHeader,out Watermark,out PageFooter);
-					Ret=pc.previewReport(rptName,ds,prtName,UseLogo,"","",PageFooter,ShowEnable);
+					string PageSize="";
+					string PageHeight="";
+					string PageWidth="";
+					string PageOrientation="";
+					GetPageInfo(PageID,out PageSize,out PageWidth,out PageHeight,out PageOrientation);
+					Ret=pc.previewReport(rptName,ds,prtName,PageSize,"","",PageOrientation,ShowEnable);
 					// previewReport returns "0" on success; any other code is passed back to the
 					// caller unchanged.
 					if (Ret!="0") return Ret;
@@ -278,11 +278,11 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			}
 			// The limit columns are added after the merge so that today's rows get them too, and
 			// before the item filter so every row is looked up once.
-			DataTable dt1=ds.Tables["TB_RESULT"];
-			MakeTB_RESULT(ref dt1);
+			DataTable dtResult=ds.Tables["TB_RESULT"];
+			MakeTB_RESULT(ref dtResult);
 			// An empty ItemCode keeps every item; any other value keeps only that item's rows.
 			if(ItemCode!="")
-				SelectItemCode(ItemCode,dt1);
+				SelectItemCode(ItemCode,dtResult);
 			da.SelectCommand.Parameters.Clear();
 			da.SelectCommand.CommandText="select PATIENT_ID,NAME PATIENT_NAME,REC_AGE,GENDER from TB_PATIENT where PATIENT_ID=@PatientID";
 			da.SelectCommand.Parameters.AddWithValue("@PatientID",PatientID??"");
@@ -301,7 +301,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             ds.Tables.Add(MakeHospitalInfoTable());
 			ds.Tables.Add(dt);
 			da.Dispose();
-			dt1.Dispose();
+			dtResult.Dispose();
 			return ds;
 		}
 
@@ -466,12 +466,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 				if (File.Exists(rptName))
 				{
 					Report pc=new Report();
-                    string useLogo = "";
-					string watermark="";
-					string pageHeader="";
-					string pageFooter="";
-					GetPageInfo(PageID,out useLogo,out pageHeader,out watermark,out pageFooter);
-					Ret=pc.previewReport(rptName,dsStatistic,prtName,useLogo,"","",pageFooter,0);
+                    string pageSize = "";
+					string pageHeight="";
+					string pageWidth="";
+					string pageOrientation="";
+					GetPageInfo(PageID,out pageSize,out pageWidth,out pageHeight,out pageOrientation);
+					Ret=pc.previewReport(rptName,dsStatistic,prtName,pageSize,"","",pageOrientation,0);
 					return Ret;
 				}
 				else return "81001";
@@ -653,12 +653,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 				if (File.Exists(rptName))
 				{
 					Report pc=new Report();
-                    string useLogo = "";
-					string watermark="";
-					string pageHeader="";
-					string pageFooter="";
-					GetPageInfo(pageID, out useLogo, out pageHeader, out watermark, out pageFooter); 
-					Ret=pc.previewReport(rptName,dsStatistic,prtName,useLogo,"","",pageFooter,0);
+                    string pageSize = "";
+					string pageHeight="";
+					string pageWidth="";
+					string pageOrientation="";
+					GetPageInfo(pageID, out pageSize, out pageWidth, out pageHeight, out pageOrientation); 
+					Ret=pc.previewReport(rptName,dsStatistic,prtName,pageSize,"","",pageOrientation,0);
 					return Ret;
 				}
 				else return "81001";
@@ -702,14 +702,14 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 					else GetPrinterAndReport(-3,out prtName,out rptName,out PageID);
 					rptName=ReportPath+rptName;
 					Report pc=new Report();
-					string UseLogo;
-					string Watermark;
-					string PageHeader;
-					string PageFooter;
-					GetPageInfo(PageID,out UseLogo,out PageHeader,out Watermark,out PageFooter);
-					// Unlike the other reports, QC also passes the watermark and page header, and
+					string PageSize;
+					string PageHeight;
+					string PageWidth;
+					string PageOrientation;
+					GetPageInfo(PageID,out PageSize,out PageWidth,out PageHeight,out PageOrientation);
+					// Unlike the other reports, QC also passes the page height and width, and
 					// any error becomes false.
-					if(pc.previewReport(rptName,dsCQC,prtName,UseLogo,Watermark,PageHeader,PageFooter,ShowEnable)!="0") return false;
+					if(pc.previewReport(rptName,dsCQC,prtName,PageSize,PageHeight,PageWidth,PageOrientation,ShowEnable)!="0") return false;
 					return true;
 				}
 				else return false;

@@ -179,9 +179,9 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			da.SelectCommand.Parameters.AddRange(parameters.ToArray());
 
 			// Dataset
-			DataSet dt = new DataSet();
-			da.Fill(dt, "TB_SAMPLE_LIST");
-			return dt;
+			DataSet ds = new DataSet();
+			da.Fill(ds, "TB_SAMPLE_LIST");
+			return ds;
 		}
 
 		/// <summary> 打印工作单。 </summary>
@@ -217,9 +217,8 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			string PageHeight = "";
 			string PageWidth = "";
 			string PageOrientation = "";
-			// The out parameters are passed as Height then Width, but GetPageInfo declares them as
-			// Width then Height. Only PageSize and PageOrientation are used below.
-			GetPageInfo(PageID, out PageSize, out PageHeight, out PageWidth, out PageOrientation);
+			// Only PageSize and PageOrientation are used below.
+			GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
 
 			// resultSource is null when no rows matched, and it is passed on as it is.
 			resultStatus = reports.previewReport(PageSource, resultSource, Printer, PageSize, "", "", PageOrientation, 0);
@@ -295,7 +294,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 				" FROM TB_ORDER_TEST LEFT JOIN TB_GENERAL_ITEM_PROPERTY " +
 				"ON TB_ORDER_TEST.SET_ITEM_CODE=TB_GENERAL_ITEM_PROPERTY.ITEM_CODE " + wherestr;
 
-			DataSet dt = new DataSet();
+			DataSet ds = new DataSet();
 			try
 			{
 				sda.SelectCommand.CommandText = sql;
@@ -319,17 +318,17 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 						sda.SelectCommand.Parameters.Add(MakeParameter("@SampleID" + i, SampleIDs[i]));
 				}
 
-				sda.Fill(dt, "TB_SAMPLE_LIST");
+				sda.Fill(ds, "TB_SAMPLE_LIST");
 				// An empty result returns null instead of an empty set, so callers have to check
 				// for null.
-				if (dt.Tables["TB_SAMPLE_LIST"].Rows.Count > 0)
+				if (ds.Tables["TB_SAMPLE_LIST"].Rows.Count > 0)
 				{
-					if (dt.Tables["TB_SAMPLE_LIST"].Rows.Count > 0)
-						this.MakeDisplayValue(dt.Tables["TB_SAMPLE_LIST"]);
+					if (ds.Tables["TB_SAMPLE_LIST"].Rows.Count > 0)
+						this.MakeDisplayValue(ds.Tables["TB_SAMPLE_LIST"]);
 					else
 						return null;
-					dt.Tables.Add(MakeHospitalInfoTable(TestGroup, StartTime, EndTime, DateToday, Tester));
-					return dt;
+					ds.Tables.Add(MakeHospitalInfoTable(TestGroup, StartTime, EndTime, DateToday, Tester));
+					return ds;
 				}
 				else
 					return null;
@@ -553,75 +552,75 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 			string resultAge="";
 			if(Age !="")
 			{
-				int Age1;
-				int Age2;
-				int Age3;
-				int Age4;
-				int Age5;
+				int Years;
+				int Months;
+				int Days;
+				int Hours;
+				int Minutes;
 				try
 				{
-					Age1 =Convert.ToInt16(Age.Substring(0,3));
+					Years =Convert.ToInt16(Age.Substring(0,3));
 				}
 				catch
 				{
-					Age1 =0;
+					Years =0;
 				}
 
 				try
 				{
-					Age2 =Convert.ToInt16(Age.Substring(3,2));
+					Months =Convert.ToInt16(Age.Substring(3,2));
 				}
 				catch
 				{
-					Age2 =0;
+					Months =0;
 				}
 				try
 				{
-					Age3 =Convert.ToInt16(Age.Substring(5,2));
+					Days =Convert.ToInt16(Age.Substring(5,2));
 				}
 				catch
 				{
-					Age3 =0;
+					Days =0;
 				}
 				try
 				{
-					Age4 =Convert.ToInt16(Age.Substring(7,2));
+					Hours =Convert.ToInt16(Age.Substring(7,2));
 				}
 				catch
 				{
-					Age4 =0;
+					Hours =0;
 				}
 				try
 				{
-					Age5 =Convert.ToInt16(Age.Substring(9,2));
+					Minutes =Convert.ToInt16(Age.Substring(9,2));
 				}
 				catch
 				{
-					Age5 =0;
+					Minutes =0;
 				}
-				if(Age1!=0)
+				if(Years!=0)
 				{
-					resultAge = Age1 + "岁";
+					resultAge = Years + "岁";
 					return resultAge;
 				}
-				if(Age2!=0)
+				if(Months!=0)
 				{
-					resultAge = Age2 + "月";
+					resultAge = Months + "月";
 					return resultAge;
 				}
-				if(Age3!=0)
+				if(Days!=0)
 				{
-					resultAge = Age3 + "天";
+					resultAge = Days + "天";
 					return resultAge;
 				}
-				if(Age4!=0)
+				if(Hours!=0)
 				{
-					resultAge = Age4 + "小时";
+					resultAge = Hours + "小时";
 					return resultAge;
 				}
-				if(Age5!=0)
+				if(Minutes!=0)
 				{
-					resultAge = Age5 + "分钟";
+					resultAge = Minutes + "分钟";
 					return resultAge;
 				}
 			}
@@ -907,16 +906,16 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 		/// <returns></returns>
 		private string[] GetTestType(string TestGroup)
 		{
-			DataSet dt = new DataSet();
+			DataSet ds = new DataSet();
 			string sql = "SELECT TEST_TYPE FROM TB_TEST_GROUP WHERE GROUP_ID=@TestGroup";
 			sda.SelectCommand.CommandText = sql;
 			sda.SelectCommand.Parameters.Clear();
 			sda.SelectCommand.Parameters.Add(MakeParameter("@TestGroup", TestGroup));
-			sda.Fill(dt, "temp");
-			int Count = dt.Tables[0].Rows.Count;
+			sda.Fill(ds, "temp");
+			int Count = ds.Tables[0].Rows.Count;
 			if (Count > 0)
 			{
-				string TestType = dt.Tables[0].Rows[0][0].ToString();
+				string TestType = ds.Tables[0].Rows[0][0].ToString();
 				// TEST_TYPE holds several types separated by '|'. Null means the group was not
 				// found.
 				string[] TestTypes = TestType.Split('|');

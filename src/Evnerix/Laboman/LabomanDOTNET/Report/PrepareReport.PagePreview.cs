@@ -85,12 +85,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                                 // Convert.ToDateTime parses the text with the current culture, so
                                 // the date format must round-trip through ToString on the same
                                 // machine.
-                                DateTime date1 = Convert.ToDateTime(myds.Tables["QC"].Rows[0]["Test_Date"].ToString());
+                                DateTime startDate = Convert.ToDateTime(myds.Tables["QC"].Rows[0]["Test_Date"].ToString());
                                 // The QC preview covers three months from the midnight of the
                                 // first result's test date, e.g. a test on 2023-01-15 14:30 gives
                                 // a range up to 2023-04-15 00:00.
-                                DateTime date2 = date1.Date.AddMonths(3);
-                                if (PrintHQCReport(myds.Tables["QC"].Rows[0]["lot_no"].ToString(), myds.Tables["QC"].Rows[0]["creator"].ToString(), date1.ToString(), date2.ToString(), null, PageID, 0))
+                                DateTime endDate = startDate.Date.AddMonths(3);
+                                if (PrintHQCReport(myds.Tables["QC"].Rows[0]["lot_no"].ToString(), myds.Tables["QC"].Rows[0]["creator"].ToString(), startDate.ToString(), endDate.ToString(), null, PageID, 0))
                                 { return "0"; }
                                 else
                                 { return "无法预览！"; }
@@ -106,8 +106,8 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                             {
                                 // SERIAL_NO of the first order row is the only key the barcode
                                 // preview needs.
-                                string InportantId = myds.Tables["code"].Rows[0]["SERIAL_NO"].ToString();
-                                if (PrintCodeReport(InportantId, PageID))
+                                string SerialNo = myds.Tables["code"].Rows[0]["SERIAL_NO"].ToString();
+                                if (PrintCodeReport(SerialNo, PageID))
                                 { return "0"; }
                                 else
                                 { return "预览条形码出错！"; }
@@ -125,7 +125,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
 
                             // The history preview always uses this fixed template and the data set
                             // as it is at this point, which holds only the PageInfo table.
-                            strPagePath = @".\ReportSource\HistoryData.rpt";
+                            strPagePath = ReportPath + "HistoryData.rpt";
                             string ReportFlg = myReport.previewReport(strPagePath, myds, "", "", "", "", "", 0);
                             return ReportFlg;
                         }
@@ -167,12 +167,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                                     // Unlike the history preview, the template here comes from the
                                     // page table and is placed under ReportPath.
                                     strPagePath = ReportPath + GetPagePath(PageID);
-                                    string FileName = "";
-                                    string MicroFileName = "";
-                                    string prnFileName = "";
-                                    string prinName = "";
-                                    GetPageInfo(PageID, out FileName, out MicroFileName, out prnFileName, out prinName);
-                                    string ReportFlg = myReport.previewReport(strPagePath, BioMicroDS, "", FileName, prnFileName, MicroFileName, prinName, 0); //预览
+                                    string PageSize = "";
+                                    string PageWidth = "";
+                                    string PageHeight = "";
+                                    string PageOrientation = "";
+                                    GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
+                                    string ReportFlg = myReport.previewReport(strPagePath, BioMicroDS, "", PageSize, PageHeight, PageWidth, PageOrientation, 0); //预览
                                     return ReportFlg;
                                 }
                             }
@@ -198,12 +198,12 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                                 {
                                     Report myReport = new Report();
                                     strPagePath = ReportPath + GetPagePath(PageID);
-                                    string FileName = "";
-                                    string MicroFileName = "";
-                                    string prnFileName = "";
-                                    string prinName = "";
-                                    GetPageInfo(PageID, out FileName, out MicroFileName, out prnFileName, out prinName);
-                                    string ReportFlg = myReport.previewReport(strPagePath, BioMicroDS, "", FileName, prnFileName, MicroFileName, prinName, 0); //预览
+                                    string PageSize = "";
+                                    string PageWidth = "";
+                                    string PageHeight = "";
+                                    string PageOrientation = "";
+                                    GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
+                                    string ReportFlg = myReport.previewReport(strPagePath, BioMicroDS, "", PageSize, PageHeight, PageWidth, PageOrientation, 0); //预览
                                     return ReportFlg; //细菌报告单  药敏报告单
                                 }
                             }
@@ -224,11 +224,11 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                                 // Columns are read by position, so they depend on the column order
                                 // sample_code, sample_id, test_date, test_group in the query
                                 // above.
-                                string WSID = myds.Tables["PreViewTable"].Rows[0][1].ToString();
+                                string sampleID = myds.Tables["PreViewTable"].Rows[0][1].ToString();
                                 string sampleCode = myds.Tables["PreViewTable"].Rows[0][0].ToString();
                                 string testDate = myds.Tables["PreViewTable"].Rows[0][2].ToString();
                                 string testGroup = myds.Tables["PreViewTable"].Rows[0][3].ToString();
-                                previewDS = FillReport(WSID, sampleCode, testDate, testGroup);
+                                previewDS = FillReport(sampleID, sampleCode, testDate, testGroup);
                                 Report myReport = new Report();
                                 // The default preview passes the page's size, height, width and
                                 // orientation as trimmed text straight from the page row.
@@ -377,16 +377,16 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             {
                 DataSet myds = new DataSet();
                 string printerName = "";
-                string ReportPath = "";
+                string ReportName = "";
                 // An empty PageID means the report, printer and page are taken from the -10
                 // setting, and PageID is overwritten with what that lookup returns.
                 if (PageID != "")
                 {
-                    ReportPath = GetPagePath(PageID);
+                    ReportName = GetPagePath(PageID);
                 }
                 else
                 {
-                    GetPrinterAndReport(-10, out printerName, out ReportPath, out PageID);
+                    GetPrinterAndReport(-10, out printerName, out ReportName, out PageID);
                 }
                 myds.Tables.Add(MakeTB_SampleRESULT_LIST(SampleDataSet));  //样本查询
 
@@ -405,16 +405,16 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 table1.Dispose();
                 // Report names are stored relative to the ReportSource folder under the working
                 // directory.
-                ReportPath = @".\ReportSource\" + ReportPath;
-                if (System.IO.File.Exists(ReportPath))
+                ReportName = ReportPath + ReportName;
+                if (System.IO.File.Exists(ReportName))
                 {
                     Report report = new Report();
-                    string FileName = "";
-                    string MicroFileName = "";
-                    string prnFileName = "";
-                    string prinName = "";
-                    GetPageInfo(PageID, out FileName, out MicroFileName, out prnFileName, out prinName);
-                    strResult = report.previewReport(ReportPath, myds, printerName, FileName, "", "", prinName, 0);
+                    string PageSize = "";
+                    string PageWidth = "";
+                    string PageHeight = "";
+                    string PageOrientation = "";
+                    GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
+                    strResult = report.previewReport(ReportName, myds, printerName, PageSize, "", "", PageOrientation, 0);
                     return strResult;
                 }
                 else return "81001";
@@ -447,7 +447,7 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             string strResult = "0";
 
             string printerName = "";
-            string ReportPath = "";
+            string ReportName = "";
 
             try
             {
@@ -458,19 +458,19 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 // A page passed in by the caller gives the template; without one, the template,
                 // printer and page come from the -5 setting.
                 if (PageID != "")
-                    ReportPath = GetPagePath(PageID);
+                    ReportName = GetPagePath(PageID);
                 else
-                    GetPrinterAndReport(-5, out printerName, out ReportPath, out PageID);//获取Report
-                ReportPath = @".\ReportSource\" + ReportPath;
-                if (System.IO.File.Exists(ReportPath))
+                    GetPrinterAndReport(-5, out printerName, out ReportName, out PageID);//获取Report
+                ReportName = ReportPath + ReportName;
+                if (System.IO.File.Exists(ReportName))
                 {
                     Report report = new Report();
-                    string FileName = "";
-                    string MicroFileName = "";
-                    string prnFileName = "";
-                    string prinName = "";
-                    GetPageInfo(PageID, out FileName, out MicroFileName, out prnFileName, out prinName);
-                   strResult = report.previewReport(ReportPath, myds, printerName, FileName, "", "", prinName,ISShow);
+                    string PageSize = "";
+                    string PageWidth = "";
+                    string PageHeight = "";
+                    string PageOrientation = "";
+                    GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
+                   strResult = report.previewReport(ReportName, myds, printerName, PageSize, "", "", PageOrientation,ISShow);
                     return strResult;
                 }
                 else
@@ -634,13 +634,13 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
                 if (inFlg == 3) ReportName = ReportName.Replace(".rpt", @"_Order.rpt");  //订单用不同格式
                 else if (inFlg == 2) ReportName = ReportName.Replace(".rpt", @"_Store.rpt");
             }
-            ReportName = @".\ReportSource\" + ReportName;
-            string FileName = "";
-            string MicroFileName = "";
-            string prnFileName = "";
-            string prinName = "";  //样本报告单
-            GetPageInfo(PageID, out FileName, out MicroFileName, out prnFileName, out prinName);
-            returnStr = myReport.previewReport(ReportName, worklist_DS, PrinterName, FileName, "", "", prinName, 0);  //预览报告单  
+            ReportName = ReportPath + ReportName;
+            string PageSize = "";
+            string PageWidth = "";
+            string PageHeight = "";
+            string PageOrientation = "";  //样本报告单
+            GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
+            returnStr = myReport.previewReport(ReportName, worklist_DS, PrinterName, PageSize, "", "", PageOrientation, 0);  //预览报告单  
 
             return returnStr;
         }
@@ -653,13 +653,13 @@ namespace Evnerix.Laboman.LabomanDOTNET.Report
             string PrinterName = "";
             string PageID = "";
             ReportName = "Report_WorkList_List.rpt";
-            ReportName = @".\ReportSource\" + ReportName;
-            string FileName = "";
-            string MicroFileName = "";
-            string prnFileName = "";
-            string prinName = "";
-            GetPageInfo(PageID, out FileName, out MicroFileName, out prnFileName, out prinName);
-            returnStr = myReport.previewReport(ReportName, sqlDS, PrinterName, FileName, "", "", prinName, 0);
+            ReportName = ReportPath + ReportName;
+            string PageSize = "";
+            string PageWidth = "";
+            string PageHeight = "";
+            string PageOrientation = "";
+            GetPageInfo(PageID, out PageSize, out PageWidth, out PageHeight, out PageOrientation);
+            returnStr = myReport.previewReport(ReportName, sqlDS, PrinterName, PageSize, "", "", PageOrientation, 0);
             return returnStr;
         }
     }
