@@ -31,7 +31,7 @@ namespace Report
 
             #region 初始化分析表
 
-            ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Rows)["1:1", System.Type.Missing]).RowHeight = 50;
+            sheet.Rows["1:1", System.Type.Missing].RowHeight = 50;
 
             r = sheet.get_Range("A1", "H1");
             r.MergeCells = true;
@@ -69,7 +69,7 @@ namespace Report
             r.VerticalAlignment = Microsoft.Office.Interop.Owc11.XlVAlign.xlVAlignCenter;
             r.HorizontalAlignment = Microsoft.Office.Interop.Owc11.XlHAlign.xlHAlignLeft;
             r.Borders.LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlContinuous;
-            ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Rows)["4:4", System.Type.Missing]).RowHeight = 30;
+            sheet.Rows["4:4", System.Type.Missing].RowHeight = 30;
 
             r = sheet.get_Range("A4", "A4");
             r.Value2 = "航行区域";
@@ -207,8 +207,8 @@ namespace Report
             // ReportDate sets the year and month used to look up and save rows. The live figures
             // use the server's getdate() instead.
             ReportDate = System.DateTime.Now.Date;
-            ((Microsoft.Office.Interop.Owc11.Range)sheet.get_Range("A2", "H2")).Value2 = ReportDate.Year.ToString() + "年" + ReportDate.Month.ToString() + "月";
-            ((Microsoft.Office.Interop.Owc11.Range)sheet.get_Range("A3", "H3")).Value2 = "填报单位：" + P_Common.GM_P_Configuration.gclsEnterprise.Unit;
+            sheet.get_Range("A2", "H2").Value2 = ReportDate.Year.ToString() + "年" + ReportDate.Month.ToString() + "月";
+            sheet.get_Range("A3", "H3").Value2 = "填报单位：" + P_Common.GM_P_Configuration.gclsEnterprise.Unit;
 
             P_DataAccess.DA_P_DataAccess da = new P_DataAccess.DA_P_DataAccess();
             da.Connection_DB = da.GetConnection(P_Common.GM_P_Configuration.gstrConnectionString);
@@ -231,10 +231,10 @@ namespace Report
             for (int col = 3; col <= 8; col++)
             {
                 for (int row = 5; row <= 10; row++)
-                    ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2 = 0;
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2 = 0;
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[18, col]).Value2 = 0;
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[25, col]).Value2 = 0;
+                    sheet.Cells[row, col].Value2 = 0;
+                sheet.Cells[11, col].Value2 = 0;
+                sheet.Cells[18, col].Value2 = 0;
+                sheet.Cells[25, col].Value2 = 0;
             }
 
             for (int row = 12; row <= 17; row++)
@@ -244,7 +244,7 @@ namespace Report
                 // the SQL CASE and the stype values that Save stores. A label that matches nothing
                 // leaves the row at zero. Only the first matching row is read, and grouping by
                 // stype gives at most one row per band.
-                dRow = DataSet_Sumcule_Area1.Tables[0].Select("sarea='内河' and stype='" + ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 2]).Value2.ToString() + "'");
+                dRow = DataSet_Sumcule_Area1.Tables[0].Select("sarea='内河' and stype='" + sheet.Cells[row, 2].Value2.ToString() + "'");
                 //有数据
                 if (dRow.Length > 0)
                 {
@@ -256,20 +256,20 @@ namespace Report
                     // 11.
                     for (int col = 3; col <= 8; col++)
                     {
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2 = dRow[0].IsNull(col - 1) ? 0 : dRow[0][col - 1];
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[18, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[18, col]).Value2) + Weighted(dRow[0], col - 1);
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 7, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 7, col]).Value2) + Weighted(dRow[0], col - 1);
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2) + Weighted(dRow[0], col - 1);
+                        sheet.Cells[row, col].Value2 = dRow[0].IsNull(col - 1) ? 0 : dRow[0][col - 1];
+                        sheet.Cells[18, col].Value2 = Convert.ToDouble(sheet.Cells[18, col].Value2) + Weighted(dRow[0], col - 1);
+                        sheet.Cells[row - 7, col].Value2 = Convert.ToDouble(sheet.Cells[row - 7, col].Value2) + Weighted(dRow[0], col - 1);
+                        sheet.Cells[11, col].Value2 = Convert.ToDouble(sheet.Cells[11, col].Value2) + Weighted(dRow[0], col - 1);
                     }
                 }
                 else
                 {
                     for (int col = 3; col <= 8; col++)
                     {
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2 = 0;
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[18, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[18, col]).Value2) + 0;
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 7, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 7, col]).Value2) + 0;
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2) + 0;
+                        sheet.Cells[row, col].Value2 = 0;
+                        sheet.Cells[18, col].Value2 = Convert.ToDouble(sheet.Cells[18, col].Value2) + 0;
+                        sheet.Cells[row - 7, col].Value2 = Convert.ToDouble(sheet.Cells[row - 7, col].Value2) + 0;
+                        sheet.Cells[11, col].Value2 = Convert.ToDouble(sheet.Cells[11, col].Value2) + 0;
                     }
                 }
 
@@ -283,7 +283,7 @@ namespace Report
             for (int row = 19; row <= 24; row++)
             {
                 RowCount += 1;
-                dRow = DataSet_Sumcule_Area2.Tables[0].Select("sarea='沿海' and stype='" + ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 2]).Value2.ToString() + "'");
+                dRow = DataSet_Sumcule_Area2.Tables[0].Select("sarea='沿海' and stype='" + sheet.Cells[row, 2].Value2.ToString() + "'");
                 //有数据
                 if (dRow.Length > 0)
                 {
@@ -291,20 +291,20 @@ namespace Report
                     // 19 to 5 and 24 to 10, and row 25 is the coastal subtotal.
                     for (int col = 3; col <= 8; col++)
                     {
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2 = dRow[0].IsNull(col - 1) ? 0 : dRow[0][col - 1];
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[25, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[25, col]).Value2) + Weighted(dRow[0], col - 1);
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 14, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 14, col]).Value2) + Weighted(dRow[0], col - 1);
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2) + Weighted(dRow[0], col - 1);
+                        sheet.Cells[row, col].Value2 = dRow[0].IsNull(col - 1) ? 0 : dRow[0][col - 1];
+                        sheet.Cells[25, col].Value2 = Convert.ToDouble(sheet.Cells[25, col].Value2) + Weighted(dRow[0], col - 1);
+                        sheet.Cells[row - 14, col].Value2 = Convert.ToDouble(sheet.Cells[row - 14, col].Value2) + Weighted(dRow[0], col - 1);
+                        sheet.Cells[11, col].Value2 = Convert.ToDouble(sheet.Cells[11, col].Value2) + Weighted(dRow[0], col - 1);
                     }
                 }
                 else
                 {
                     for (int col = 3; col <= 8; col++)
                     {
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2 = 0;
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[25, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[25, col]).Value2) + 0;
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 14, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row - 14, col]).Value2) + 0;
-                        ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[11, col]).Value2) + 0;
+                        sheet.Cells[row, col].Value2 = 0;
+                        sheet.Cells[25, col].Value2 = Convert.ToDouble(sheet.Cells[25, col].Value2) + 0;
+                        sheet.Cells[row - 14, col].Value2 = Convert.ToDouble(sheet.Cells[row - 14, col].Value2) + 0;
+                        sheet.Cells[11, col].Value2 = Convert.ToDouble(sheet.Cells[11, col].Value2) + 0;
                     }
                 }
             }
@@ -314,8 +314,8 @@ namespace Report
             // Column C of the total rows now holds age times ship count; divided by their ship
             // count (column D) it is the average age of their ships.
             foreach (int row in new int[] { 5, 6, 7, 8, 9, 10, 11, 18, 25 })
-                if (Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 4]).Value2) != 0)
-                    ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 3]).Value2 = Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 3]).Value2) / Convert.ToDouble(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 4]).Value2);
+                if (Convert.ToDouble(sheet.Cells[row, 4].Value2) != 0)
+                    sheet.Cells[row, 3].Value2 = Convert.ToDouble(sheet.Cells[row, 3].Value2) / Convert.ToDouble(sheet.Cells[row, 4].Value2);
 
             da.Dispose();
 
@@ -434,11 +434,11 @@ namespace Report
                         else
                             tempsql = sql.Replace("parameter1", "'沿海'");
 
-                        tempsql = tempsql.Replace("parameter2", "'" + ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, 2]).Value2.ToString().Replace("'", "''") + "'");
+                        tempsql = tempsql.Replace("parameter2", "'" + sheet.Cells[row, 2].Value2.ToString().Replace("'", "''") + "'");
                         for (int col = 3; col <= 8; col++)
                         {
                             string number;
-                            if (!TryFormatNumber(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[row, col]).Value2, out number))
+                            if (!TryFormatNumber(sheet.Cells[row, col].Value2, out number))
                             {
                                 MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 return;
