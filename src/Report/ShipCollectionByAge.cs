@@ -218,8 +218,8 @@ namespace Report
             // the saved figures are reloaded. The returned bool is not used.
             ExsitsReport(da, P_Common.GM_P_Configuration.gclsEnterprise.Code, ReportDate.Year, ReportDate.Month);
 
-            DataSet DataSet_Sumcule_Area1 = da.ExecuteQuery(P_Common.GM_P_Configuration.gstrConnectionString, GetDataReaderSql("内河"));
-            DataSet DataSet_Sumcule_Area2 = da.ExecuteQuery(P_Common.GM_P_Configuration.gstrConnectionString, GetDataReaderSql("沿海"));
+            DataSet inlandData = da.ExecuteQuery(P_Common.GM_P_Configuration.gstrConnectionString, GetDataReaderSql("内河"));
+            DataSet coastalData = da.ExecuteQuery(P_Common.GM_P_Configuration.gstrConnectionString, GetDataReaderSql("沿海"));
             skProgressBar.Value = 50;
 
             #region 设定内河
@@ -244,7 +244,7 @@ namespace Report
                 // the SQL CASE and the stype values that Save stores. A label that matches nothing
                 // leaves the row at zero. Only the first matching row is read, and grouping by
                 // stype gives at most one row per band.
-                dRow = DataSet_Sumcule_Area1.Tables[0].Select("sarea='内河' and stype='" + sheet.Cells[row, 2].Value2.ToString() + "'");
+                dRow = inlandData.Tables[0].Select("sarea='内河' and stype='" + sheet.Cells[row, 2].Value2.ToString() + "'");
                 //有数据
                 if (dRow.Length > 0)
                 {
@@ -283,7 +283,7 @@ namespace Report
             for (int row = 19; row <= 24; row++)
             {
                 RowCount += 1;
-                dRow = DataSet_Sumcule_Area2.Tables[0].Select("sarea='沿海' and stype='" + sheet.Cells[row, 2].Value2.ToString() + "'");
+                dRow = coastalData.Tables[0].Select("sarea='沿海' and stype='" + sheet.Cells[row, 2].Value2.ToString() + "'");
                 //有数据
                 if (dRow.Length > 0)
                 {
