@@ -79,16 +79,16 @@ namespace Report
             {
                 this.RowCount += 1;
                 sheet.get_Range("A" + Convert.ToString(loop + 5), "J" + Convert.ToString(loop + 5)).Borders.LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlContinuous;
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)1]).Value2 = Convert.ToString(loop + 1);
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)2]).Value2 = ds.Tables[0].Rows[loop][0].ToString();
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)3]).Value2 = (ds.Tables[0].Rows[loop][1].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][1].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)4]).Value2 = (ds.Tables[0].Rows[loop][2].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][2].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)5]).Value2 = (ds.Tables[0].Rows[loop][3].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][3].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)6]).Value2 = (ds.Tables[0].Rows[loop][4].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][4].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)7]).Value2 = (ds.Tables[0].Rows[loop][5].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][5].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)8]).Value2 = (ds.Tables[0].Rows[loop][6].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][6].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)9]).Value2 = (ds.Tables[0].Rows[loop][7].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][7].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)10]).Value2 = (ds.Tables[0].Rows[loop][8].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][8].ToString());
+                sheet.Cells[loop + 5, 1].Value2 = Convert.ToString(loop + 1);
+                sheet.Cells[loop + 5, 2].Value2 = ds.Tables[0].Rows[loop][0].ToString();
+                sheet.Cells[loop + 5, 3].Value2 = (ds.Tables[0].Rows[loop][1].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][1].ToString());
+                sheet.Cells[loop + 5, 4].Value2 = (ds.Tables[0].Rows[loop][2].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][2].ToString());
+                sheet.Cells[loop + 5, 5].Value2 = (ds.Tables[0].Rows[loop][3].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][3].ToString());
+                sheet.Cells[loop + 5, 6].Value2 = (ds.Tables[0].Rows[loop][4].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][4].ToString());
+                sheet.Cells[loop + 5, 7].Value2 = (ds.Tables[0].Rows[loop][5].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][5].ToString());
+                sheet.Cells[loop + 5, 8].Value2 = (ds.Tables[0].Rows[loop][6].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][6].ToString());
+                sheet.Cells[loop + 5, 9].Value2 = (ds.Tables[0].Rows[loop][7].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][7].ToString());
+                sheet.Cells[loop + 5, 10].Value2 = (ds.Tables[0].Rows[loop][8].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][8].ToString());
                 this.skProgressBar.Caption = "正在载入数据...请稍候 " + Convert.ToString(loop + 1) + " / " + ds.Tables[0].Rows.Count.ToString();
                 // Moves the bar from 50 toward 80 using integer division. With 10 rows, loop 4
                 // gives 50 + 120 / 10 = 62. The last pass stays below 80, which is set after the
@@ -130,15 +130,15 @@ namespace Report
                 // columns B to J as a quoted string literal.
                 for (int loop = 5; loop < this.RowCount; loop++)
                 {
-                    strNewSql = strSql.Replace("parameter1", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(2)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter2", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(3)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter3", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(4)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter4", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(5)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter5", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(6)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter6", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(7)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter7", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(8)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter8", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(9)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter9", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(10)]).Value2.ToString()) + "'");
+                    strNewSql = strSql.Replace("parameter1", "'" + SqlQuote(sheet.Cells[loop, 2].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter2", "'" + SqlQuote(sheet.Cells[loop, 3].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter3", "'" + SqlQuote(sheet.Cells[loop, 4].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter4", "'" + SqlQuote(sheet.Cells[loop, 5].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter5", "'" + SqlQuote(sheet.Cells[loop, 6].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter6", "'" + SqlQuote(sheet.Cells[loop, 7].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter7", "'" + SqlQuote(sheet.Cells[loop, 8].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter8", "'" + SqlQuote(sheet.Cells[loop, 9].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter9", "'" + SqlQuote(sheet.Cells[loop, 10].Value2.ToString()) + "'");
                     // Stops at the first failed insert and shows an error; the delete and any earlier
                     // inserts are then rolled back.
                     if (!da.ExecuteCommand(GM_P_Configuration.gstrConnectionString, strNewSql))

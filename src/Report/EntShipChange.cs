@@ -23,7 +23,7 @@ namespace Report
             sheet.DisplayToolbar = false;
             sheet.DisplayColumnHeadings = false;
             sheet.DisplayRowHeadings = false;
-            ((Microsoft.Office.Interop.Owc11.Range)sheet.get_Range("A1", "J1")).HorizontalAlignment = Microsoft.Office.Interop.Owc11.XlHAlign.xlHAlignCenter;
+            sheet.get_Range("A1", "J1").HorizontalAlignment = Microsoft.Office.Interop.Owc11.XlHAlign.xlHAlignCenter;
             this.RowCount = 4;
         }
 
@@ -40,7 +40,7 @@ namespace Report
             // Day 1 anchors ReportDate to the chosen month. The DateHelper range calls and Save
             // both use it later.
             this.ReportDate = new DateTime(selector.Year, selector.Month, 1);
-            ((Microsoft.Office.Interop.Owc11.Range)sheet.get_Range("A1", "J1")).Value2 = "水运企业货运运力动态表 (  " + this.ReportDate.Month.ToString() + "  月份)";
+            sheet.get_Range("A1", "J1").Value2 = "水运企业货运运力动态表 (  " + this.ReportDate.Month.ToString() + "  月份)";
             // Each output column is a correlated subquery per enterprise. The nine result columns
             // are written to sheet columns 2–10 in this order, and Save reads them back in the
             // same order. Reordering any subquery changes both the display and the stored fields.
@@ -67,22 +67,22 @@ namespace Report
             for (int i = 0; i < set.Tables[0].Rows.Count; i++)
             {
                 this.RowCount++;
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i + 5, 1]).Value2 = Convert.ToString((int)(i + 1));
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i + 5, 2]).Value2 = set.Tables[0].Rows[i][0].ToString();
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i + 5, 3]).Value2 = (set.Tables[0].Rows[i][1].ToString() == "") ? "0" : set.Tables[0].Rows[i][1].ToString();
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i + 5, 4]).Value2 = (set.Tables[0].Rows[i][2].ToString() == "") ? "0" : set.Tables[0].Rows[i][2].ToString();
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i + 5, 5]).Value2 = (set.Tables[0].Rows[i][3].ToString() == "") ? "0" : set.Tables[0].Rows[i][3].ToString();
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i + 5, 6]).Value2 = (set.Tables[0].Rows[i][4].ToString() == "") ? "0" : set.Tables[0].Rows[i][4].ToString();
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i + 5, 7]).Value2 = (set.Tables[0].Rows[i][5].ToString() == "") ? "0" : set.Tables[0].Rows[i][5].ToString();
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i + 5, 8]).Value2 = (set.Tables[0].Rows[i][6].ToString() == "") ? "0" : set.Tables[0].Rows[i][6].ToString();
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i + 5, 9]).Value2 = (set.Tables[0].Rows[i][7].ToString() == "") ? "0" : set.Tables[0].Rows[i][7].ToString();
-                ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i + 5, 10]).Value2 = (set.Tables[0].Rows[i][8].ToString() == "") ? "0" : set.Tables[0].Rows[i][8].ToString();
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.get_Range("A" + Convert.ToString((int)(i + 5)), "J" + Convert.ToString((int)(i + 5)))).Borders.LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlContinuous;
-                this.skProgressBar.Caption = "正在载入数据...请稍候 " + Convert.ToString((int)(i + 1)) + " / " + set.Tables[0].Rows.Count.ToString() + "";
+                sheet.Cells[i + 5, 1].Value2 = Convert.ToString(i + 1);
+                sheet.Cells[i + 5, 2].Value2 = set.Tables[0].Rows[i][0].ToString();
+                sheet.Cells[i + 5, 3].Value2 = (set.Tables[0].Rows[i][1].ToString() == "") ? "0" : set.Tables[0].Rows[i][1].ToString();
+                sheet.Cells[i + 5, 4].Value2 = (set.Tables[0].Rows[i][2].ToString() == "") ? "0" : set.Tables[0].Rows[i][2].ToString();
+                sheet.Cells[i + 5, 5].Value2 = (set.Tables[0].Rows[i][3].ToString() == "") ? "0" : set.Tables[0].Rows[i][3].ToString();
+                sheet.Cells[i + 5, 6].Value2 = (set.Tables[0].Rows[i][4].ToString() == "") ? "0" : set.Tables[0].Rows[i][4].ToString();
+                sheet.Cells[i + 5, 7].Value2 = (set.Tables[0].Rows[i][5].ToString() == "") ? "0" : set.Tables[0].Rows[i][5].ToString();
+                sheet.Cells[i + 5, 8].Value2 = (set.Tables[0].Rows[i][6].ToString() == "") ? "0" : set.Tables[0].Rows[i][6].ToString();
+                sheet.Cells[i + 5, 9].Value2 = (set.Tables[0].Rows[i][7].ToString() == "") ? "0" : set.Tables[0].Rows[i][7].ToString();
+                sheet.Cells[i + 5, 10].Value2 = (set.Tables[0].Rows[i][8].ToString() == "") ? "0" : set.Tables[0].Rows[i][8].ToString();
+                sheet.get_Range("A" + Convert.ToString(i + 5), "J" + Convert.ToString(i + 5)).Borders.LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlContinuous;
+                this.skProgressBar.Caption = "正在载入数据...请稍候 " + Convert.ToString(i + 1) + " / " + set.Tables[0].Rows.Count.ToString() + "";
                 // Progress runs from 50 up to just under 80 across the rows. For example, with 10
                 // rows the last row (i = 9) gives 50 + 30*9/10 = 77. An empty result skips the
                 // loop, so there is no division by zero.
-                this.skProgressBar.Value = 50 + Convert.ToInt32(0x1e * i / set.Tables[0].Rows.Count);
+                this.skProgressBar.Value = 50 + Convert.ToInt32(30 * i / set.Tables[0].Rows.Count);
             }
             access.Dispose();
             this.skProgressBar.Value = 80;
@@ -116,10 +116,10 @@ namespace Report
                     // "parameter1". Adding a parameter10 or higher would break this, because this
                     // Replace would also rewrite its first characters. Doubling single quotes keeps an
                     // enterprise name that contains an apostrophe a valid SQL literal.
-                    string str2 = strSql.Replace("parameter1", "'" + ((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i, 2]).Value2.ToString().Replace("'", "''") + "'");
+                    string str2 = strSql.Replace("parameter1", "'" + sheet.Cells[i, 2].Value2.ToString().Replace("'", "''") + "'");
                     for (int j = 3; j <= 10; j++)
                     {
-                        string number = FormatNumber(((Microsoft.Office.Interop.Owc11.Range)((Microsoft.Office.Interop.Owc11.Range)sheet.Cells)[i, j]).Value2);
+                        string number = FormatNumber(sheet.Cells[i, j].Value2);
                         if (number == null)
                         {
                             MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -129,7 +129,7 @@ namespace Report
                         }
                         // j - 1 maps sheet column 3 to parameter2 and column 10 to parameter9, so the
                         // column order must match the insert column list.
-                        str2 = str2.Replace("parameter" + Convert.ToString((int)(j - 1)), number);
+                        str2 = str2.Replace("parameter" + Convert.ToString(j - 1), number);
                     }
                     if (!access.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, str2))
                     {
