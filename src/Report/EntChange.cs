@@ -13,16 +13,16 @@ namespace Report
     {
         public EntChange()
         {
-            this.DefineReport += new FrmReport.OnDefineReportEventHandler(this.EntShipChange_DefineReport);
-            this.DefineReportFooter += new FrmReport.OnDefineReportFooterEventHandler(this.EntShipChange_DefineReportFooter);
-            this.Query += new FrmReport.OnQueryEventHandler(this.EntShipChange_Query);
-            this.Save += new FrmReport.OnSaveEventHandler(this.EntShipChange_Save);
+            this.DefineReport += new FrmReport.OnDefineReportEventHandler(this.EntChange_DefineReport);
+            this.DefineReportFooter += new FrmReport.OnDefineReportFooterEventHandler(this.EntChange_DefineReportFooter);
+            this.Query += new FrmReport.OnQueryEventHandler(this.EntChange_Query);
+            this.Save += new FrmReport.OnSaveEventHandler(this.EntChange_Save);
         }
         /// <summary>
         /// Loads the layout from the XML template next to the executable. If that file is missing,
         /// the sheet keeps its current content.
         /// </summary>
-        private void EntShipChange_DefineReport(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
+        private void EntChange_DefineReport(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
         {
             ExcelHelper.FillGridFromFile(sheet, Application.StartupPath + "\\企业运力动态表.xml");
             sheet.DisplayGridlines = false;
@@ -34,10 +34,10 @@ namespace Report
             // Rows 1 to 4 hold the title and column headings.
             this.RowCount = 4;
         }
-        private void EntShipChange_DefineReportFooter(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
+        private void EntChange_DefineReportFooter(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
         {
         }
-        private void EntShipChange_Query(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
+        private void EntChange_Query(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
         {
             // The dialog is modal. ReportDate is read from the selector after it closes and is
             // always day 1 of the chosen month.
@@ -111,7 +111,7 @@ namespace Report
             // becomes a''b. Null gives an empty string.
             return value == null ? "" : value.Replace("'", "''");
         }
-        private void EntShipChange_Save(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
+        private void EntChange_Save(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
         {
             P_DataAccess.DA_P_DataAccess da = new P_DataAccess.DA_P_DataAccess();
             try
