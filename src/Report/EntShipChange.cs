@@ -99,16 +99,14 @@ namespace Report
         private void EntShipChange_Save(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
         {
             P_DataAccess.DA_P_DataAccess access = new P_DataAccess.DA_P_DataAccess();
-            P_DataAccess.DA_P_DataAccess local1 = access;
-            string gstrConnectionString = P_Common.GM_P_Configuration.gstrConnectionString;
             try
             {
                 // The delete and the inserts run in one transaction: a save that fails on the way
                 // is rolled back when access is disposed, and the month's earlier rows stay.
-                access.BeginTransaction(gstrConnectionString);
+                access.BeginTransaction(P_Common.GM_P_Configuration.gstrConnectionString);
                 // Deleting first makes a re-save replace this enterprise's rows for the month instead
                 // of adding duplicates.
-                local1.ExecuteCommand(gstrConnectionString, "delete tbl_rp_EntShipChange where scode='" + P_Common.GM_P_Configuration.gclsEnterprise.Code + "' and nyear=" + this.ReportDate.Year.ToString() + " and nmonth=" + this.ReportDate.Month.ToString());
+                access.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, "delete tbl_rp_EntShipChange where scode='" + P_Common.GM_P_Configuration.gclsEnterprise.Code + "' and nyear=" + this.ReportDate.Year.ToString() + " and nmonth=" + this.ReportDate.Month.ToString());
                 string strSql = "insert into tbl_rp_EntShipChange (scode,nyear,nmonth,sEnterpriseName,nbegincount,nbeginweight,nthiscount,nthisweight,nreducecount,nreduceweight,nincreasecount,nincreaseweight) values ('" + P_Common.GM_P_Configuration.gclsEnterprise.Code + "'," + this.ReportDate.Year.ToString() + "," + this.ReportDate.Month.ToString() + ",parameter1,parameter2,parameter3,parameter4,parameter5,parameter6,parameter7,parameter8,parameter9)";
                 for (int i = 5; i < this.RowCount; i++)
                 {
