@@ -73,11 +73,11 @@ namespace Report
 
 
             // lastDayStr is the upper bound for stock carried into the month. firstDayStr and
-            // lastMonthLastDa1y bound the selected month for additions and removals, with both
+            // monthLastDayStr bound the selected month for additions and removals, with both
             // ends inclusive: the save date holds a time of day, so its bound is the day after.
             string lastDayStr = DateHelper.GetLastMonthLastDay(ReportDate);
             string firstDayStr = DateHelper.GetMonthFirstDay(ReportDate);
-            string lastMonthLastDa1y = DateHelper.GetMonthLastDay(ReportDate);
+            string monthLastDayStr = DateHelper.GetMonthLastDay(ReportDate);
             // A ship deregistered (state 4) in the month or later was still in service before it,
             // so the stock and the additions count it as the removals do.
             string inService = "(s.nshipstate=3 or s.nshipstate=4 and s.nid in (select g.nshipid from tbl_shiplogoffapply g where g.ddate>='" + firstDayStr + "'))";
@@ -100,7 +100,7 @@ namespace Report
             // measures over three periods and two owner groups. The measures are the ship count,
             // and the sums of nParameter11 (Weight), nParameter12 (Man) and nParameter15 (KW). The
             // periods are stock up to lastDayStr in service then (inService), additions dated from
-            // firstDayStr to lastMonthLastDa1y (inService), and removals with nshipstate 4
+            // firstDayStr to monthLastDayStr (inService), and removals with nshipstate 4
             // whose tbl_shiplogoffapply ddate falls in that same range. Rows with e.ntype 8 go to
             // the Person columns and all other ntype values go to the Ent columns. Both the ship
             // and its enterprise must carry the current enterprise ID as nmanagelevel.
@@ -109,62 +109,62 @@ namespace Report
                                         + "(select count(s.nid) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
                                         + lastDayStr + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastPersonCount, "
                                         + "(select count(s.nid) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntCount, "
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + monthLastDayStr + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntCount, "
                                         + "(select count(s.nid) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y +
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + monthLastDayStr +
                                         "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonCount, "
                                         + "(select count(s.nid) from tbl_ship s, tbl_shiplogoffapply l,tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
-                                        + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reduceEntCount, "
+                                        + firstDayStr + "' and l.ddate<='" + monthLastDayStr + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reduceEntCount, "
                                         + "(select count(s.nid) from tbl_ship s ,tbl_shiplogoffapply l, tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
-                                        + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reducePersonCount, "
+                                        + firstDayStr + "' and l.ddate<='" + monthLastDayStr + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reducePersonCount, "
                                         + "(select sum(s.nParameter11) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
                                         + lastDayStr + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastEntWeight, "
                                         + "(select sum(s.nParameter11) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
                                         + lastDayStr + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastPersonWeight, "
                                         + "(select sum(s.nParameter11) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntWeight, "
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + monthLastDayStr + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntWeight, "
                                         + "(select sum(s.nParameter11) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonWeight, "
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + monthLastDayStr + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonWeight, "
                                         + "(select sum(s.nParameter11) from tbl_ship s, tbl_shiplogoffapply l,tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
-                                        + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reduceEntWeight, "
+                                        + firstDayStr + "' and l.ddate<='" + monthLastDayStr + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reduceEntWeight, "
                                         + "(select sum(s.nParameter11) from tbl_ship s ,tbl_shiplogoffapply l, tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
-                                        + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reducePersonWeight, "
+                                        + firstDayStr + "' and l.ddate<='" + monthLastDayStr + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reducePersonWeight, "
                                         + "(select sum(s.nParameter12) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
                                         + lastDayStr + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastEntMan, "
                                         + "(select sum(s.nParameter12) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
                                         + lastDayStr + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastPersonMan, "
                                         + "(select sum(s.nParameter12) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntMan, "
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + monthLastDayStr + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntMan, "
                                         + "(select sum(s.nParameter12) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonMan, "
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + monthLastDayStr + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonMan, "
                                         + "(select sum(s.nParameter12) from tbl_ship s, tbl_shiplogoffapply l,tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
-                                        + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reduceEntMan, "
+                                        + firstDayStr + "' and l.ddate<='" + monthLastDayStr + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reduceEntMan, "
                                         + "(select sum(s.nParameter12) from tbl_ship s ,tbl_shiplogoffapply l, tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
-                                        + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reducePersonMan, "
+                                        + firstDayStr + "' and l.ddate<='" + monthLastDayStr + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reducePersonMan, "
                                         
                                         + "(select sum(s.nParameter15) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
                                         + lastDayStr + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastEntKW, "
                                         + "(select sum(s.nParameter15) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate<dateadd(day,1,'"
                                         + lastDayStr + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as lastPersonKW, "
                                         + "(select sum(s.nParameter15) from tbl_ship s, tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntKW, "
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + monthLastDayStr + "') and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increaseEntKW, "
                                         + "(select sum(s.nParameter15) from tbl_ship s ,tbl_transenterprise e where s.noperatorno=e.nid and " + inService + " and s.dsavedate>='"
-                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + lastMonthLastDa1y + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonKW, "
+                                        + firstDayStr + "' and s.dsavedate<dateadd(day,1,'" + monthLastDayStr + "') and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as increasePersonKW, "
                                         + "(select sum(s.nParameter15) from tbl_ship s, tbl_shiplogoffapply l,tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
-                                        + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reduceEntKW, "
+                                        + firstDayStr + "' and l.ddate<='" + monthLastDayStr + "' and e.ntype<>8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reduceEntKW, "
                                         + "(select sum(s.nParameter15) from tbl_ship s ,tbl_shiplogoffapply l, tbl_transenterprise e where s.noperatorno=e.nid and s.nid=l.nshipid and s.nshipstate=4 and l.ddate>='"
-                                        + firstDayStr + "' and l.ddate<='" + lastMonthLastDa1y + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reducePersonKW "
+                                        + firstDayStr + "' and l.ddate<='" + monthLastDayStr + "' and e.ntype=8 and s.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and e.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " and s.sshipclass=ts.sshipclass) as reducePersonKW "
                                         + "from  tbl_ship ts left join tbl_basicinfo b on ts.nshipclass=b.nselectindex where b.ntype=52 and b.scode like 'SHIPCLASSCODE%'SUBCLASSCODES and ts.nmanagelevel=" + P_Common.GM_P_Configuration.gclsEnterprise.ID.ToString() + " group by ts.sshipclass,b.scode";
 
-            int all;
+            int lastCountAll;
             int lastCount;
             int lastPersonCount;
 
-            int all1;
+            int increaseCountAll;
             int increaseCount;
             int increasePersonCount;
 
-            int all2;
+            int reduceCountAll;
             int reduceCount;
             int reduceePersonCount;
 
@@ -204,14 +204,14 @@ namespace Report
                 // The accumulators are declared outside the loop, so they must be reset at the top
                 // of every pass. Without this, each class would carry the previous class's
                 // figures.
-                all = 0;
+                lastCountAll = 0;
                 lastCount = 0; lastPersonCount = 0;
               
 
-                all1 = 0;
+                increaseCountAll = 0;
                 increaseCount = 0; increasePersonCount = 0;
 
-                all2 = 0;
+                reduceCountAll = 0;
                 reduceCount = 0; reduceePersonCount = 0;
 
           
@@ -344,9 +344,9 @@ namespace Report
                 }
                 // Each grand total is simply the Ent part plus the Person part, for example 4 plus
                 // 3 gives 7.
-                all = lastCount + lastPersonCount;
-                all1 = increaseCount + increasePersonCount;
-                all2 = reduceCount + reduceePersonCount;
+                lastCountAll = lastCount + lastPersonCount;
+                increaseCountAll = increaseCount + increasePersonCount;
+                reduceCountAll = reduceCount + reduceePersonCount;
 
               
                 lastWeightAll = lastWeight + lastPersonWeight;
@@ -371,16 +371,16 @@ namespace Report
                     // removals, and 12 to 14 the result of stock plus additions minus removals.
                     // For example, a stock of 10, 2 added and 1 removed gives 11.
                     case 0:
-                        ((_Range)sheet.Cells[11, 3])	.Value2 = all.ToString();
+                        ((_Range)sheet.Cells[11, 3])	.Value2 = lastCountAll.ToString();
                         ((_Range)sheet.Cells[11, 4]).Value2 = lastCount.ToString();
                         ((_Range)sheet.Cells[11, 5]).Value2 = lastPersonCount.ToString();
-                        ((_Range)sheet.Cells[11, 6]).Value2  = all1.ToString();
+                        ((_Range)sheet.Cells[11, 6]).Value2  = increaseCountAll.ToString();
                         ((_Range)sheet.Cells[11, 7]).Value2  = increaseCount.ToString();
                         ((_Range)sheet.Cells[11, 8]).Value2  = increasePersonCount.ToString();
-                        ((_Range)sheet.Cells[11, 9]).Value2  = all2.ToString();
+                        ((_Range)sheet.Cells[11, 9]).Value2  = reduceCountAll.ToString();
                         ((_Range)sheet.Cells[11, 10]).Value2  = reduceCount.ToString();
                         ((_Range)sheet.Cells[11, 11]).Value2  = reduceePersonCount.ToString();
-                        ((_Range)sheet.Cells[11, 12]).Value2 = Convert.ToString(all + all1 - all2);
+                        ((_Range)sheet.Cells[11, 12]).Value2 = Convert.ToString(lastCountAll + increaseCountAll - reduceCountAll);
                         ((_Range)sheet.Cells[11, 13]).Value2  = Convert.ToString(lastCount + increaseCount - reduceCount);
                         ((_Range)sheet.Cells[11, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reduceePersonCount);
 
@@ -428,16 +428,16 @@ namespace Report
                     // seat sums are computed but not placed in the sheet.
                     case 1:
 
-                        ((_Range)sheet.Cells[15, 3]).Value2  = all.ToString();
+                        ((_Range)sheet.Cells[15, 3]).Value2  = lastCountAll.ToString();
                         ((_Range)sheet.Cells[15, 4]).Value2  = lastCount.ToString();
                         ((_Range)sheet.Cells[15, 5]).Value2  = lastPersonCount.ToString();
-                        ((_Range)sheet.Cells[15, 6]).Value2  = all1.ToString();
+                        ((_Range)sheet.Cells[15, 6]).Value2  = increaseCountAll.ToString();
                         ((_Range)sheet.Cells[15, 7]).Value2  = increaseCount.ToString();
                         ((_Range)sheet.Cells[15, 8]).Value2  = increasePersonCount.ToString();
-                        ((_Range)sheet.Cells[15, 9]).Value2  = all2.ToString();
+                        ((_Range)sheet.Cells[15, 9]).Value2  = reduceCountAll.ToString();
                         ((_Range)sheet.Cells[15, 10]).Value2 = reduceCount.ToString();
                         ((_Range)sheet.Cells[15, 11]).Value2 = reduceePersonCount.ToString();
-                        ((_Range)sheet.Cells[15, 12]).Value2 = Convert.ToString(all + all1 - all2);
+                        ((_Range)sheet.Cells[15, 12]).Value2 = Convert.ToString(lastCountAll + increaseCountAll - reduceCountAll);
                         ((_Range)sheet.Cells[15, 13]).Value2 = Convert.ToString(lastCount + increaseCount - reduceCount);
                         ((_Range)sheet.Cells[15, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reduceePersonCount);
 
@@ -458,16 +458,16 @@ namespace Report
                         break;
                     case 2:
 
-                        ((_Range)sheet.Cells[17, 3]).Value2 = all.ToString();
+                        ((_Range)sheet.Cells[17, 3]).Value2 = lastCountAll.ToString();
                         ((_Range)sheet.Cells[17, 4]).Value2 = lastCount.ToString();
                         ((_Range)sheet.Cells[17, 5]).Value2  = lastPersonCount.ToString();
-                        ((_Range)sheet.Cells[17, 6]).Value2  = all1.ToString();
+                        ((_Range)sheet.Cells[17, 6]).Value2  = increaseCountAll.ToString();
                         ((_Range)sheet.Cells[17, 7]).Value2  = increaseCount.ToString();
                         ((_Range)sheet.Cells[17, 8]).Value2  = increasePersonCount.ToString();
-                        ((_Range)sheet.Cells[17, 9]).Value2  = all2.ToString();
+                        ((_Range)sheet.Cells[17, 9]).Value2  = reduceCountAll.ToString();
                         ((_Range)sheet.Cells[17, 10]).Value2  = reduceCount.ToString();
                         ((_Range)sheet.Cells[17, 11]).Value2  = reduceePersonCount.ToString();
-                        ((_Range)sheet.Cells[17, 12]).Value2  = Convert.ToString(all + all1 - all2);
+                        ((_Range)sheet.Cells[17, 12]).Value2  = Convert.ToString(lastCountAll + increaseCountAll - reduceCountAll);
                         ((_Range)sheet.Cells[17, 13]).Value2  = Convert.ToString(lastCount + increaseCount - reduceCount);
                         ((_Range)sheet.Cells[17, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reduceePersonCount);
 
@@ -500,16 +500,16 @@ namespace Report
                         break;
                     case 3:
 
-                        ((_Range)sheet.Cells[20, 3]).Value2  = all.ToString();
+                        ((_Range)sheet.Cells[20, 3]).Value2  = lastCountAll.ToString();
                         ((_Range)sheet.Cells[20, 4]).Value2  = lastCount.ToString();
                         ((_Range)sheet.Cells[20, 5]).Value2  = lastPersonCount.ToString();
-                        ((_Range)sheet.Cells[20, 6]).Value2  = all1.ToString();
+                        ((_Range)sheet.Cells[20, 6]).Value2  = increaseCountAll.ToString();
                         ((_Range)sheet.Cells[20, 7]).Value2  = increaseCount.ToString();
                         ((_Range)sheet.Cells[20, 8]).Value2  = increasePersonCount.ToString();
-                        ((_Range)sheet.Cells[20, 9]).Value2  = all2.ToString();
+                        ((_Range)sheet.Cells[20, 9]).Value2  = reduceCountAll.ToString();
                         ((_Range)sheet.Cells[20, 10]).Value2  = reduceCount.ToString();
                         ((_Range)sheet.Cells[20, 11]).Value2  = reduceePersonCount.ToString();
-                        ((_Range)sheet.Cells[20, 12]).Value2  = Convert.ToString(all + all1 - all2);
+                        ((_Range)sheet.Cells[20, 12]).Value2  = Convert.ToString(lastCountAll + increaseCountAll - reduceCountAll);
                         ((_Range)sheet.Cells[20, 13]).Value2  = Convert.ToString(lastCount + increaseCount - reduceCount);
                         ((_Range)sheet.Cells[20, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reduceePersonCount);
 
@@ -542,16 +542,16 @@ namespace Report
                         break;
                     case 4:
 
-                        ((_Range)sheet.Cells[23, 3]).Value2 = all.ToString();
+                        ((_Range)sheet.Cells[23, 3]).Value2 = lastCountAll.ToString();
                         ((_Range)sheet.Cells[23, 4]).Value2 = lastCount.ToString();
                         ((_Range)sheet.Cells[23, 5]).Value2 = lastPersonCount.ToString();
-                        ((_Range)sheet.Cells[23, 6]).Value2 = all1.ToString();
+                        ((_Range)sheet.Cells[23, 6]).Value2 = increaseCountAll.ToString();
                         ((_Range)sheet.Cells[23, 7]).Value2 = increaseCount.ToString();
                         ((_Range)sheet.Cells[23, 8]).Value2 = increasePersonCount.ToString();
-                        ((_Range)sheet.Cells[23, 9]).Value2 = all2.ToString();
+                        ((_Range)sheet.Cells[23, 9]).Value2 = reduceCountAll.ToString();
                         ((_Range)sheet.Cells[23, 10]).Value2 = reduceCount.ToString();
                         ((_Range)sheet.Cells[23, 11]).Value2 = reduceePersonCount.ToString();
-                        ((_Range)sheet.Cells[23, 12]).Value2 = Convert.ToString(all + all1 - all2);
+                        ((_Range)sheet.Cells[23, 12]).Value2 = Convert.ToString(lastCountAll + increaseCountAll - reduceCountAll);
                         ((_Range)sheet.Cells[23, 13]).Value2 = Convert.ToString(lastCount + increaseCount - reduceCount);
                         ((_Range)sheet.Cells[23, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reduceePersonCount);
 
@@ -584,16 +584,16 @@ namespace Report
                         break;
                     case 5:
 
-                        ((_Range)sheet.Cells[26, 3]).Value2 = all.ToString();
+                        ((_Range)sheet.Cells[26, 3]).Value2 = lastCountAll.ToString();
                         ((_Range)sheet.Cells[26, 4]).Value2 = lastCount.ToString();
                         ((_Range)sheet.Cells[26, 5]).Value2 = lastPersonCount.ToString();
-                        ((_Range)sheet.Cells[26, 6]).Value2 = all1.ToString();
+                        ((_Range)sheet.Cells[26, 6]).Value2 = increaseCountAll.ToString();
                         ((_Range)sheet.Cells[26, 7]).Value2 = increaseCount.ToString();
                         ((_Range)sheet.Cells[26, 8]).Value2 = increasePersonCount.ToString();
-                        ((_Range)sheet.Cells[26, 9]).Value2 = all2.ToString();
+                        ((_Range)sheet.Cells[26, 9]).Value2 = reduceCountAll.ToString();
                         ((_Range)sheet.Cells[26, 10]).Value2 = reduceCount.ToString();
                         ((_Range)sheet.Cells[26, 11]).Value2 = reduceePersonCount.ToString();
-                        ((_Range)sheet.Cells[26, 12]).Value2 = Convert.ToString(all + all1 - all2);
+                        ((_Range)sheet.Cells[26, 12]).Value2 = Convert.ToString(lastCountAll + increaseCountAll - reduceCountAll);
                         ((_Range)sheet.Cells[26, 13]).Value2= Convert.ToString(lastCount + increaseCount - reduceCount);
                         ((_Range)sheet.Cells[26, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reduceePersonCount);
 
@@ -629,7 +629,7 @@ namespace Report
             }
 
             //求总计
-            string flag = "";
+            string unit = "";
             // Sum adds onto whatever the total rows already hold. Zeroing rows 7 to 10 first stops
             // a second Query run from stacking new totals on the old ones.
             for (int i = 7; i <= 10; i++)
@@ -644,10 +644,10 @@ namespace Report
                 // Every cell B11..B28 must hold a value, because a blank cell leaves Value2 null
                 // and ToString throws. The label text decides which total row the detail row adds
                 // into, and rows with any other label are skipped.
-                flag = ((Range)sheet.get_Range("B" + i.ToString(), "B" + i.ToString())).Value2.ToString();
+                unit = sheet.get_Range("B" + i.ToString(), "B" + i.ToString()).Value2.ToString();
 
 
-                switch (flag)
+                switch (unit)
                 {
                     // "艘" marks a ship-count row, which adds into total row 7.
                     case "艘":
