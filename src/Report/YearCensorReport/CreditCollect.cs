@@ -118,27 +118,27 @@ namespace Report.YearCensorReport
                 // Clearing first stops rows from an earlier query from being merged with this one.
                 this.dataSource.Clear();
                 p.ExecuteQuery(P_Common.GM_P_Configuration.gstrConnectionString, this.dataSource, this.dataSource.Tables[0].TableName, strSql);
-                ((Microsoft.Office.Interop.Owc11._Range)sheet.get_Range((object)"A1", (object)"K1")).Value2 = (object)("( " + selector.Year.ToString() + " )年年度核查情况汇总表");
-                ((Microsoft.Office.Interop.Owc11._Range)sheet.get_Range((object)"A2", (object)"K2")).Value2 = (object)("填报单位：" + selector.EntData["sUnit"].ToString());
+                sheet.get_Range("A1", "K1").Value2 = "( " + selector.Year.ToString() + " )年年度核查情况汇总表";
+                sheet.get_Range("A2", "K2").Value2 = "填报单位：" + selector.EntData["sUnit"].ToString();
                 // The data cells are blanked before filling, so a year or unit with no stored rows
                 // shows empty cells instead of the last query's figures.
                 for (int List_Map = 5; List_Map <= 12; List_Map++)
                 {
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    sheet.Cells[List_Map, 4].Value2 = "";
+                    sheet.Cells[List_Map, 6].Value2 = "";
+                    sheet.Cells[List_Map, 8].Value2 = "";
+                    sheet.Cells[List_Map, 10].Value2 = "";
                 }
                 for (int List_Map = 16; List_Map <= 27; List_Map++)
                 {
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)5] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)7] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)9] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    sheet.Cells[List_Map, 4].Value2 = "";
+                    sheet.Cells[List_Map, 5].Value2 = "";
+                    sheet.Cells[List_Map, 6].Value2 = "";
+                    sheet.Cells[List_Map, 7].Value2 = "";
+                    sheet.Cells[List_Map, 8].Value2 = "";
+                    sheet.Cells[List_Map, 9].Value2 = "";
+                    sheet.Cells[List_Map, 10].Value2 = "";
+                    sheet.Cells[List_Map, 11].Value2 = "";
                 }
                 foreach (DataRow row in this.dataSource.Tables[0].Rows)
                 {
@@ -147,28 +147,28 @@ namespace Report.YearCensorReport
                     // K. For example, nIndex 7 puts nItem3 in row 7, column F.
                     if (Convert.ToInt32(row["nIndex"]) <= 12)
                     {
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem1"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem3"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem5"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem7"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 4].Value2 = row["nItem1"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 6].Value2 = row["nItem3"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 8].Value2 = row["nItem5"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 10].Value2 = row["nItem7"].ToString();
                     }
                     else
                     {
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem1"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)5] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem2"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem3"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)7] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem4"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem5"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)9] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem6"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem7"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem8"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 4].Value2 = row["nItem1"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 5].Value2 = row["nItem2"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 6].Value2 = row["nItem3"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 7].Value2 = row["nItem4"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 8].Value2 = row["nItem5"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 9].Value2 = row["nItem6"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 10].Value2 = row["nItem7"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 11].Value2 = row["nItem8"].ToString();
                     }
                 }
             }
             finally
             {
                 if (p != null)
-                    ((IDisposable)p).Dispose();
+                    p.Dispose();
             }
         }
 
@@ -204,7 +204,7 @@ namespace Report.YearCensorReport
         /// </summary>
         private bool SaveData(string conn, AxSpreadsheet sheet)
         {
-            ((Microsoft.Office.Interop.Owc11._Range)sheet.get_Range((object)"A1", (object)"K1")).Select();
+            sheet.get_Range("A1", "K1").Select();
             // All rows for this year and unit are removed first, so saving again replaces the
             // figures instead of adding to them. If the delete fails, nothing is inserted and
             // false is returned. The delete and the inserts run in one transaction, committed
@@ -225,42 +225,42 @@ namespace Report.YearCensorReport
                     for (int List_Map = 5; List_Map <= 12; List_Map++)
                     {
                         DataRow r = dataSource.Tables[0].NewRow();
-                        r["nYear"] = (object)this.year;
-                        r["sCode"] = (object)this.entCode;
-                        r["sUnit"] = (object)this.entName;
-                        r["nIndex"] = (object)List_Map;
+                        r["nYear"] = this.year;
+                        r["sCode"] = this.entCode;
+                        r["sUnit"] = this.entName;
+                        r["nIndex"] = List_Map;
                         // An empty cell reads as null and is stored as 0. Convert.ToInt32 rounds a
                         // fraction to the nearest even whole number, so 2.5 is stored as 2 and 3.5
                         // as 4. Text that is not a number throws, and the catch below shows it and
                         // returns false, which rolls back the delete.
-                        r["nItem1"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem2"] = (object)0;
-                        r["nItem3"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem4"] = (object)0;
-                        r["nItem5"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem6"] = (object)0;
-                        r["nItem7"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem8"] = (object)0;
+                        r["nItem1"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 4].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 4].Value2);
+                        r["nItem2"] = 0;
+                        r["nItem3"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 6].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 6].Value2);
+                        r["nItem4"] = 0;
+                        r["nItem5"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 8].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 8].Value2);
+                        r["nItem6"] = 0;
+                        r["nItem7"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 10].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 10].Value2);
+                        r["nItem8"] = 0;
                         dataSource.Tables[0].Rows.Add(r);
                     }
                     for (int List_Map = 16; List_Map <= 27; List_Map++)
                     {
                         DataRow r = dataSource.Tables[0].NewRow();
-                        r["nYear"] = (object)this.year;
-                        r["sCode"] = (object)this.entCode;
-                        r["sUnit"] = (object)this.entName;
-                        r["nIndex"] = (object)List_Map;
-                        r["nItem1"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem2"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)5] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)5] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem3"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem4"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)7] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)7] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem5"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem6"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)9] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)9] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem7"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem8"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2));
+                        r["nYear"] = this.year;
+                        r["sCode"] = this.entCode;
+                        r["sUnit"] = this.entName;
+                        r["nIndex"] = List_Map;
+                        r["nItem1"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 4].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 4].Value2);
+                        r["nItem2"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 5].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(r["nIndex"]), 5].Value2);
+                        r["nItem3"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 6].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 6].Value2);
+                        r["nItem4"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 7].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(r["nIndex"]), 7].Value2);
+                        r["nItem5"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 8].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 8].Value2);
+                        r["nItem6"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 9].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(r["nIndex"]), 9].Value2);
+                        r["nItem7"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 10].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 10].Value2);
+                        r["nItem8"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 11].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(r["nIndex"]), 11].Value2);
                         dataSource.Tables[0].Rows.Add(r);
                     }
-                    if (!p.ExecuteCommand(conn, (DataSet)dataSource, new string[1]
+                    if (!p.ExecuteCommand(conn, dataSource, new string[1]
           {
           dataSource.Tables[0].TableName
           }))
@@ -276,7 +276,7 @@ namespace Report.YearCensorReport
                 finally
                 {
                     if (dataSource != null)
-                        ((IDisposable)dataSource).Dispose();
+                        dataSource.Dispose();
                 }
             }
             catch (Exception)
@@ -287,7 +287,7 @@ namespace Report.YearCensorReport
             finally
             {
                 if (p != null)
-                    ((IDisposable)p).Dispose();
+                    p.Dispose();
             }
         }
 
