@@ -39,9 +39,9 @@ namespace Report.YearCensorReport
 
             if (P_Common.GM_P_Configuration.gclsEnterprise.Code == "01")
             {
-                ToolBarButton ToolBarImport = new ToolBarButton("导入");
-                ToolBarImport.ImageIndex = 1;
-                this.toolBar.Buttons.Add(ToolBarImport);
+                ToolBarButton btnImport = new ToolBarButton("导入");
+                btnImport.ImageIndex = 1;
+                this.toolBar.Buttons.Add(btnImport);
                 this.toolBar.ButtonClick += new ToolBarButtonClickEventHandler(toolBar_ButtonClick);
             }
 
@@ -112,33 +112,33 @@ namespace Report.YearCensorReport
             // The year is an integer and quotes in the unit code are doubled, so the code stays
             // inside its SQL string literal.
             string strSql = "select * from tbl_CreditCollect where nYear=" + selector.Year.ToString() + " and sCode='" + selector.EntData["sCode"].ToString().Replace("'", "''") + "' order by nIndex";
-            P_DataAccess.DA_P_DataAccess p = new P_DataAccess.DA_P_DataAccess();
+            P_DataAccess.DA_P_DataAccess da = new P_DataAccess.DA_P_DataAccess();
             try
             {
                 // Clearing first stops rows from an earlier query from being merged with this one.
                 this.dataSource.Clear();
-                p.ExecuteQuery(P_Common.GM_P_Configuration.gstrConnectionString, this.dataSource, this.dataSource.Tables[0].TableName, strSql);
+                da.ExecuteQuery(P_Common.GM_P_Configuration.gstrConnectionString, this.dataSource, this.dataSource.Tables[0].TableName, strSql);
                 sheet.get_Range("A1", "K1").Value2 = "( " + selector.Year.ToString() + " )年年度核查情况汇总表";
                 sheet.get_Range("A2", "K2").Value2 = "填报单位：" + selector.EntData["sUnit"].ToString();
                 // The data cells are blanked before filling, so a year or unit with no stored rows
                 // shows empty cells instead of the last query's figures.
-                for (int List_Map = 5; List_Map <= 12; List_Map++)
+                for (int sheetRow = 5; sheetRow <= 12; sheetRow++)
                 {
-                    sheet.Cells[List_Map, 4].Value2 = "";
-                    sheet.Cells[List_Map, 6].Value2 = "";
-                    sheet.Cells[List_Map, 8].Value2 = "";
-                    sheet.Cells[List_Map, 10].Value2 = "";
+                    sheet.Cells[sheetRow, 4].Value2 = "";
+                    sheet.Cells[sheetRow, 6].Value2 = "";
+                    sheet.Cells[sheetRow, 8].Value2 = "";
+                    sheet.Cells[sheetRow, 10].Value2 = "";
                 }
-                for (int List_Map = 16; List_Map <= 27; List_Map++)
+                for (int sheetRow = 16; sheetRow <= 27; sheetRow++)
                 {
-                    sheet.Cells[List_Map, 4].Value2 = "";
-                    sheet.Cells[List_Map, 5].Value2 = "";
-                    sheet.Cells[List_Map, 6].Value2 = "";
-                    sheet.Cells[List_Map, 7].Value2 = "";
-                    sheet.Cells[List_Map, 8].Value2 = "";
-                    sheet.Cells[List_Map, 9].Value2 = "";
-                    sheet.Cells[List_Map, 10].Value2 = "";
-                    sheet.Cells[List_Map, 11].Value2 = "";
+                    sheet.Cells[sheetRow, 4].Value2 = "";
+                    sheet.Cells[sheetRow, 5].Value2 = "";
+                    sheet.Cells[sheetRow, 6].Value2 = "";
+                    sheet.Cells[sheetRow, 7].Value2 = "";
+                    sheet.Cells[sheetRow, 8].Value2 = "";
+                    sheet.Cells[sheetRow, 9].Value2 = "";
+                    sheet.Cells[sheetRow, 10].Value2 = "";
+                    sheet.Cells[sheetRow, 11].Value2 = "";
                 }
                 foreach (DataRow row in this.dataSource.Tables[0].Rows)
                 {
@@ -167,8 +167,8 @@ namespace Report.YearCensorReport
             }
             finally
             {
-                if (p != null)
-                    p.Dispose();
+                if (da != null)
+                    da.Dispose();
             }
         }
 
@@ -208,13 +208,13 @@ namespace Report.YearCensorReport
             // All rows for this year and unit are removed first, so saving again replaces the
             // figures instead of adding to them. If the delete fails, nothing is inserted and
             // false is returned. The delete and the inserts run in one transaction, committed
-            // after the last insert; disposing p rolls back one that failed.
+            // after the last insert; disposing da rolls back one that failed.
             string strSQL = "delete from tbl_CreditCollect where nyear=" + this.year.ToString() + " and scode='" + this.entCode.Replace("'", "''") + "'";
-            P_DataAccess.DA_P_DataAccess p = new P_DataAccess.DA_P_DataAccess();
+            P_DataAccess.DA_P_DataAccess da = new P_DataAccess.DA_P_DataAccess();
             try
             {
-                p.BeginTransaction(conn);
-                if (!p.ExecuteCommand(conn, strSQL))
+                da.BeginTransaction(conn);
+                if (!da.ExecuteCommand(conn, strSQL))
                     return false;
                 DataSetCreditCollect dataSource = new DataSetCreditCollect();
                 try
@@ -222,50 +222,50 @@ namespace Report.YearCensorReport
                     // These row ranges and columns must match the ones CreditCollect_Query fills,
                     // or saved figures will not show again. Rows 5 to 12 give 8 records and rows
                     // 16 to 27 give 12, so each save writes 20 records for the year and unit.
-                    for (int List_Map = 5; List_Map <= 12; List_Map++)
+                    for (int sheetRow = 5; sheetRow <= 12; sheetRow++)
                     {
-                        DataRow r = dataSource.Tables[0].NewRow();
-                        r["nYear"] = this.year;
-                        r["sCode"] = this.entCode;
-                        r["sUnit"] = this.entName;
-                        r["nIndex"] = List_Map;
+                        DataRow record = dataSource.Tables[0].NewRow();
+                        record["nYear"] = this.year;
+                        record["sCode"] = this.entCode;
+                        record["sUnit"] = this.entName;
+                        record["nIndex"] = sheetRow;
                         // An empty cell reads as null and is stored as 0. Convert.ToInt32 rounds a
                         // fraction to the nearest even whole number, so 2.5 is stored as 2 and 3.5
                         // as 4. Text that is not a number throws, and the catch below shows it and
                         // returns false, which rolls back the delete.
-                        r["nItem1"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 4].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 4].Value2);
-                        r["nItem2"] = 0;
-                        r["nItem3"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 6].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 6].Value2);
-                        r["nItem4"] = 0;
-                        r["nItem5"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 8].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 8].Value2);
-                        r["nItem6"] = 0;
-                        r["nItem7"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 10].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 10].Value2);
-                        r["nItem8"] = 0;
-                        dataSource.Tables[0].Rows.Add(r);
+                        record["nItem1"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 4].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 4].Value2);
+                        record["nItem2"] = 0;
+                        record["nItem3"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 6].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 6].Value2);
+                        record["nItem4"] = 0;
+                        record["nItem5"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 8].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 8].Value2);
+                        record["nItem6"] = 0;
+                        record["nItem7"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 10].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 10].Value2);
+                        record["nItem8"] = 0;
+                        dataSource.Tables[0].Rows.Add(record);
                     }
-                    for (int List_Map = 16; List_Map <= 27; List_Map++)
+                    for (int sheetRow = 16; sheetRow <= 27; sheetRow++)
                     {
-                        DataRow r = dataSource.Tables[0].NewRow();
-                        r["nYear"] = this.year;
-                        r["sCode"] = this.entCode;
-                        r["sUnit"] = this.entName;
-                        r["nIndex"] = List_Map;
-                        r["nItem1"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 4].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 4].Value2);
-                        r["nItem2"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 5].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(r["nIndex"]), 5].Value2);
-                        r["nItem3"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 6].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 6].Value2);
-                        r["nItem4"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 7].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(r["nIndex"]), 7].Value2);
-                        r["nItem5"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 8].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 8].Value2);
-                        r["nItem6"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 9].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(r["nIndex"]), 9].Value2);
-                        r["nItem7"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 10].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(r["nIndex"]), 10].Value2);
-                        r["nItem8"] = sheet.Cells[Convert.ToInt32(r["nIndex"]), 11].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(r["nIndex"]), 11].Value2);
-                        dataSource.Tables[0].Rows.Add(r);
+                        DataRow record = dataSource.Tables[0].NewRow();
+                        record["nYear"] = this.year;
+                        record["sCode"] = this.entCode;
+                        record["sUnit"] = this.entName;
+                        record["nIndex"] = sheetRow;
+                        record["nItem1"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 4].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 4].Value2);
+                        record["nItem2"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 5].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(record["nIndex"]), 5].Value2);
+                        record["nItem3"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 6].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 6].Value2);
+                        record["nItem4"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 7].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(record["nIndex"]), 7].Value2);
+                        record["nItem5"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 8].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 8].Value2);
+                        record["nItem6"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 9].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(record["nIndex"]), 9].Value2);
+                        record["nItem7"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 10].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 10].Value2);
+                        record["nItem8"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 11].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(record["nIndex"]), 11].Value2);
+                        dataSource.Tables[0].Rows.Add(record);
                     }
-                    if (!p.ExecuteCommand(conn, dataSource, new string[1]
+                    if (!da.ExecuteCommand(conn, dataSource, new string[1]
           {
           dataSource.Tables[0].TableName
           }))
                         return false;
-                    p.Commit();
+                    da.Commit();
                     return true;
                 }
                 catch (Exception ex)
@@ -286,8 +286,8 @@ namespace Report.YearCensorReport
             }
             finally
             {
-                if (p != null)
-                    p.Dispose();
+                if (da != null)
+                    da.Dispose();
             }
         }
 
@@ -339,7 +339,7 @@ namespace Report.YearCensorReport
 
                 // Workbooks.Add opens a new workbook based on the file, and the new Excel instance
                 // holds it as Workbooks[1] for the SaveAs below.
-                Excel.Workbook _Book = excelApp.Workbooks.Add(file);
+                Excel.Workbook book = excelApp.Workbooks.Add(file);
                 excelApp.Visible = false;       //是否看到整个创建过程 
                 // The converted copy sits beside the source with the same name, so C:\data\a.xls
                 // becomes C:\data\a.xml.
