@@ -26,9 +26,9 @@ namespace Report.YearCensorReport
         {
             // A fixed path that does not depend on the year. If the file is missing, the sheet
             // stays as it was.
-            string mu = Application.StartupPath + "\\Reports\\跨省人员\\长江水系企业主要管理人员名单.xml";
-            if (System.IO.File.Exists(mu))
-                Sheet.XMLURL = mu;
+            string path = Application.StartupPath + "\\Reports\\跨省人员\\长江水系企业主要管理人员名单.xml";
+            if (System.IO.File.Exists(path))
+                Sheet.XMLURL = path;
         }
         protected override void ReadReport()
         {

@@ -121,11 +121,11 @@ namespace Report.YearCensorReport
       
         protected override void InitForm()
         {
-            string id = CSelectUnit.Year;
+            string year = CSelectUnit.Year;
             // The year appears in both the folder name and the file name of the template.
-            string mu = Application.StartupPath + "\\Reports\\" + id + "年审表格\\营运船舶汇总" + id + ".xml";
-            if (System.IO.File.Exists(mu))
-            Sheet.XMLURL = mu;
+            string path = Application.StartupPath + "\\Reports\\" + year + "年审表格\\营运船舶汇总" + year + ".xml";
+            if (System.IO.File.Exists(path))
+            Sheet.XMLURL = path;
         }
     }
 }

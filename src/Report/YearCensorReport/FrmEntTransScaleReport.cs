@@ -126,11 +126,11 @@ namespace Report.YearCensorReport
         /// </summary>
         protected override void InitForm()
         {
-            string id = CSelectUnit.Year;
+            string year = CSelectUnit.Year;
             // The template path carries the year in both the folder name and the file name.
-            string mu = Application.StartupPath + "\\Reports\\" + id + "年审表格\\运力汇总" + id + ".xml";
-            if (System.IO.File.Exists(mu))
-            Sheet.XMLURL = mu;
+            string path = Application.StartupPath + "\\Reports\\" + year + "年审表格\\运力汇总" + year + ".xml";
+            if (System.IO.File.Exists(path))
+            Sheet.XMLURL = path;
         }
     }
 }

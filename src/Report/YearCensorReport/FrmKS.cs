@@ -23,9 +23,9 @@ namespace Report.YearCensorReport
           
             // A fixed template that does not depend on the year. If the file is missing, the sheet
             // keeps whatever it showed before.
-            string mu = Application.StartupPath + "\\Reports\\跨省人员\\跨省企业管理人员名单.xml";
-            if (System.IO.File.Exists(mu))
-            Sheet.XMLURL = mu;
+            string path = Application.StartupPath + "\\Reports\\跨省人员\\跨省企业管理人员名单.xml";
+            if (System.IO.File.Exists(path))
+            Sheet.XMLURL = path;
         }
         protected override void ReadReport()
         {
