@@ -94,7 +94,7 @@ namespace Report
             da.Connection_DB= da.GetConnection(P_Common.GM_P_Configuration.gstrConnectionString);
 
            
-            ExsitsReport(da, P_Common.GM_P_Configuration.gclsEnterprise.Code, (int)ReportDate.Year, (int)ReportDate.Month);
+            ExsitsReport(da, P_Common.GM_P_Configuration.gclsEnterprise.Code, ReportDate.Year, ReportDate.Month);
 
             // Every column is a correlated subquery on the outer row's sshipclass, built from four
             // measures over three periods and two owner groups. The measures are the ship count,

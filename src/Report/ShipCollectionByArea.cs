@@ -215,12 +215,12 @@ namespace Report
                 for (int i = 5; i < this.ContentRowCount + 5; i++)
                 {
                     strSql = Sql
-                        + "'" + SqlText(Convert.ToString(((Range)(sheet.Cells[i, 1] as Range)).Value2)) + "',"
-                        + SqlNumber(Convert.ToString(((Range)(sheet.Cells[i, 2] as Range)).Value2)) + ","
-                        + SqlNumber(Convert.ToString(((Range)(sheet.Cells[i, 3] as Range)).Value2)) + ","
-                        + SqlNumber(Convert.ToString(((Range)(sheet.Cells[i, 4] as Range)).Value2)) + ","
-                        + SqlNumber(Convert.ToString(((Range)(sheet.Cells[i, 5] as Range)).Value2)) + ","
-                        + SqlNumber(Convert.ToString(((Range)(sheet.Cells[i, 6] as Range)).Value2)) + ")";
+                        + "'" + SqlText(Convert.ToString(sheet.Cells[i, 1].Value2)) + "',"
+                        + SqlNumber(Convert.ToString(sheet.Cells[i, 2].Value2)) + ","
+                        + SqlNumber(Convert.ToString(sheet.Cells[i, 3].Value2)) + ","
+                        + SqlNumber(Convert.ToString(sheet.Cells[i, 4].Value2)) + ","
+                        + SqlNumber(Convert.ToString(sheet.Cells[i, 5].Value2)) + ","
+                        + SqlNumber(Convert.ToString(sheet.Cells[i, 6].Value2)) + ")";
                     // Stops at the first insert that fails, with the rows inserted before it rolled
                     // back, and no success message is shown.
                     if (!da.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, strSql))

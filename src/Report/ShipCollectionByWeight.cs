@@ -29,7 +29,7 @@ namespace Report
 
         private void ShipCollectionByWeight_DefineReport(AxSpreadsheet sheet)
         {
-            ((Range)((Range)sheet.Rows)["1:1", System.Type.Missing]).RowHeight = 50;
+            sheet.Rows["1:1", System.Type.Missing].RowHeight = 50;
 
             Range r = null;
             r = sheet.get_Range("A1", "G1");
@@ -177,8 +177,8 @@ namespace Report
             // the saved copy.
             this.ReportDate = DateTime.Now.Date;
 
-            ((Range)sheet.get_Range("A2", "G2")).Value2 = string.Concat(this.ReportDate.Year.ToString(), "年", this.ReportDate.Month.ToString(), "月");
-            ((Range)sheet.get_Range("A3", "G3")).Value2 = "填报单位：" + GM_P_Configuration.gclsEnterprise.Unit;
+            sheet.get_Range("A2", "G2").Value2 = string.Concat(this.ReportDate.Year.ToString(), "年", this.ReportDate.Month.ToString(), "月");
+            sheet.get_Range("A3", "G3").Value2 = "填报单位：" + GM_P_Configuration.gclsEnterprise.Unit;
 
             DA_P_DataAccess da = new DA_P_DataAccess();
             da.Connection_DB = da.GetConnection(GM_P_Configuration.gstrConnectionString);

@@ -89,7 +89,7 @@ namespace Report.YearCensorReport
         {
             int i = 0; int j = 0;
 
-            ((Range)Sheet.get_Range("A3", "AI3")).Value2 = "上报单位：" + CSelectUnit.SelectedUnit.Unit;
+            Sheet.get_Range("A3", "AI3").Value2 = "上报单位：" + CSelectUnit.SelectedUnit.Unit;
             try
             {
                 for (i = 0; i < 35; i++)

@@ -91,7 +91,7 @@ namespace Report.YearCensorReport
         protected override void FillGrid(Point startPos)
         {
             int i = 0; int j = 0;
-            ((Range)Sheet.get_Range("A3", "AH3")).Value2 = "上报单位：" + CSelectUnit.SelectedUnit.Unit;
+            Sheet.get_Range("A3", "AH3").Value2 = "上报单位：" + CSelectUnit.SelectedUnit.Unit;
 
                 //自有船舶
                 for (i = 0; i <= DataSource.Tables[1].Rows.Count - 1; i++)
