@@ -114,7 +114,7 @@ namespace Report
                     // "parameter1". Adding a parameter10 or higher would break this, because this
                     // Replace would also rewrite its first characters. Doubling single quotes keeps an
                     // enterprise name that contains an apostrophe a valid SQL literal.
-                    string str2 = strSql.Replace("parameter1", "'" + sheet.Cells[i, 2].Value2.ToString().Replace("'", "''") + "'");
+                    string rowSql = strSql.Replace("parameter1", "'" + sheet.Cells[i, 2].Value2.ToString().Replace("'", "''") + "'");
                     for (int j = 3; j <= 10; j++)
                     {
                         string number = FormatNumber(sheet.Cells[i, j].Value2);
@@ -127,9 +127,9 @@ namespace Report
                         }
                         // j - 1 maps sheet column 3 to parameter2 and column 10 to parameter9, so the
                         // column order must match the insert column list.
-                        str2 = str2.Replace("parameter" + Convert.ToString(j - 1), number);
+                        rowSql = rowSql.Replace("parameter" + Convert.ToString(j - 1), number);
                     }
-                    if (!access.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, str2))
+                    if (!access.ExecuteCommand(P_Common.GM_P_Configuration.gstrConnectionString, rowSql))
                     {
                         MessageBox.Show("保存数据失败！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         return;
