@@ -166,7 +166,7 @@ namespace Report
 
             int reduceCountAll;
             int reduceCount;
-            int reduceePersonCount;
+            int reducePersonCount;
 
             double lastWeight;
             double lastPersonWeight;
@@ -212,7 +212,7 @@ namespace Report
                 increaseCount = 0; increasePersonCount = 0;
 
                 reduceCountAll = 0;
-                reduceCount = 0; reduceePersonCount = 0;
+                reduceCount = 0; reducePersonCount = 0;
 
           
                 lastWeight = 0; lastPersonWeight = 0; lastWeightAll = 0;
@@ -269,7 +269,7 @@ namespace Report
                         reduceCount += (int)row["reduceEntCount"];
 
                     if (row["reducePersonCount"] != DBNull.Value)
-                        reduceePersonCount += (int)row["reducePersonCount"];
+                        reducePersonCount += (int)row["reducePersonCount"];
 
 
 
@@ -346,7 +346,7 @@ namespace Report
                 // 3 gives 7.
                 lastCountAll = lastCount + lastPersonCount;
                 increaseCountAll = increaseCount + increasePersonCount;
-                reduceCountAll = reduceCount + reduceePersonCount;
+                reduceCountAll = reduceCount + reducePersonCount;
 
               
                 lastWeightAll = lastWeight + lastPersonWeight;
@@ -379,10 +379,10 @@ namespace Report
                         ((_Range)sheet.Cells[11, 8]).Value2  = increasePersonCount.ToString();
                         ((_Range)sheet.Cells[11, 9]).Value2  = reduceCountAll.ToString();
                         ((_Range)sheet.Cells[11, 10]).Value2  = reduceCount.ToString();
-                        ((_Range)sheet.Cells[11, 11]).Value2  = reduceePersonCount.ToString();
+                        ((_Range)sheet.Cells[11, 11]).Value2  = reducePersonCount.ToString();
                         ((_Range)sheet.Cells[11, 12]).Value2 = Convert.ToString(lastCountAll + increaseCountAll - reduceCountAll);
                         ((_Range)sheet.Cells[11, 13]).Value2  = Convert.ToString(lastCount + increaseCount - reduceCount);
-                        ((_Range)sheet.Cells[11, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reduceePersonCount);
+                        ((_Range)sheet.Cells[11, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reducePersonCount);
 
                         ((_Range)sheet.Cells[12, 3]).Value2 = lastWeightAll.ToString();
                         ((_Range)sheet.Cells[12, 4]).Value2 = lastWeight.ToString();
@@ -436,10 +436,10 @@ namespace Report
                         ((_Range)sheet.Cells[15, 8]).Value2  = increasePersonCount.ToString();
                         ((_Range)sheet.Cells[15, 9]).Value2  = reduceCountAll.ToString();
                         ((_Range)sheet.Cells[15, 10]).Value2 = reduceCount.ToString();
-                        ((_Range)sheet.Cells[15, 11]).Value2 = reduceePersonCount.ToString();
+                        ((_Range)sheet.Cells[15, 11]).Value2 = reducePersonCount.ToString();
                         ((_Range)sheet.Cells[15, 12]).Value2 = Convert.ToString(lastCountAll + increaseCountAll - reduceCountAll);
                         ((_Range)sheet.Cells[15, 13]).Value2 = Convert.ToString(lastCount + increaseCount - reduceCount);
-                        ((_Range)sheet.Cells[15, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reduceePersonCount);
+                        ((_Range)sheet.Cells[15, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reducePersonCount);
 
                         ((_Range)sheet.Cells[16, 3]).Value2  = lastKWAll.ToString();
                         ((_Range)sheet.Cells[16, 4]).Value2  = lastKW.ToString();
@@ -466,10 +466,10 @@ namespace Report
                         ((_Range)sheet.Cells[17, 8]).Value2  = increasePersonCount.ToString();
                         ((_Range)sheet.Cells[17, 9]).Value2  = reduceCountAll.ToString();
                         ((_Range)sheet.Cells[17, 10]).Value2  = reduceCount.ToString();
-                        ((_Range)sheet.Cells[17, 11]).Value2  = reduceePersonCount.ToString();
+                        ((_Range)sheet.Cells[17, 11]).Value2  = reducePersonCount.ToString();
                         ((_Range)sheet.Cells[17, 12]).Value2  = Convert.ToString(lastCountAll + increaseCountAll - reduceCountAll);
                         ((_Range)sheet.Cells[17, 13]).Value2  = Convert.ToString(lastCount + increaseCount - reduceCount);
-                        ((_Range)sheet.Cells[17, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reduceePersonCount);
+                        ((_Range)sheet.Cells[17, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reducePersonCount);
 
                         ((_Range)sheet.Cells[18, 3]).Value2  = lastWeightAll.ToString();
                         ((_Range)sheet.Cells[18, 4]).Value2  = lastWeight.ToString();
@@ -508,10 +508,10 @@ namespace Report
                         ((_Range)sheet.Cells[20, 8]).Value2  = increasePersonCount.ToString();
                         ((_Range)sheet.Cells[20, 9]).Value2  = reduceCountAll.ToString();
                         ((_Range)sheet.Cells[20, 10]).Value2  = reduceCount.ToString();
-                        ((_Range)sheet.Cells[20, 11]).Value2  = reduceePersonCount.ToString();
+                        ((_Range)sheet.Cells[20, 11]).Value2  = reducePersonCount.ToString();
                         ((_Range)sheet.Cells[20, 12]).Value2  = Convert.ToString(lastCountAll + increaseCountAll - reduceCountAll);
                         ((_Range)sheet.Cells[20, 13]).Value2  = Convert.ToString(lastCount + increaseCount - reduceCount);
-                        ((_Range)sheet.Cells[20, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reduceePersonCount);
+                        ((_Range)sheet.Cells[20, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reducePersonCount);
 
                         ((_Range)sheet.Cells[21, 3]).Value2  = lastWeightAll.ToString();
                         ((_Range)sheet.Cells[21, 4]).Value2  = lastWeight.ToString();
@@ -550,10 +550,10 @@ namespace Report
                         ((_Range)sheet.Cells[23, 8]).Value2 = increasePersonCount.ToString();
                         ((_Range)sheet.Cells[23, 9]).Value2 = reduceCountAll.ToString();
                         ((_Range)sheet.Cells[23, 10]).Value2 = reduceCount.ToString();
-                        ((_Range)sheet.Cells[23, 11]).Value2 = reduceePersonCount.ToString();
+                        ((_Range)sheet.Cells[23, 11]).Value2 = reducePersonCount.ToString();
                         ((_Range)sheet.Cells[23, 12]).Value2 = Convert.ToString(lastCountAll + increaseCountAll - reduceCountAll);
                         ((_Range)sheet.Cells[23, 13]).Value2 = Convert.ToString(lastCount + increaseCount - reduceCount);
-                        ((_Range)sheet.Cells[23, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reduceePersonCount);
+                        ((_Range)sheet.Cells[23, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reducePersonCount);
 
                         ((_Range)sheet.Cells[24, 3]).Value2 = lastWeightAll.ToString();
                         ((_Range)sheet.Cells[24, 4]).Value2 = lastWeight.ToString();
@@ -592,10 +592,10 @@ namespace Report
                         ((_Range)sheet.Cells[26, 8]).Value2 = increasePersonCount.ToString();
                         ((_Range)sheet.Cells[26, 9]).Value2 = reduceCountAll.ToString();
                         ((_Range)sheet.Cells[26, 10]).Value2 = reduceCount.ToString();
-                        ((_Range)sheet.Cells[26, 11]).Value2 = reduceePersonCount.ToString();
+                        ((_Range)sheet.Cells[26, 11]).Value2 = reducePersonCount.ToString();
                         ((_Range)sheet.Cells[26, 12]).Value2 = Convert.ToString(lastCountAll + increaseCountAll - reduceCountAll);
                         ((_Range)sheet.Cells[26, 13]).Value2= Convert.ToString(lastCount + increaseCount - reduceCount);
-                        ((_Range)sheet.Cells[26, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reduceePersonCount);
+                        ((_Range)sheet.Cells[26, 14]).Value2 = Convert.ToString(lastPersonCount + increasePersonCount - reducePersonCount);
 
                         ((_Range)sheet.Cells[27, 3]).Value2 = lastWeightAll.ToString();
                         ((_Range)sheet.Cells[27, 4]).Value2 = lastWeight.ToString();
