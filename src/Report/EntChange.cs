@@ -13,16 +13,16 @@ namespace Report
     {
         public EntChange()
         {
-            this.DefineReport += new FrmReport.OnDefineReportEventHandler(this.EntShipChange_DefineReport);
-            this.DefineReportFooter += new FrmReport.OnDefineReportFooterEventHandler(this.EntShipChange_DefineReportFooter);
-            this.Query += new FrmReport.OnQueryEventHandler(this.EntShipChange_Query);
-            this.Save += new FrmReport.OnSaveEventHandler(this.EntShipChange_Save);
+            this.DefineReport += new FrmReport.OnDefineReportEventHandler(this.EntChange_DefineReport);
+            this.DefineReportFooter += new FrmReport.OnDefineReportFooterEventHandler(this.EntChange_DefineReportFooter);
+            this.Query += new FrmReport.OnQueryEventHandler(this.EntChange_Query);
+            this.Save += new FrmReport.OnSaveEventHandler(this.EntChange_Save);
         }
         /// <summary>
         /// Loads the layout from the XML template next to the executable. If that file is missing,
         /// the sheet keeps its current content.
         /// </summary>
-        private void EntShipChange_DefineReport(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
+        private void EntChange_DefineReport(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
         {
             ExcelHelper.FillGridFromFile(sheet, Application.StartupPath + "\\企业运力动态表.xml");
             sheet.DisplayGridlines = false;
@@ -34,10 +34,10 @@ namespace Report
             // Rows 1 to 4 hold the title and column headings.
             this.RowCount = 4;
         }
-        private void EntShipChange_DefineReportFooter(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
+        private void EntChange_DefineReportFooter(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
         {
         }
-        private void EntShipChange_Query(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
+        private void EntChange_Query(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
         {
             // The dialog is modal. ReportDate is read from the selector after it closes and is
             // always day 1 of the chosen month.
@@ -79,16 +79,16 @@ namespace Report
             {
                 this.RowCount += 1;
                 sheet.get_Range("A" + Convert.ToString(loop + 5), "J" + Convert.ToString(loop + 5)).Borders.LineStyle = Microsoft.Office.Interop.Owc11.XlLineStyle.xlContinuous;
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)1]).Value2 = Convert.ToString(loop + 1);
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)2]).Value2 = ds.Tables[0].Rows[loop][0].ToString();
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)3]).Value2 = (ds.Tables[0].Rows[loop][1].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][1].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)4]).Value2 = (ds.Tables[0].Rows[loop][2].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][2].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)5]).Value2 = (ds.Tables[0].Rows[loop][3].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][3].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)6]).Value2 = (ds.Tables[0].Rows[loop][4].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][4].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)7]).Value2 = (ds.Tables[0].Rows[loop][5].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][5].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)8]).Value2 = (ds.Tables[0].Rows[loop][6].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][6].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)9]).Value2 = (ds.Tables[0].Rows[loop][7].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][7].ToString());
-                ((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop + 5), (object)10]).Value2 = (ds.Tables[0].Rows[loop][8].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][8].ToString());
+                sheet.Cells[loop + 5, 1].Value2 = Convert.ToString(loop + 1);
+                sheet.Cells[loop + 5, 2].Value2 = ds.Tables[0].Rows[loop][0].ToString();
+                sheet.Cells[loop + 5, 3].Value2 = (ds.Tables[0].Rows[loop][1].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][1].ToString());
+                sheet.Cells[loop + 5, 4].Value2 = (ds.Tables[0].Rows[loop][2].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][2].ToString());
+                sheet.Cells[loop + 5, 5].Value2 = (ds.Tables[0].Rows[loop][3].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][3].ToString());
+                sheet.Cells[loop + 5, 6].Value2 = (ds.Tables[0].Rows[loop][4].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][4].ToString());
+                sheet.Cells[loop + 5, 7].Value2 = (ds.Tables[0].Rows[loop][5].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][5].ToString());
+                sheet.Cells[loop + 5, 8].Value2 = (ds.Tables[0].Rows[loop][6].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][6].ToString());
+                sheet.Cells[loop + 5, 9].Value2 = (ds.Tables[0].Rows[loop][7].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][7].ToString());
+                sheet.Cells[loop + 5, 10].Value2 = (ds.Tables[0].Rows[loop][8].ToString() == "" ? "0" : ds.Tables[0].Rows[loop][8].ToString());
                 this.skProgressBar.Caption = "正在载入数据...请稍候 " + Convert.ToString(loop + 1) + " / " + ds.Tables[0].Rows.Count.ToString();
                 // Moves the bar from 50 toward 80 using integer division. With 10 rows, loop 4
                 // gives 50 + 120 / 10 = 62. The last pass stays below 80, which is set after the
@@ -111,7 +111,7 @@ namespace Report
             // becomes a''b. Null gives an empty string.
             return value == null ? "" : value.Replace("'", "''");
         }
-        private void EntShipChange_Save(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
+        private void EntChange_Save(AxMicrosoft.Office.Interop.Owc11.AxSpreadsheet sheet)
         {
             P_DataAccess.DA_P_DataAccess da = new P_DataAccess.DA_P_DataAccess();
             try
@@ -130,15 +130,15 @@ namespace Report
                 // columns B to J as a quoted string literal.
                 for (int loop = 5; loop < this.RowCount; loop++)
                 {
-                    strNewSql = strSql.Replace("parameter1", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(2)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter2", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(3)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter3", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(4)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter4", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(5)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter5", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(6)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter6", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(7)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter7", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(8)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter8", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(9)]).Value2.ToString()) + "'");
-                    strNewSql = strNewSql.Replace("parameter9", "'" + SqlQuote(((Microsoft.Office.Interop.Owc11.Range)sheet.Cells[(object)(loop), (object)(10)]).Value2.ToString()) + "'");
+                    strNewSql = strSql.Replace("parameter1", "'" + SqlQuote(sheet.Cells[loop, 2].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter2", "'" + SqlQuote(sheet.Cells[loop, 3].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter3", "'" + SqlQuote(sheet.Cells[loop, 4].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter4", "'" + SqlQuote(sheet.Cells[loop, 5].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter5", "'" + SqlQuote(sheet.Cells[loop, 6].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter6", "'" + SqlQuote(sheet.Cells[loop, 7].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter7", "'" + SqlQuote(sheet.Cells[loop, 8].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter8", "'" + SqlQuote(sheet.Cells[loop, 9].Value2.ToString()) + "'");
+                    strNewSql = strNewSql.Replace("parameter9", "'" + SqlQuote(sheet.Cells[loop, 10].Value2.ToString()) + "'");
                     // Stops at the first failed insert and shows an error; the delete and any earlier
                     // inserts are then rolled back.
                     if (!da.ExecuteCommand(GM_P_Configuration.gstrConnectionString, strNewSql))

@@ -39,9 +39,9 @@ namespace Report.YearCensorReport
 
             if (P_Common.GM_P_Configuration.gclsEnterprise.Code == "01")
             {
-                ToolBarButton ToolBarImport = new ToolBarButton("导入");
-                ToolBarImport.ImageIndex = 1;
-                this.toolBar.Buttons.Add(ToolBarImport);
+                ToolBarButton btnImport = new ToolBarButton("导入");
+                btnImport.ImageIndex = 1;
+                this.toolBar.Buttons.Add(btnImport);
                 this.toolBar.ButtonClick += new ToolBarButtonClickEventHandler(toolBar_ButtonClick);
             }
 
@@ -112,33 +112,33 @@ namespace Report.YearCensorReport
             // The year is an integer and quotes in the unit code are doubled, so the code stays
             // inside its SQL string literal.
             string strSql = "select * from tbl_CreditCollect where nYear=" + selector.Year.ToString() + " and sCode='" + selector.EntData["sCode"].ToString().Replace("'", "''") + "' order by nIndex";
-            P_DataAccess.DA_P_DataAccess p = new P_DataAccess.DA_P_DataAccess();
+            P_DataAccess.DA_P_DataAccess da = new P_DataAccess.DA_P_DataAccess();
             try
             {
                 // Clearing first stops rows from an earlier query from being merged with this one.
                 this.dataSource.Clear();
-                p.ExecuteQuery(P_Common.GM_P_Configuration.gstrConnectionString, this.dataSource, this.dataSource.Tables[0].TableName, strSql);
-                ((Microsoft.Office.Interop.Owc11._Range)sheet.get_Range((object)"A1", (object)"K1")).Value2 = (object)("( " + selector.Year.ToString() + " )年年度核查情况汇总表");
-                ((Microsoft.Office.Interop.Owc11._Range)sheet.get_Range((object)"A2", (object)"K2")).Value2 = (object)("填报单位：" + selector.EntData["sUnit"].ToString());
+                da.ExecuteQuery(P_Common.GM_P_Configuration.gstrConnectionString, this.dataSource, this.dataSource.Tables[0].TableName, strSql);
+                sheet.get_Range("A1", "K1").Value2 = "( " + selector.Year.ToString() + " )年年度核查情况汇总表";
+                sheet.get_Range("A2", "K2").Value2 = "填报单位：" + selector.EntData["sUnit"].ToString();
                 // The data cells are blanked before filling, so a year or unit with no stored rows
                 // shows empty cells instead of the last query's figures.
-                for (int List_Map = 5; List_Map <= 12; List_Map++)
+                for (int sheetRow = 5; sheetRow <= 12; sheetRow++)
                 {
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    sheet.Cells[sheetRow, 4].Value2 = "";
+                    sheet.Cells[sheetRow, 6].Value2 = "";
+                    sheet.Cells[sheetRow, 8].Value2 = "";
+                    sheet.Cells[sheetRow, 10].Value2 = "";
                 }
-                for (int List_Map = 16; List_Map <= 27; List_Map++)
+                for (int sheetRow = 16; sheetRow <= 27; sheetRow++)
                 {
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)5] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)7] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)9] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
-                    ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)List_Map, (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)"";
+                    sheet.Cells[sheetRow, 4].Value2 = "";
+                    sheet.Cells[sheetRow, 5].Value2 = "";
+                    sheet.Cells[sheetRow, 6].Value2 = "";
+                    sheet.Cells[sheetRow, 7].Value2 = "";
+                    sheet.Cells[sheetRow, 8].Value2 = "";
+                    sheet.Cells[sheetRow, 9].Value2 = "";
+                    sheet.Cells[sheetRow, 10].Value2 = "";
+                    sheet.Cells[sheetRow, 11].Value2 = "";
                 }
                 foreach (DataRow row in this.dataSource.Tables[0].Rows)
                 {
@@ -147,28 +147,28 @@ namespace Report.YearCensorReport
                     // K. For example, nIndex 7 puts nItem3 in row 7, column F.
                     if (Convert.ToInt32(row["nIndex"]) <= 12)
                     {
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem1"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem3"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem5"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem7"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 4].Value2 = row["nItem1"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 6].Value2 = row["nItem3"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 8].Value2 = row["nItem5"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 10].Value2 = row["nItem7"].ToString();
                     }
                     else
                     {
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem1"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)5] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem2"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem3"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)7] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem4"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem5"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)9] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem6"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem7"].ToString();
-                        ((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(row["nIndex"]), (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2 = (object)row["nItem8"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 4].Value2 = row["nItem1"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 5].Value2 = row["nItem2"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 6].Value2 = row["nItem3"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 7].Value2 = row["nItem4"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 8].Value2 = row["nItem5"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 9].Value2 = row["nItem6"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 10].Value2 = row["nItem7"].ToString();
+                        sheet.Cells[Convert.ToInt32(row["nIndex"]), 11].Value2 = row["nItem8"].ToString();
                     }
                 }
             }
             finally
             {
-                if (p != null)
-                    ((IDisposable)p).Dispose();
+                if (da != null)
+                    da.Dispose();
             }
         }
 
@@ -204,17 +204,17 @@ namespace Report.YearCensorReport
         /// </summary>
         private bool SaveData(string conn, AxSpreadsheet sheet)
         {
-            ((Microsoft.Office.Interop.Owc11._Range)sheet.get_Range((object)"A1", (object)"K1")).Select();
+            sheet.get_Range("A1", "K1").Select();
             // All rows for this year and unit are removed first, so saving again replaces the
             // figures instead of adding to them. If the delete fails, nothing is inserted and
             // false is returned. The delete and the inserts run in one transaction, committed
-            // after the last insert; disposing p rolls back one that failed.
+            // after the last insert; disposing da rolls back one that failed.
             string strSQL = "delete from tbl_CreditCollect where nyear=" + this.year.ToString() + " and scode='" + this.entCode.Replace("'", "''") + "'";
-            P_DataAccess.DA_P_DataAccess p = new P_DataAccess.DA_P_DataAccess();
+            P_DataAccess.DA_P_DataAccess da = new P_DataAccess.DA_P_DataAccess();
             try
             {
-                p.BeginTransaction(conn);
-                if (!p.ExecuteCommand(conn, strSQL))
+                da.BeginTransaction(conn);
+                if (!da.ExecuteCommand(conn, strSQL))
                     return false;
                 DataSetCreditCollect dataSource = new DataSetCreditCollect();
                 try
@@ -222,50 +222,50 @@ namespace Report.YearCensorReport
                     // These row ranges and columns must match the ones CreditCollect_Query fills,
                     // or saved figures will not show again. Rows 5 to 12 give 8 records and rows
                     // 16 to 27 give 12, so each save writes 20 records for the year and unit.
-                    for (int List_Map = 5; List_Map <= 12; List_Map++)
+                    for (int sheetRow = 5; sheetRow <= 12; sheetRow++)
                     {
-                        DataRow r = dataSource.Tables[0].NewRow();
-                        r["nYear"] = (object)this.year;
-                        r["sCode"] = (object)this.entCode;
-                        r["sUnit"] = (object)this.entName;
-                        r["nIndex"] = (object)List_Map;
+                        DataRow record = dataSource.Tables[0].NewRow();
+                        record["nYear"] = this.year;
+                        record["sCode"] = this.entCode;
+                        record["sUnit"] = this.entName;
+                        record["nIndex"] = sheetRow;
                         // An empty cell reads as null and is stored as 0. Convert.ToInt32 rounds a
                         // fraction to the nearest even whole number, so 2.5 is stored as 2 and 3.5
                         // as 4. Text that is not a number throws, and the catch below shows it and
                         // returns false, which rolls back the delete.
-                        r["nItem1"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem2"] = (object)0;
-                        r["nItem3"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem4"] = (object)0;
-                        r["nItem5"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem6"] = (object)0;
-                        r["nItem7"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem8"] = (object)0;
-                        dataSource.Tables[0].Rows.Add(r);
+                        record["nItem1"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 4].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 4].Value2);
+                        record["nItem2"] = 0;
+                        record["nItem3"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 6].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 6].Value2);
+                        record["nItem4"] = 0;
+                        record["nItem5"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 8].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 8].Value2);
+                        record["nItem6"] = 0;
+                        record["nItem7"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 10].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 10].Value2);
+                        record["nItem8"] = 0;
+                        dataSource.Tables[0].Rows.Add(record);
                     }
-                    for (int List_Map = 16; List_Map <= 27; List_Map++)
+                    for (int sheetRow = 16; sheetRow <= 27; sheetRow++)
                     {
-                        DataRow r = dataSource.Tables[0].NewRow();
-                        r["nYear"] = (object)this.year;
-                        r["sCode"] = (object)this.entCode;
-                        r["sUnit"] = (object)this.entName;
-                        r["nIndex"] = (object)List_Map;
-                        r["nItem1"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)4] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem2"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)5] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)5] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem3"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)6] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem4"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)7] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)7] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem5"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)8] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem6"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)9] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)9] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem7"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0 : Convert.ToInt32(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)10] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        r["nItem8"] = (object)(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2 == null ? 0.0 : Convert.ToDouble(((Microsoft.Office.Interop.Owc11._Range)(((Microsoft.Office.Interop.Owc11._Range)sheet.Cells)[(object)Convert.ToInt32(r["nIndex"]), (object)11] as Microsoft.Office.Interop.Owc11.Range)).Value2));
-                        dataSource.Tables[0].Rows.Add(r);
+                        DataRow record = dataSource.Tables[0].NewRow();
+                        record["nYear"] = this.year;
+                        record["sCode"] = this.entCode;
+                        record["sUnit"] = this.entName;
+                        record["nIndex"] = sheetRow;
+                        record["nItem1"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 4].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 4].Value2);
+                        record["nItem2"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 5].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(record["nIndex"]), 5].Value2);
+                        record["nItem3"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 6].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 6].Value2);
+                        record["nItem4"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 7].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(record["nIndex"]), 7].Value2);
+                        record["nItem5"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 8].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 8].Value2);
+                        record["nItem6"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 9].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(record["nIndex"]), 9].Value2);
+                        record["nItem7"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 10].Value2 == null ? 0 : Convert.ToInt32(sheet.Cells[Convert.ToInt32(record["nIndex"]), 10].Value2);
+                        record["nItem8"] = sheet.Cells[Convert.ToInt32(record["nIndex"]), 11].Value2 == null ? 0.0 : Convert.ToDouble(sheet.Cells[Convert.ToInt32(record["nIndex"]), 11].Value2);
+                        dataSource.Tables[0].Rows.Add(record);
                     }
-                    if (!p.ExecuteCommand(conn, (DataSet)dataSource, new string[1]
+                    if (!da.ExecuteCommand(conn, dataSource, new string[1]
           {
           dataSource.Tables[0].TableName
           }))
                         return false;
-                    p.Commit();
+                    da.Commit();
                     return true;
                 }
                 catch (Exception ex)
@@ -276,7 +276,7 @@ namespace Report.YearCensorReport
                 finally
                 {
                     if (dataSource != null)
-                        ((IDisposable)dataSource).Dispose();
+                        dataSource.Dispose();
                 }
             }
             catch (Exception)
@@ -286,8 +286,8 @@ namespace Report.YearCensorReport
             }
             finally
             {
-                if (p != null)
-                    ((IDisposable)p).Dispose();
+                if (da != null)
+                    da.Dispose();
             }
         }
 
@@ -339,7 +339,7 @@ namespace Report.YearCensorReport
 
                 // Workbooks.Add opens a new workbook based on the file, and the new Excel instance
                 // holds it as Workbooks[1] for the SaveAs below.
-                Excel.Workbook _Book = excelApp.Workbooks.Add(file);
+                Excel.Workbook book = excelApp.Workbooks.Add(file);
                 excelApp.Visible = false;       //是否看到整个创建过程 
                 // The converted copy sits beside the source with the same name, so C:\data\a.xls
                 // becomes C:\data\a.xml.

@@ -91,7 +91,7 @@ namespace Report.YearCensorReport
         protected override void FillGrid(Point startPos)
         {
             int i = 0; int j = 0;
-            ((Range)Sheet.get_Range("A3", "AH3")).Value2 = "上报单位：" + CSelectUnit.SelectedUnit.Unit;
+            Sheet.get_Range("A3", "AH3").Value2 = "上报单位：" + CSelectUnit.SelectedUnit.Unit;
 
                 //自有船舶
                 for (i = 0; i <= DataSource.Tables[1].Rows.Count - 1; i++)
@@ -126,11 +126,11 @@ namespace Report.YearCensorReport
         /// </summary>
         protected override void InitForm()
         {
-            string id = CSelectUnit.Year;
+            string year = CSelectUnit.Year;
             // The template path carries the year in both the folder name and the file name.
-            string mu = Application.StartupPath + "\\Reports\\" + id + "年审表格\\运力汇总" + id + ".xml";
-            if (System.IO.File.Exists(mu))
-            Sheet.XMLURL = mu;
+            string path = Application.StartupPath + "\\Reports\\" + year + "年审表格\\运力汇总" + year + ".xml";
+            if (System.IO.File.Exists(path))
+            Sheet.XMLURL = path;
         }
     }
 }
